@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Asset-bundle table holding every IAPMaster row.
+/// </summary>
+public class IAPMasterTable : SOClassBase<IAPMaster>
+{
+	public List<IAPMaster> All = new List<IAPMaster>();
+}

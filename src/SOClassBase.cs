@@ -1,0 +1,132 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+/// <summary>
+/// Reads CSV rows into new T objects, matching header names to fields.
+/// </summary>
+public class SOClassBase<T> : ScriptableObject where T : new() {
+	
+	public void Import (List<T> master, string target) {
+		List<string> bufferStr = new List<string>();
+		
+		using (StreamReader reader = new StreamReader (target)) {
+			while (!(reader.EndOfStream)) {
+				bufferStr.Add (reader.ReadLine());
+			}
+		}
+
+		// The header is split on plain commas, so column names cannot hold quoted commas.
+		string[] colomns = bufferStr [0].Split (',');
+		bufferStr.RemoveAt (0);
+
+		//split fixer
+		for (int i = 0; i < bufferStr.Count; i++) {
+
+			// An odd quote count means a quoted field runs onto the next line. The lines are
+			// joined with "\n" and rechecked until the quotes balance, e.g. a,"x + y",b gives
+			// a,"x\ny",b.
+			var quoteCount = bufferStr [i].Length - bufferStr [i].Replace ("\"", string.Empty).Length;
+
+			if( quoteCount % 2 != 0 ) {
+				bufferStr[i] = bufferStr[i] + "\n" + bufferStr[i + 1];
+				bufferStr.RemoveAt( i + 1 );
+				i--;
+			}
+		}
+		
+		foreach( var content in bufferStr ) {
+			
+			var splitter = content.Split( ',' );
+
+			// A line without a comma ends the import. Rows after it are not read.
+			if( splitter.Length == 1 ) {
+				return;
+			}
+			
+			var tmp = new List<string>( splitter );
+
+			for( int i = 0 ; i < tmp.Count ; i ++) {
+				
+				var quoteCount = tmp[i].Length - tmp[i].Replace ("\"", string.Empty).Length;
+
+				// Rejoins pieces split at a comma inside quotes: "a and b" become "a,b".
+				if( quoteCount % 2 != 0 ) {
+					tmp[i] = tmp[i] + "," + tmp[i + 1];
+					tmp.RemoveAt (i + 1);
+					i --;
+				}
+			}
+
+			//remove prefix & suffix
+			for( int i = 0; i < tmp.Count ; i ++) {
+				// Strips the outer quotes and turns doubled quotes into one: "say ""hi""" gives
+				// say "hi".
+				if( tmp[i].StartsWith("\"") && tmp[i].EndsWith("\"")) {
+					tmp[i] = tmp[i].Substring (1, tmp[i].Length-2);
+					tmp[i] = tmp[i].Replace ("\"\"", "\"");
+				}
+			}
+			
+			// A column-count mismatch logs the row and ends the import. Rows added earlier stay in
+			// master.
+			if( tmp.Count != colomns.Length ) {
+				Debug.LogWarning( string.Format("can't load: {0}", content ));
+
+				foreach( var s in tmp ) {
+					Debug.Log ( s );
+				}
+
+				return;
+			}
+
+			var map = new Dictionary<string, string>();
+			for( int i = 0; i < tmp.Count; i ++ ) {
+				map.Add( colomns[i], tmp[i] );
+			}
+			
+			var t = new T();
+			
+			foreach( var key in map.Keys ) {
+				SetField( t, key, map[key]);
+			}
+			
+			master.Add( t );
+			
+		}
+	}
+	
+	/// <summary>
+	/// Uses the same conversion rules as MasterBase.SetField, but on fields.
+	/// </summary>
+	void SetField(T t, string key, string value) {
+		var bindingFlags = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance;
+		var fieldInfo = t.GetType().GetField(key, bindingFlags);
+		
+		if( fieldInfo == null ) {
+			return;
+		}
+
+		if (value == string.Empty && fieldInfo.FieldType != typeof (string)) {
+			value = "0";
+		}
+
+		if (fieldInfo.FieldType == typeof (int)) {
+			fieldInfo.SetValue( t, int.Parse(value));
+		} else if(fieldInfo.FieldType == typeof (string)) {
+			fieldInfo.SetValue( t, value);
+		} else if(fieldInfo.FieldType == typeof(double)) {
+			fieldInfo.SetValue( t, double.Parse(value));
+		} else if(fieldInfo.FieldType == typeof(float)) {
+			fieldInfo.SetValue( t, float.Parse(value));
+		} else if(fieldInfo.FieldType == typeof(decimal)) {
+			fieldInfo.SetValue( t, decimal.Parse(value) );
+        } else if (fieldInfo.FieldType == typeof (bool)) {
+            fieldInfo.SetValue (t, (value == "0") ? false : true);
+        } else if (fieldInfo.FieldType == typeof (System.Numerics.BigInteger)) {
+            fieldInfo.SetValue (t, System.Numerics.BigInteger.Parse(value));
+        }
+    }
+}
