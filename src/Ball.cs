@@ -21,7 +21,7 @@ public class Ball : TapObjBase
         {
             // Damage is read on hit, so status changes during flight count.
             var hitDamage = new BigInteger(0);
-            if (damageFromType == EnemyManager.DAMAGE_FROM_TYPE.NORMAL)
+            if (damageFromType == EnemyManager.DAMAGE_FROM_TYPE.PLAYER_NORMAL)
             {
                 hitDamage = StatusManager.Instance.GetStatus().playerNormalDamage;
             }

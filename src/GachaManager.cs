@@ -465,7 +465,7 @@ public class GachaManager : MonoBehaviour {
 	/// ガチャによって強制的に出現させるサーバント出現カウント減算
 	/// </summary>
 	private void DecrementGachaForceServantNum() {
-		SaveWrapper.DetachInt(GACHA_FORCE_SERVANT_GET_NUM_SAVE_KEY);
+		SaveWrapper.DecrementInt(GACHA_FORCE_SERVANT_GET_NUM_SAVE_KEY);
 	}
 
 	/// <summary>

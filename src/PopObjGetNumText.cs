@@ -70,7 +70,7 @@ public class PopObjGetNumText : MonoBehaviour {
 
 		// The fade only runs in normal battery mode; in other modes the text stays opaque until it
 		// is released.
-		if( BatteryMode.BATTERY_MODE.NORMAL == BatteryMode.GetCurrentBatteryMode() )
+		if( BatteryMode.MODE.NORMAL == BatteryMode.GetCurrentBatteryMode() )
 		{
 			utAlpha.Reset();
 			utAlpha.from = 1.0f;

@@ -32,25 +32,28 @@ public class RewardMenuDialog : MenuDialog
                 }
         }
 
-        public void AddRewardServant(ServantMaster master)
+        public RewardMenuDialog AddRewardServant(ServantMaster master)
         {
                 ResourceContainer container = ResourceContainer.CreateInstance();
                 container.gameObject.transform.SetParent(rewardObjNode.transform, false);
                 container.SetServantGetData(master);
+                return this;
         }
 
-        public void AddRewardArtifact(ArtifactMaster master)
+        public RewardMenuDialog AddRewardArtifact(ArtifactMaster master)
         {
                 ResourceContainer container = ResourceContainer.CreateInstance();
                 container.gameObject.transform.SetParent(rewardObjNode.transform, false);
                 container.SetArtifactGetData(master);
+                return this;
         }
 
-        public void AddRewardMaterial(MaterialMaster master, int count)
+        public RewardMenuDialog AddRewardMaterial(MaterialMaster master, int count)
         {
                 ResourceContainer container = ResourceContainer.CreateInstance();
                 container.gameObject.transform.SetParent(rewardObjNode.transform, false);
                 container.SetMaterialGetData(master, count);
+                return this;
         }
 
         /// <summary>

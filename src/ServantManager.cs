@@ -835,7 +835,7 @@ public class ServantManager : MonoBehaviour
 	{
 		// A message with no TYPE defaults to LEVEL, so it is ignored. Only RELIC changes affect
 		// the level-up mark.
-		int type = hash.ContainsKey ("TYPE") ? (int)hash ["TYPE"] : (int)GameMoney.TYPE.LEVEL;
+		int type = hash.ContainsKey ("TYPE") ? (int)hash ["TYPE"] : (int)GameMoney.TYPE.NONE;
 		if (type != (int)GameMoney.TYPE.RELIC) {
 			return;
 		}

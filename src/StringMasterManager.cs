@@ -53,7 +53,7 @@ public class StringMasterManager : MasterManager {
 	/// </summary>
 	/// <param name="key">Key.</param>
 	/// <param name = "replaceArgs">replace args.</param>
-	public string Get(string key,string[] replaceArgs = null) {
+	public string Get(string key,params string[] replaceArgs) {
 		StringMaster sm = GetMasterData(key);
 
 		string str = GetStrByLang(sm);

@@ -1,0 +1,27 @@
+// Stand-in for Fie.Utility.Wiggler (shakes a transform for a while): the shake is not drawn; the wiggle
+// runs its time out and leaves the transform where it was.
+using UnityEngine;
+
+namespace Fie.Utility
+{
+    public class Wiggler
+    {
+        private readonly Transform target;
+        private float remaining;
+
+        public Wiggler(Transform target)
+        {
+            this.target = target;
+        }
+
+        public void Initialize(float time, int intensity, Vector3 scale)
+        {
+            remaining = time;
+        }
+
+        public void UpdateWiggler(float deltaTime)
+        {
+            if (remaining > 0f) remaining -= deltaTime;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// One test's game: a fresh save folder, the host's scene table, the engine reset; then boot a scene and drive it
+/// like a player through the host's own commands.
+/// </summary>
+public sealed class GameFixture : IDisposable
+{
+	public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+	public GameFixture()
+	{
+		Directory.CreateDirectory(DataDir);
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
+		EngineHost.PersistentDataPath = DataDir;
+		Scenes.Register();
+		EngineHost.Reset();
+	}
+
+	/// <summary>Loads the scene and runs frames for the given seconds.</summary>
+	public GameFixture Boot(string scene = "start_scene", float seconds = 1f)
+	{
+		EngineHost.Boot(scene);
+		EngineHost.Run(seconds);
+		return this;
+	}
+
+	public void Run(float seconds) { EngineHost.Run(seconds); }
+	public void Tap(float x, float y) { EngineHost.Tap(x, y); }
+	public void Pause(bool paused) { EngineHost.Pause(paused); }
+	public string Send(string obj, string method, string arg = null) { return Commands.Send(obj, method, arg); }
+	public string Click(string path) { return Commands.Click(path); }
+	public string Screen(string path = null) { return Commands.Screen(path); }
+
+	/// <summary>The first active component of this type, or null.</summary>
+	public T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+	/// <summary>The active object at this path or of this name, or null.</summary>
+	public GameObject Object(string path) { return Commands.Find(path); }
+	public string Scene { get { return Application.loadedLevelName; } }
+
+	public void Dispose()
+	{
+		EngineHost.Reset();
+		try { Directory.Delete(DataDir, true); } catch (IOException) { }
+	}
+}
