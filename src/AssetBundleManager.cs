@@ -107,6 +107,14 @@ public class AssetBundleManager : MonoBehaviour
 		if (isAllSaved)
 			SaveWrapper.SetInt(ASSET_VERSION_SAVE_KEY, serverAssetVersion);
 
+		// 読み込み済みのマスターは破棄して、次に使う時に新しいテーブルを読ませる
+		foreach (var tableName in tableNames)
+		{
+			var manager = GameObject.Find(tableName.Replace("MasterTable", "MasterManager"));
+			if (manager != null)
+				Destroy(manager);
+		}
+
 		progressCanvas.Hide();
 		isDownloading = false;
 

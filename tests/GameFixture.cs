@@ -17,6 +17,7 @@ public sealed class GameFixture : IDisposable
 		EngineHost.PersistentDataPath = DataDir;
 		Scenes.Register();
 		EngineHost.Reset();
+		SaveWrapper.DeleteAll();	// a new install: also empties the save caches a previous test filled
 	}
 
 	/// <summary>Loads the scene and runs frames for the given seconds.</summary>
@@ -24,6 +25,25 @@ public sealed class GameFixture : IDisposable
 	{
 		EngineHost.Boot(scene);
 		EngineHost.Run(seconds);
+		return this;
+	}
+
+	/// <summary>From the start as a player: boot, the title's tap-to-start, tap through a due story, on to the stage.</summary>
+	public GameFixture StartStage()
+	{
+		Boot("start_scene", 3f);
+		Send("SceneManager", "ExecSecneChange", "TITLE");
+		for (int i = 0; i < 30 && Scene != "stage"; i++) { Run(1f); if (Scene == "story") Tap(0f, 0f); }
+		Run(2f);
+		return this;
+	}
+
+	/// <summary>Closes what the stage shows on its first start: the welcome dialog and the news pop-up.</summary>
+	public GameFixture CloseStartDialogs()
+	{
+		if (Object("MenuDialog(Clone)/buttonParentObj/1") != null) Click("MenuDialog(Clone)/buttonParentObj/1");
+		Send("NewsManager", "HideMenuPanel");
+		Run(1f);
 		return this;
 	}
 

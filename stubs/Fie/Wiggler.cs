@@ -6,12 +6,10 @@ namespace Fie.Utility
 {
     public class Wiggler
     {
-        private readonly Transform target;
         private float remaining;
 
         public Wiggler(Transform target)
         {
-            this.target = target;
         }
 
         public void Initialize(float time, int intensity, Vector3 scale)

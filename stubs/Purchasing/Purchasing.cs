@@ -15,7 +15,7 @@ namespace UnityEngine.Purchasing
         public static bool PayNext;
     }
 
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
 
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 

@@ -114,6 +114,7 @@ namespace UnityEngine
 			var c = (Component)Activator.CreateInstance(type, true);
 			c.gameObject = go;
 			go.components.Add(c);
+			if (go.blank && c is Collider2D col) col.isTrigger = true;   // undescribed colliders only report overlaps
 			if (fill) Fill(c, go, depth, chain);
 			return c;
 		}
@@ -151,6 +152,9 @@ namespace UnityEngine
 			{
 				var ct = Concrete(t);
 				if (ct == null) return null;
+				// A body or collider field is the object's own (a prefab wires its own physics parts).
+				if (t == typeof(Rigidbody2D) || typeof(Collider2D).IsAssignableFrom(t))
+					return owner.GetComponent(t) ?? Add(owner, ct, depth + 1, chain);
 				if (!prefab && !typeof(Transform).IsAssignableFrom(t))
 					foreach (var r in Roots())
 						foreach (var c in r.components) if (t.IsInstanceOfType(c) && !c.destroyed) return c;
@@ -354,15 +358,19 @@ namespace UnityEngine
 			Time.Advance();
 			Input.BeginFrame();
 			var behaviours = new List<MonoBehaviour>();
+			var bodies = new List<Rigidbody2D>();
+			var statics = new List<Collider2D>();
 			foreach (var go in live.ToArray())
 			{
 				if (!go.activeInHierarchy) continue;
 				foreach (var c in go.components)
 				{
 					if (c is MonoBehaviour mb && mb.enabled && mb.awoken) behaviours.Add(mb);
-					else if (c is Rigidbody2D rb) rb.Move(Time.deltaTime);
+					else if (c is Rigidbody2D rb) bodies.Add(rb);
+					else if (c is Collider2D col && col.enabled && !col.isTrigger && !go.components.Exists(k => k is Rigidbody2D)) statics.Add(col);
 				}
 			}
+			Rigidbody2D.Step(bodies, statics, Time.deltaTime);
 			foreach (var mb in behaviours)
 				if (!mb.started && Usable(mb)) { mb.started = true; Send(mb, "Start"); }
 			foreach (var mb in behaviours) if (mb.started && Usable(mb)) Send(mb, "Update");
@@ -405,6 +413,7 @@ namespace UnityEngine
 			levelName = name;
 			levelTime = Time.time;
 			var made = new List<Component>();
+			Resources.sceneRefs = new List<Action>();
 			foreach (var tn in types)
 			{
 				var file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Scene", tn + ".json");
@@ -419,6 +428,9 @@ namespace UnityEngine
 				made.Add(Add(go, t, 0, null, false));
 				if (t == typeof(Camera)) { go.tag = "MainCamera"; go.transform.position = new Vector3(0f, 0f, -10f); }
 			}
+			var refs = Resources.sceneRefs;
+			Resources.sceneRefs = null;
+			foreach (var r in refs) r();
 			foreach (var c in made) Fill(c, c.gameObject, 0, null);
 			foreach (var c in made) Activate(c.gameObject.transform.root.gameObject);
 		}

@@ -1,12 +1,15 @@
 // Stand-in for Unity's 2-D physics (engine absent): circle/box colliders, point queries by layer,
-// overlap tests, and bodies moved by their velocity each frame (no gravity or collision response).
+// overlap tests; bodies fall by gravity, move by their velocity each frame and are stopped by static colliders
+// (a non-trigger collider with no Rigidbody2D on its object); bodies do not collide with each other.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	public abstract class Collider2D : Behaviour
 	{
 		public Vector2 offset;
+		public bool isTrigger;
 		internal Vector2 Center { get { return transform.TransformPoint(offset); } }
 		internal abstract Vector2 Half { get; }   // half extents of the box, or (r, r)
 		internal abstract bool Circle { get; }
@@ -60,10 +63,50 @@ namespace UnityEngine
 
 	public sealed class Rigidbody2D : Component
 	{
+		const float Gravity = -9.81f, Friction = 0.9f;   // Physics2D.gravity.y; sliding speed kept per frame of contact
 		public Vector2 velocity { get; set; }
-		internal void Move(float dt)
+		public float gravityScale { get; set; } = 1f;
+
+		// One frame: the bodies fall, move, and are pushed out of the static colliders they entered.
+		internal static void Step(List<Rigidbody2D> bodies, List<Collider2D> statics, float dt)
 		{
-			if (velocity.x != 0f || velocity.y != 0f) transform.position += new Vector3(velocity.x * dt, velocity.y * dt, 0f);
+			foreach (var rb in bodies)
+			{
+				rb.velocity += new Vector2(0f, Gravity * rb.gravityScale * dt);
+				rb.transform.position += new Vector3(rb.velocity.x * dt, rb.velocity.y * dt, 0f);
+				foreach (var own in rb.gameObject.components)
+					if (own is Collider2D col && col.Live && !col.isTrigger)
+						foreach (var s in statics) rb.PushOut(col, s);
+			}
+		}
+		void PushOut(Collider2D col, Collider2D s)
+		{
+			Vector2 c = col.Center, sc = s.Center, sh = s.Half, near;
+			float r = Math.Min(col.Half.x, col.Half.y);
+			if (s.Circle) near = (c - sc).magnitude == 0f ? sc + new Vector2(0f, sh.x) : sc + (c - sc) / (c - sc).magnitude * sh.x;
+			else near = new Vector2(Math.Clamp(c.x, sc.x - sh.x, sc.x + sh.x), Math.Clamp(c.y, sc.y - sh.y, sc.y + sh.y));
+			var d = c - near;
+			float dist = d.magnitude;
+			bool inside = s.Contains(c);
+			if (!inside && dist >= r) return;
+			Vector2 n;
+			if (!inside) n = d / dist;
+			else if (s.Circle) { n = (near - sc) / sh.x; dist = -dist; }
+			else   // centre inside a box: out through the nearest side
+			{
+				float l = c.x - (sc.x - sh.x), rt = sc.x + sh.x - c.x, b = c.y - (sc.y - sh.y), t = sc.y + sh.y - c.y;
+				float m = Math.Min(Math.Min(l, rt), Math.Min(b, t));
+				n = m == t ? new Vector2(0f, 1f) : m == b ? new Vector2(0f, -1f) : m == l ? new Vector2(-1f, 0f) : new Vector2(1f, 0f);
+				near = m == t || m == b ? new Vector2(c.x, sc.y + n.y * sh.y) : new Vector2(sc.x + n.x * sh.x, c.y);
+				dist = -(near - c).magnitude;
+			}
+			var move = n * (r - dist);
+			transform.position += new Vector3(move.x, move.y, 0f);
+			var v = velocity;
+			float vn = v.x * n.x + v.y * n.y;
+			var tangent = new Vector2(-n.y, n.x);
+			float vt = v.x * tangent.x + v.y * tangent.y;
+			velocity = n * Math.Max(vn, 0f) + tangent * (vt * Friction);
 		}
 	}
 

@@ -1,5 +1,8 @@
 // Stand-in for Unity's UnityEngine.Resources (engine absent): <BaseDirectory>/Resources/<path>.json prefab
 // descriptions become prefab assets; any other path answers a blank asset of the asked type (art is absent).
+// Beyond the prefab format: "position": [x, y] (local), "fields": {...} on a component sets members by name (for members called "type"); a path
+// beginning with "/" is an absolute scene path (Root/child...), in a scene resolved once every root is built;
+// an event member (a Button's onClick) takes {"target": path, "method": name, "arg": value}, a scene-wired call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,6 +14,7 @@ namespace UnityEngine
 	public sealed class Resources
 	{
 		static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+		internal static List<Action> sceneRefs;   // set while a scene loads: the absolute references, made last
 
 		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
@@ -64,6 +68,7 @@ namespace UnityEngine
 			if (e.TryGetProperty("layer", out var layer))
 				go.layer = layer.ValueKind == JsonValueKind.Number ? layer.GetInt32() : LayerMask.NameToLayer(layer.GetString());
 			if (e.TryGetProperty("active", out var active)) go.active = active.GetBoolean();
+			if (e.TryGetProperty("position", out var pos)) go.transform.localPosition = (Vector3)Convert(pos, typeof(Vector3), null);
 			if (e.TryGetProperty("components", out var comps))
 				foreach (var ce in comps.EnumerateArray())
 				{
@@ -72,13 +77,21 @@ namespace UnityEngine
 					var c = Engine.Add(go, t, 0, null, false);
 					made.Add(c);
 					foreach (var p in ce.EnumerateObject())
-						if (p.Name != "type") { var m = p.Name; var v = p.Value.Clone(); refs.Add(root => Set(c, m, v, root)); }
+						if (p.Name == "fields") foreach (var q in p.Value.EnumerateObject()) Later(c, q, refs);
+						else if (p.Name != "type") Later(c, p, refs);
 				}
 			if (e.TryGetProperty("children", out var children))
 				foreach (var ch in children.EnumerateArray()) Build(name, ch, go, asset, made, refs);
 			return go;
 		}
 
+		static void Later(Component c, JsonProperty p, List<Action<GameObject>> refs)
+		{
+			var m = p.Name;
+			var v = p.Value.Clone();
+			if (sceneRefs != null && v.GetRawText().Contains("\"/")) sceneRefs.Add(() => Set(c, m, v, null));
+			else refs.Add(root => Set(c, m, v, root));
+		}
 		static void Set(object target, string member, JsonElement v, GameObject root)
 		{
 			const BindingFlags f = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
@@ -87,9 +100,38 @@ namespace UnityEngine
 				var fi = t.GetField(member, f | BindingFlags.DeclaredOnly);
 				if (fi != null) { fi.SetValue(target, Convert(v, fi.FieldType, root)); return; }
 				var pi = t.GetProperty(member, f | BindingFlags.DeclaredOnly);
+				if (pi != null && v.ValueKind == JsonValueKind.Object && pi.GetValue(target) is Events.UnityEvent ev)
+				{
+					var go = (GameObject)Convert(v.GetProperty("target"), typeof(GameObject), root);
+					var arg = v.TryGetProperty("arg", out var a) ? a.Clone() : default(JsonElement);
+					var method = v.GetProperty("method").GetString();
+					ev.AddListener(() => Call(go, method, arg));
+					return;
+				}
 				if (pi != null && pi.CanWrite) { pi.SetValue(target, Convert(v, pi.PropertyType, root)); return; }
 			}
 			throw new InvalidOperationException(target.GetType().Name + " has no member " + member);
+		}
+		// A scene-wired call: the method on the first component of go that has it, the argument converted to its type.
+		static void Call(GameObject go, string method, JsonElement arg)
+		{
+			foreach (var c in go.GetComponents<MonoBehaviour>())
+			{
+				var m = c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (m == null) continue;
+				var ps = m.GetParameters();
+				try { m.Invoke(c, ps.Length == 0 ? null : new[] { Convert(arg, ps[0].ParameterType, null) }); }
+				catch (TargetInvocationException e) { Engine.Fail(c.GetType().Name + "." + method, e.InnerException); }
+				return;
+			}
+		}
+		static Transform Find(GameObject root, string path)
+		{
+			if (!path.StartsWith("/")) return path == "" ? root.transform : root.transform.Find(path);
+			var parts = path.Substring(1).Split('/', 2);
+			foreach (var r in Engine.Roots())
+				if (r.name == parts[0]) return parts.Length == 1 ? r.transform : r.transform.Find(parts[1]);
+			return null;
 		}
 		static object Convert(JsonElement v, Type t, GameObject root)
 		{
@@ -105,7 +147,7 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t) && v.ValueKind == JsonValueKind.String)
 			{
 				var path = v.GetString();
-				var found = path == "" ? root.transform : root.transform.Find(path) ?? throw new InvalidOperationException(root.name + ": no child " + path);
+				var found = Find(root, path) ?? throw new InvalidOperationException((root == null ? "scene" : root.name) + ": no object " + path);
 				if (t == typeof(GameObject)) return found.gameObject;
 				foreach (var c in found.gameObject.components) if (t.IsInstanceOfType(c)) return c;
 				return Engine.Add(found.gameObject, Engine.Concrete(t), 0, null, false);
