@@ -8,7 +8,7 @@ public static class Scenes
 {
     public static void Register()
     {
-        EngineHost.Scenes["start_scene"] = new[] { "Camera", "StartSceneManager", "PushRegistManager" };
+        EngineHost.Scenes["start_scene"] = new[] { "Camera", "StartSceneManager" };
         EngineHost.Scenes["push_scene"] = new[] { "Camera", "PushSceneManager", "PushRegistManager" };
         EngineHost.Scenes["title"] = new[] { "Camera", "TitleDebugManager", "SceneManager" };
         EngineHost.Scenes["stage"] = new[] {

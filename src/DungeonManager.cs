@@ -727,7 +727,7 @@ public class DungeonManager : MonoBehaviour
         {
             dungeonId = GlobalSaveDataManager.Instance.GetCurrentDungeonId();
         }
-        SaveWrapper.AttachInt(GetDungeonEffectLvSaveKey(effectId, dungeonId), addNum);
+        SaveWrapper.SetInt(GetDungeonEffectLvSaveKey(effectId, dungeonId), GetDungeonEffectLv(effectId, dungeonId) + addNum);
     }
 
     /// <summary>

@@ -18,6 +18,8 @@ public sealed class GameFixture : IDisposable
 		Scenes.Register();
 		EngineHost.Reset();
 		SaveWrapper.DeleteAll();	// a new install: also empties the save caches a previous test filled
+		UnityEngine.Purchasing.StoreStandIn.PayNext = false;	// the store answers unpaid unless a test says otherwise
+		DialogManager.NextAnswer = true;
 	}
 
 	/// <summary>Loads the scene and runs frames for the given seconds.</summary>

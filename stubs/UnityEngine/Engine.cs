@@ -155,7 +155,7 @@ namespace UnityEngine
 				// A body or collider field is the object's own (a prefab wires its own physics parts).
 				if (t == typeof(Rigidbody2D) || typeof(Collider2D).IsAssignableFrom(t))
 					return owner.GetComponent(t) ?? Add(owner, ct, depth + 1, chain);
-				if (!prefab && !typeof(Transform).IsAssignableFrom(t))
+				if (!prefab && Game(t))	// a game component field takes the scene's one; engine parts stay the object's own
 					foreach (var r in Roots())
 						foreach (var c in r.components) if (t.IsInstanceOfType(c) && !c.destroyed) return c;
 				if (chain.Contains(ct)) return null;
@@ -259,6 +259,7 @@ namespace UnityEngine
 				result = n;
 				return true;
 			}
+			if (v is Events.UnityEvent ev) { result = ev.CopyFor(map); return true; }	// wired calls follow the copy
 			if (stub || !Game(t) || !t.IsSerializable || v is Delegate || depth > 5) return false;
 			result = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 			Copy(v, result, map, depth + 1);

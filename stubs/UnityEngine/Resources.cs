@@ -3,6 +3,7 @@
 // Beyond the prefab format: "position": [x, y] (local), "fields": {...} on a component sets members by name (for members called "type"); a path
 // beginning with "/" is an absolute scene path (Root/child...), in a scene resolved once every root is built;
 // an event member (a Button's onClick) takes {"target": path, "method": name, "arg": value}, a scene-wired call.
+// "res:<path>" on an object field is the asset Resources.Load(<path>) answers (a prefab pointing at another prefab).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -105,7 +106,7 @@ namespace UnityEngine
 					var go = (GameObject)Convert(v.GetProperty("target"), typeof(GameObject), root);
 					var arg = v.TryGetProperty("arg", out var a) ? a.Clone() : default(JsonElement);
 					var method = v.GetProperty("method").GetString();
-					ev.AddListener(() => Call(go, method, arg));
+					ev.persistent.Add(new KeyValuePair<GameObject, Action<GameObject>>(go, g => Call(g, method, arg)));
 					return;
 				}
 				if (pi != null && pi.CanWrite) { pi.SetValue(target, Convert(v, pi.PropertyType, root)); return; }
@@ -147,6 +148,7 @@ namespace UnityEngine
 			if (typeof(Object).IsAssignableFrom(t) && v.ValueKind == JsonValueKind.String)
 			{
 				var path = v.GetString();
+				if (path.StartsWith("res:")) return Load(path.Substring(4), t);   // another prefab description (an asset)
 				var found = Find(root, path) ?? throw new InvalidOperationException((root == null ? "scene" : root.name) + ": no object " + path);
 				if (t == typeof(GameObject)) return found.gameObject;
 				foreach (var c in found.gameObject.components) if (t.IsInstanceOfType(c)) return c;

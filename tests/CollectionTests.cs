@@ -1,0 +1,209 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J14-J17, J33: servants, artifacts, gacha, trade center and the material list.</summary>
+public class CollectionTests
+{
+	const string ServantList = "ServantManager/menuPanel/contentNodeObj/scrollItemContainerPrefab(Clone)";
+	const string Deck0 = "ServantManager/menuPanel/deck_0";
+	const string ServantDialog = "ServantDetailDialog(Clone)";
+	const string ArtifactDialog = "ArtifactDetailDialog(Clone)";
+	const string TradeCenter = "TradeCenterManager/menuPanel/";
+
+	static string Text(GameFixture game, string path) { return game.Object(path).GetComponent<Text>().text; }
+	static string Money(GameMoney.TYPE type) { return GameMoney.Get(type).ToString(); }
+
+	[Fact]
+	public void ServantEquippedOnAStandAttacksLevelsUpAndIsUnequipped()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			ServantManager.Instance.AddServant(1);	// as a draw adds it
+			GameMoney.Add(5, GameMoney.TYPE.GOD_JUICE);
+			var firstEnemy = Text(game, "StageManager/enemyTitleText");
+
+			game.Send("GlobalMenuManager", "OnButtonClick", "SERVANT");
+			game.Run(1f);
+			game.Send(ServantList, "OnClick");
+			game.Send(ServantDialog, "OnButtonClick", "select");
+			game.Run(0.5f);
+			game.Send(Deck0, "OnClick");
+			game.Tap(0f, 5f);	// the release that ends the set mode
+			game.Run(0.5f);
+			Assert.Equal("Lv1", Text(game, Deck0 + "/text"));
+			Assert.NotNull(game.Object("ServantManager/stand_0"));
+			Assert.NotNull(game.Find<Servant>());
+
+			game.Run(3f);	// the servant attacks the enemy on its own
+			Assert.NotEqual(firstEnemy, Text(game, "StageManager/enemyTitleText"));
+
+			game.Send(Deck0, "OnClick");
+			game.Send(ServantDialog, "OnButtonClick", "lvup");
+			game.Run(2f);	// the charge effect, then the result
+			Assert.Equal("2/10", Text(game, ServantDialog + "/lvText"));
+			Assert.Equal("4", Money(GameMoney.TYPE.GOD_JUICE));
+			Assert.Equal("Lv2", Text(game, Deck0 + "/text"));
+
+			game.Send(ServantDialog, "OnButtonClick", "unEquip");
+			game.Run(0.5f);
+			Assert.Null(game.Object("ServantManager/stand_0"));
+			Assert.Null(game.Find<Servant>());
+			Assert.Equal("servant_icon_null", game.Object(Deck0 + "/image").GetComponent<Image>().sprite.name);
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void ServantLevelUpFailureSpendsTheCostBoughtOddsMakeItSureAndMaxLevelStops()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			ServantManager.Instance.AddServant(1);
+			ServantManager.Instance.SetServantLv(1, 9);	// 50 % at Lv9, 3 god juice a try
+			GameMoney.Add(6, GameMoney.TYPE.GOD_JUICE);
+			GameMoney.Add(50, GameMoney.TYPE.IAP_ITEM);	// 60 crystals
+
+			game.Send("GlobalMenuManager", "OnButtonClick", "SERVANT");
+			game.Run(1f);
+			game.Send(ServantList, "OnClick");
+			Assert.Equal("成功率 50%", Text(game, ServantDialog + "/perText"));
+			Random.InitState(2);	// the roll is 77: a failure at 50 %
+			game.Send(ServantDialog, "OnButtonClick", "lvup");
+			game.Run(2f);
+			Assert.Equal("9/10", Text(game, ServantDialog + "/lvText"));
+			Assert.Equal("3", Money(GameMoney.TYPE.GOD_JUICE));
+
+			for (int i = 0; i < 12; i++) game.Send(ServantDialog, "OnPerChangeButtonClick", "plus");	// stops at 100 %
+			Assert.Equal("成功率 100%", Text(game, ServantDialog + "/perText"));
+			Random.InitState(2);
+			game.Send(ServantDialog, "OnButtonClick", "lvup");
+			game.Run(2f);
+			Assert.Equal("10/10", Text(game, ServantDialog + "/lvText"));
+			Assert.Equal("10", Money(GameMoney.TYPE.IAP_ITEM));
+			Assert.Equal("0", Money(GameMoney.TYPE.GOD_JUICE));
+
+			game.Send(ServantDialog, "OnButtonClick", "lvup");	// at the max level nothing happens
+			game.Run(2f);
+			Assert.Equal("10/10", Text(game, ServantDialog + "/lvText"));
+			Assert.Equal("10", Money(GameMoney.TYPE.IAP_ITEM));
+		}
+	}
+
+	[Fact]
+	public void ArtifactEquippedRaisesBallDamageAndLevelsUp()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			ArtifactManager.Instance.AddArtifact(1);
+			GameMoney.Add(50, GameMoney.TYPE.RELIC);
+			MaterialManager.Instance.AddMaterial(1, 3);
+
+			game.Send("GlobalMenuManager", "OnButtonClick", "ARTIFACT");
+			game.Run(1f);
+			Assert.Equal("+0%", Text(game, "ArtifactManager/ballPerText"));
+			game.Send("ArtifactManager/menuPanel/list/scrollItemContainerPrefab(Clone)", "OnClick");
+			game.Send(ArtifactDialog, "OnButtonClick", "select");
+			game.Run(0.5f);
+			Assert.Equal("+10%", Text(game, "ArtifactManager/ballPerText"));
+
+			game.Send("ArtifactManager/menuPanel/deck/scrollItemContainerPrefab(Clone)", "OnClick");
+			game.Send(ArtifactDialog, "OnButtonClick", "lvup");
+			game.Run(2f);
+			Assert.Equal("2/5", Text(game, ArtifactDialog + "/lvText"));
+			Assert.Equal("+20%", Text(game, "ArtifactManager/ballPerText"));
+			Assert.Equal("45", Money(GameMoney.TYPE.RELIC));
+			Assert.Equal(2, MaterialManager.Instance.GetMaterialNum(1));
+		}
+	}
+
+	[Fact]
+	public void GachaDrawWithCrystalsOwnsNewServantsAndTurnsDuplicatesIntoGodBalls()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			GameMoney.Add(270, GameMoney.TYPE.IAP_ITEM);	// 280 crystals
+
+			game.Send("GlobalMenuManager", "OnButtonClick", "GACHA");
+			game.Run(1f);
+			Assert.Equal("270", Text(game, "GachaManager/menuPanel/contentNodeObj/GachaMenuContainer(Clone)/1/price"));
+			game.Click("GachaManager/menuPanel/contentNodeObj/GachaMenuContainer(Clone)/1");	// 10 draws
+			Assert.Equal("clicked MenuDialog(Clone)/buttonParentObj/2", game.Click("MenuDialog(Clone)/buttonParentObj/2"));	// OK
+			game.Run(12f);
+
+			Assert.Equal("10", Money(GameMoney.TYPE.IAP_ITEM));
+			var icons = game.Object("gachaResultCanvasPrefab(Clone)/contentNodeObj").GetComponentsInChildren<SelectButton>();
+			Assert.Equal(10, icons.Length);
+			var duplicates = icons.Select(i => i.GetComponentsInChildren<GachaDuplicatePanel>().FirstOrDefault()).Where(p => p != null).ToList();
+			int godBalls = duplicates.Sum(p => int.Parse(p.countText.text.TrimStart('x')));
+			Assert.Equal(godBalls.ToString(), Money(GameMoney.TYPE.GOD_BALL));
+			Assert.Equal(10 - duplicates.Count, ServantManager.Instance.GetUserServantDataCount() + ArtifactManager.Instance.GetUserArtifactDataCount());
+			Assert.True(ServantManager.Instance.GetUserServantDataCount() > 0);	// servants first while fewer than 3 are owned
+
+			game.Send("gachaResultCanvasPrefab(Clone)", "OnButtonClick", "close");
+			game.Run(0.5f);
+			Assert.Null(game.Object("gachaResultCanvasPrefab(Clone)"));
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void TradeCenterGivesAServantAnArtifactAndMaterialsForGodBalls()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			GameMoney.Add(100, GameMoney.TYPE.GOD_BALL);
+
+			game.Send("GlobalMenuManager", "OnButtonClick", "GACHA");
+			game.Run(1f);
+			game.Send("GachaManager/menuPanel/contentNodeObj/tradeCenterEnterMenuPrefab(Clone)", "OnButtonClick");
+			Assert.Equal("30", Text(game, TradeCenter + "servant/servantIconPrefab(Clone)/text"));
+			game.Send(TradeCenter + "servant/servantIconPrefab(Clone)", "OnClick");
+			game.Send(ServantDialog, "OnButtonClick", "trade");
+			game.Run(0.5f);
+			Assert.True(ServantManager.Instance.IsHaveServant(3));
+			Assert.NotNull(game.Object("RewardMenuDialog(Clone)"));
+			Assert.NotNull(game.Object(TradeCenter + "servant/servantIconPrefab(Clone)/tradeCenterDuplicatePanelPrefab(Clone)"));	// once each
+			game.Send("RewardMenuDialog(Clone)", "OnButtonClick");
+
+			game.Send(TradeCenter + "artifact/artifactIconPrefab(Clone)", "OnClick");
+			game.Send(ArtifactDialog, "OnButtonClick", "trade");
+			game.Run(0.5f);
+			Assert.True(ArtifactManager.Instance.IsHaveArtifact(3));
+			game.Send("RewardMenuDialog(Clone)", "OnButtonClick");
+
+			game.Send(TradeCenter + "other/ResourceContainerCost(Clone)", "OnClick");
+			Assert.Equal("clicked PurchaseMenuDialog(Clone)/purchaseButton", game.Click("PurchaseMenuDialog(Clone)/purchaseButton"));
+			game.Run(0.5f);
+			Assert.Equal(5, MaterialManager.Instance.GetMaterialNum(1));
+			Assert.Equal("37", Money(GameMoney.TYPE.GOD_BALL));
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void ConfigMaterialButtonListsOwnedMaterials()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			MaterialManager.Instance.AddMaterial(2, 4);	// as a drop or a trade adds it
+
+			game.Send("ConfigMenuManager", "ShowMenuPanel");
+			game.Run(0.5f);
+			game.Object("ConfigMenuManager/menuPanel").GetComponentsInChildren<ConfigButton>()
+				.Single(b => b.master.type == "MATERIAL").mainButton.onClick.Invoke();
+			game.Run(0.5f);
+			var items = game.Object("MaterialManager").GetComponentsInChildren<ResourceContainer>();
+			Assert.Single(items);
+			Assert.Equal("material_002", items[0].iconImage.sprite.name);
+			Assert.Equal("4", items[0].numText.text);
+		}
+	}
+}
