@@ -46,17 +46,19 @@ public static class Commands
 	/// <summary>The active object at this hierarchy path (Root/Child/...), or the first active one of this name.</summary>
 	public static GameObject Find(string path)
 	{
-		foreach (var root in EngineHost.SceneRoots())
+		// Each step is a name, or "name#N" for the N-th active object of that name (from 1): rows share names.
+		IEnumerable<GameObject> level = EngineHost.SceneRoots();
+		GameObject found = null;
+		foreach (var part in path.Split('/'))
 		{
-			if (!root.activeInHierarchy) continue;
-			if (root.name == path) return root;
-			if (path.StartsWith(root.name + "/"))
-			{
-				var t = root.transform.Find(path.Substring(root.name.Length + 1));
-				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-			}
+			int hash = part.LastIndexOf('#'), n = 1;
+			var name = part;
+			if (hash > 0 && int.TryParse(part.Substring(hash + 1), out var k)) { name = part.Substring(0, hash); n = k; }
+			found = level.Where(g => g.activeInHierarchy && g.name == name).Skip(n - 1).FirstOrDefault();
+			if (found == null) return GameObject.Find(path);
+			level = found.transform.Cast<Transform>().Select(t => t.gameObject);
 		}
-		return GameObject.Find(path);
+		return found;
 	}
 
 	/// <summary>What a scene-wired call does: METHOD (public or not) on the first component of OBJECT that has it.</summary>

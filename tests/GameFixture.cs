@@ -20,6 +20,7 @@ public sealed class GameFixture : IDisposable
 		SaveWrapper.DeleteAll();	// a new install: also empties the save caches a previous test filled
 		UnityEngine.Purchasing.StoreStandIn.PayNext = false;	// the store answers unpaid unless a test says otherwise
 		DialogManager.NextAnswer = true;
+		UnityEngine.Random.InitState(1);	// each test draws the same enemies, drops and gacha results
 	}
 
 	/// <summary>Loads the scene and runs frames for the given seconds.</summary>

@@ -1,0 +1,253 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J6 boss clear, J8 revenge, J26 ad boxes, J32 presents, J34 news, J35 return bonus, J36 special and server dialogs.</summary>
+public class PanelTests
+{
+	static string Text(GameFixture game, string path) { return game.Object(path).GetComponent<Text>().text; }
+	static string Title(GameFixture game) { return Text(game, "StageManager/enemyTitleText"); }
+	static string Crystals(GameFixture game) { return Text(game, "GlobalMenuManager/headerCrystalContainer/text"); }
+
+	/// <summary>Taps the field for balls, then the resting balls (near the middle, or across the field), until the enemy title changes.</summary>
+	static void KillEnemy(GameFixture game, bool few = false)
+	{
+		var title = Title(game);
+		for (int i = 0; i < 10 && Title(game) == title; i++)
+		{
+			CloseTip(game);
+			game.Tap(0f, 0f); game.Run(1f);
+			for (float x = few ? -0.3f : -3f; x <= (few ? 0.35f : 3.1f); x += few ? 0.1f : 0.5f) game.Tap(x, -2.2f);
+			game.Run(2f);
+		}
+	}
+
+	/// <summary>Closes the "few balls left" tip, shown once when the field runs low.</summary>
+	static bool CloseTip(GameFixture game)
+	{
+		if (game.Object("ImageMenuDialog(Clone)/buttonParentObj/1") == null) return false;
+		game.Click("ImageMenuDialog(Clone)/buttonParentObj/1"); game.Run(1f);
+		return true;
+	}
+
+	/// <summary>Taps along the row where ad boxes (y -2.1) or coins (y -2.3) rest.</summary>
+	static void TapRow(GameFixture game, float y)
+	{
+		for (float x = -3f; x <= 3f; x += 0.25f) { game.Tap(x, y); game.Run(0.1f); }
+	}
+
+	/// <summary>A new player on the stage (draws seeded, so runs repeat), with the start dialogs closed or not.</summary>
+	static GameFixture Stage(bool closeStartDialogs = true)
+	{
+		var game = new GameFixture();
+		UnityEngine.Random.InitState(7);
+		game.StartStage();
+		return closeStartDialogs ? game.CloseStartDialogs() : game;
+	}
+
+	/// <summary>A player who has cleared three stages: the next kill brings the stage 5 boss.</summary>
+	static GameFixture BeforeBoss(int clearedStages = 3)
+	{
+		var game = Stage();
+		GlobalSaveDataManager.Instance.SetCurrentStage(clearedStages);
+		KillEnemy(game, true);
+		game.Run(3f);
+		return game;
+	}
+
+	[Fact]
+	public void BossClearShowsTheClearCanvasThenTheNextStage()
+	{
+		using (var game = BeforeBoss())
+		{
+			Assert.Equal("5体目の魔物\nスライムキング", Title(game));
+			KillEnemy(game);
+			Assert.Equal("5体目の魔物", Text(game, "stageClaerCanvasPrefab(Clone)/stageText"));
+			Assert.Equal("スライムキング", Text(game, "stageClaerCanvasPrefab(Clone)/bossNameText"));
+			Assert.Null(game.Object("stageClaerCanvasPrefab(Clone)/storyButton"));	// no story due: it fades out by itself
+			game.Run(3f);
+			Assert.Null(game.Object("stageClaerCanvasPrefab(Clone)"));
+			Assert.Equal("6体目の魔物", Title(game));
+			Assert.Equal(5, GlobalSaveDataManager.Instance.GetCurrentStage());
+		}
+	}
+
+	[Fact]
+	public void BossClearWithAStoryDueOffersTheStoryButton()
+	{
+		using (var game = BeforeBoss(8))	// the stage 10 boss; its clear makes the second story due
+		{
+			KillEnemy(game);
+			game.Run(3f);
+			if (game.Object("MenuDialog(Clone)/buttonParentObj/1") != null) game.Click("MenuDialog(Clone)/buttonParentObj/1");	// the stage reward
+			Assert.Equal("clicked stageClaerCanvasPrefab(Clone)/storyButton", game.Click("stageClaerCanvasPrefab(Clone)/storyButton"));
+			game.Run(3f);
+			Assert.Equal("story", game.Scene);
+		}
+	}
+
+	[Fact]
+	public void LostBossWaitsForRevengeAndTheBoxRestartsIt()
+	{
+		using (var game = BeforeBoss())
+		{
+			game.Run(36f);	// the 30 s limit runs out
+			Assert.True(StageManager.Instance.IsWaitingRevenge());
+			Assert.Equal("", Title(game));
+			Assert.Equal("clicked StageManager/bossRevengeBoxObj", game.Click("StageManager/bossRevengeBoxObj"));
+			game.Run(8f);
+			Assert.False(StageManager.Instance.IsWaitingRevenge());
+			Assert.Null(game.Object("StageManager/bossRevengeBoxObj"));
+			Assert.Equal("5体目の魔物\nスライムキング", Title(game));
+			Assert.Equal("100", Text(game, "EnemyManager/currentHpText"));
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void VideoBoxPlaysTheVideoThenTheRouletteAndPays()
+	{
+		using (var game = Stage())
+		{
+			KillEnemy(game, true); KillEnemy(game, true);	// stage 3 drops a video box (contents force)
+			game.Run(2f);
+			TapRow(game, -2.1f);
+			Assert.Equal("動画を見ると5～50コインが当たります。", Text(game, "VideoBoxMenuDialog(Clone)/bodyText"));
+			var money = GameMoney.Get();
+			game.Click("VideoBoxMenuDialog(Clone)/buttonParentObj/2");
+			game.Run(12f);
+			Assert.Contains("ad video maio show", EngineHost.Records);
+			Assert.Single(game.Object("VideoRewardRouletteCanvas(Clone)").GetComponentsInChildren<Transform>(), t => t.name == "select");	// the drawn slot lit
+			game.Send("VideoRewardRouletteCanvas(Clone)", "OnCloseButtonClick");
+			game.Run(3f);
+			TapRow(game, -2.3f); game.Run(2f);
+			Assert.True(GameMoney.Get() >= money + 5);	// at least the smallest roulette prize
+			Assert.Equal("11", Crystals(game));	// the welcome 10 and the roulette's freebie crystal
+		}
+	}
+
+	[Fact]
+	public void InterstitialAndShareBoxesPay()
+	{
+		using (var game = Stage())
+		{
+			game.Run(121f);	// an interstitial box every 120 s
+			var money = GameMoney.Get();
+			TapRow(game, -2.1f);
+			game.Run(2f);
+			Assert.Contains(EngineHost.Records, r => r.StartsWith("ad interstitial show"));
+			TapRow(game, -2.3f); game.Run(2f);
+			Assert.True(GameMoney.Get() > money);
+
+			StageManager.Instance.UpdateStageRecordUpdateNoticeStage();	// what a prestage saves; the next stage start reads it
+			Application.LoadLevel("stage"); game.Run(2f); game.Send("NewsManager", "HideMenuPanel");
+			KillEnemy(game, true);	// a new record: the notice, then a share box
+			game.Run(2f);
+			TapRow(game, -2.1f);
+			Assert.Equal("クリスタルを使うとシェアせずに10を受け取れます。", Text(game, "ShareMenuDialog(Clone)/bodyText2"));
+			game.Send("ShareMenuDialog(Clone)", "OnButtonClick", "crystal");	// skip sharing for 5 crystals
+			game.Run(3f);
+			Assert.Equal("5", Crystals(game));
+		}
+	}
+
+	[Fact]
+	public void PresentIsClaimedOnce()
+	{
+		using (var game = Stage())
+		{
+			game.Send("StageButtonListener", "OnButtonClick", "CONFIG");
+			var present = game.Find<ConfigMenuManager>().GetComponentsInChildren<ConfigButton>().First(b => b.master.type == "PRESENT");
+			Assert.True(present.badgeImageObj.activeSelf);
+			present.GetComponentsInChildren<Button>().First().onClick.Invoke();
+			game.Run(1f);
+			const string row = "PresentManager/menuPanelObj/contentNodeObj/presentMenuContainerPrefab(Clone)";
+			Assert.Equal("クリスタルx30", Text(game, row + "/rewardText"));
+			game.Click(row + "/rewardGetButtonObj");
+			game.Run(1f);
+			Assert.Equal("40", Crystals(game));
+			Assert.Null(game.Object(row));
+			Assert.False(present.badgeImageObj.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void NewsPopsUpUnseenOnlyAndTheConfigListShowsAll()
+	{
+		using (var game = Stage(false))
+		{
+			const string list = "NewsManager/menuPanelObj/contentNodeObj";
+			Assert.Equal("収穫祭", Text(game, list + "/newsEventContainerPrefab(Clone)/eventTitleText"));
+			Assert.Equal("ガチャ開始", Text(game, list + "/newsGachaContainerPrefab(Clone)/titleText"));
+			game.CloseStartDialogs();
+			Application.LoadLevel("stage"); game.Run(2f);	// seen: no pop-up at the next stage start
+			Assert.Null(game.Object("NewsManager/menuPanelObj"));
+			NewsManager.Instance.ShowConfigNews();	// config "NEWS"
+			Assert.NotNull(game.Object(list + "/newsEventContainerPrefab(Clone)"));
+			Assert.NotNull(game.Object(list + "/newsGachaContainerPrefab(Clone)"));
+		}
+	}
+
+	[Fact]
+	public void ReturnBonusAfterTimeAwayIsClaimed()
+	{
+		using (var game = Stage())
+		{
+			Assert.Null(game.Object("ReturnBonusDialog(Clone)"));	// nothing earned yet
+			SaveWrapper.SetDate("RETURN_BONUS_LAST_CLAIM_DATE_SAVE_KEY", DateTime.Now.AddHours(-2));	// last claimed two hours ago
+			game.Pause(true); game.Pause(false);
+			game.Run(1f);
+			Assert.Equal("5コインを獲得しました。", Text(game, "ReturnBonusDialog(Clone)/resultText"));	// the 1 h step: 5 coins
+			var money = GameMoney.Get();
+			game.Send("ReturnBonusDialog(Clone)", "OnButtonClick", "claim");
+			game.Run(1f);
+			Assert.Equal(money + 5, GameMoney.Get());
+			game.Pause(true); game.Pause(false); game.Run(1f);
+			Assert.Null(game.Object("ReturnBonusDialog(Clone)"));	// the clock starts again from the claim
+		}
+	}
+
+	[Fact]
+	public void SpecialDialogShowsOnceAtItsTiming()
+	{
+		using (var game = Stage(false))
+		{
+			Assert.Equal("ようこそ！玉をタップして敵を倒そう。", Text(game, "MenuDialog(Clone)/bodyText"));
+			game.CloseStartDialogs();
+			Assert.Equal("10", Crystals(game));	// the welcome dialog's reward
+			KillEnemy(game, true);	// the next stage start: the welcome is not shown again
+			game.Run(2f);
+			Assert.DoesNotContain(EngineHost.SceneRoots(), r => r.activeInHierarchy && r.GetComponent<MenuDialog>() != null
+				&& r.GetComponent<MenuDialog>().bodyText.text.StartsWith("ようこそ"));
+		}
+	}
+
+	[Fact]
+	public void ServerNoticeShowsOnceOnRestart()
+	{
+		var server = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N")) + "/";
+		var url = Define.SERVER_URL;
+		try
+		{
+			using (var game = Stage())
+			{
+				Directory.CreateDirectory(server);
+				foreach (var f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "MasterData"))) File.Copy(f, server + Path.GetFileName(f));
+				File.WriteAllText(server + "ServerNotice.json", "[{\"id\":\"n1\",\"text\":\"メンテナンスのお知らせ\",\"link_url\":\"https://info.example/n1\",\"image_url\":\"\"}]");
+				Define.SERVER_URL = "file://" + server;	// the server now has a notice
+
+				game.StartStage();	// the next launch restores the running stage
+				Assert.Equal("メンテナンスのお知らせ", Text(game, "ServerNoticeDialog(Clone)/text"));
+				game.Send("ServerNoticeDialog(Clone)", "OnButtonClick", "yes");
+				game.Run(1f);
+				Assert.Contains("OpenURL https://info.example/n1", EngineHost.Records);
+				game.StartStage();
+				Assert.Null(game.Object("ServerNoticeDialog(Clone)"));
+			}
+		}
+		finally { Define.SERVER_URL = url; try { Directory.Delete(server, true); } catch (IOException) { } }
+	}
+}
