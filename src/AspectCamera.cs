@@ -6,8 +6,8 @@ using UnityEngine;
 public class AspectCamera : MonoBehaviour
 {
 	// 想定する画面サイズ
-	public float width = 640f;
-	public float height = 1136f;
+	private const float WIDTH = 640f;
+	private const float HEIGHT = 1136f;
 
 	/// <summary>
 	/// 想定サイズの比率を保つ表示領域（正規化したビューポート）を返す
@@ -15,7 +15,7 @@ public class AspectCamera : MonoBehaviour
 	/// </summary>
 	public Rect GetCameraRect ()
 	{
-		float targetAspect = width / height;
+		float targetAspect = WIDTH / HEIGHT;
 		float screenAspect = (float)Screen.width / (float)Screen.height;
 		float scaleHeight = screenAspect / targetAspect;
 

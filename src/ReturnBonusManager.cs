@@ -53,7 +53,7 @@ public class ReturnBonusManager : MonoBehaviour {
 
 	private IEnumerator CheckAndShowDialog() {
 		yield return null;
-		if (GetRewardCoinNum () > 0) {
+		if (GetRewardCoinNum (GetPassedSec ()) > 0) {
 			ShowDialog ();
 		}
 	}
@@ -91,10 +91,6 @@ public class ReturnBonusManager : MonoBehaviour {
 			}
 		}
 		return GetAddedCoinNum (coin);
-	}
-
-	private int GetRewardCoinNum() {
-		return GetRewardCoinNum (GetPassedSec ());
 	}
 
 	private int GetAddedCoinNum(int coin) {

@@ -12,8 +12,8 @@ public class StageClearCanvas : MonoBehaviour {
 	public Text stageText; // クリアしたステージ
 	public Text bossNameText; // 討伐したボス名
 	public Button storyButton; // ストーリーへ進むボタン
-	public float dispSec = 2f; // クリア表示時間
-	public float fadeDuration = 0.3f; // フェード時間
+	private const float DISP_SEC = 2f; // クリア表示時間
+	private const float FADE_DURATION = 0.3f; // フェード時間
 
 	void Awake() {
 		GetComponent<Canvas>().worldCamera = Camera.main;
@@ -30,7 +30,7 @@ public class StageClearCanvas : MonoBehaviour {
 	/// </summary>
 	public void Show(Action callback) {
 		AudioManager.Instance.PlaySe ("se_great");
-		StartCoroutine (PlayAlpha (0f, 1f, this.dispSec, callback));
+		StartCoroutine (PlayAlpha (0f, 1f, DISP_SEC, callback));
 	}
 
 	/// <summary>
@@ -52,7 +52,7 @@ public class StageClearCanvas : MonoBehaviour {
 	/// フェードアウトして削除した後にコールバック
 	/// </summary>
 	public void FadeOut(Action callback) {
-		StartCoroutine (PlayAlpha (1f, 0f, this.fadeDuration, delegate {
+		StartCoroutine (PlayAlpha (1f, 0f, FADE_DURATION, delegate {
 			Destroy (gameObject);
 			callback ();
 		}));
@@ -62,7 +62,7 @@ public class StageClearCanvas : MonoBehaviour {
 		this.utAlpha.Reset ();
 		this.utAlpha.from = from;
 		this.utAlpha.to = to;
-		this.utAlpha.duration = this.fadeDuration;
+		this.utAlpha.duration = FADE_DURATION;
 		this.utAlpha.Play (PlayDirection.Forward);
 
 		yield return new WaitForSeconds (waitSec);

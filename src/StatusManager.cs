@@ -52,7 +52,7 @@ public class StatusManager : MonoBehaviour
 	#region STATUS
 
 	public Status GetStatus() {
-		if (isNeedUpdate || status == null || statusDayOfWeek != DateTime.Now.DayOfWeek) {
+		if (isNeedUpdate || statusDayOfWeek != DateTime.Now.DayOfWeek) {
 			UpdateStatus();
 		}
 		return status;
@@ -366,7 +366,7 @@ public class StatusManager : MonoBehaviour
 
 	#region SERVANT
 
-	// トースト表示用の下僕idリスト、下僕の条件はこのリストで判定する
+	// デッキの枠ごとの下僕id（0は空き枠）、下僕の条件はこのリストで判定する
 	public void SetServantInDeckIdList(List<int> servantIdPerFrame) {
 		servantInDeckIdList = new List<int>(servantIdPerFrame);
 		isNeedUpdate = true;

@@ -8,7 +8,7 @@ using System.Numerics;
 public class Summon : MonoBehaviour
 {
 	// 攻撃間隔（秒）
-	public float attackIntervalSec = 1f;
+	private const float ATTACK_INTERVAL_SEC = 1f;
 	// 攻撃ヒット時のエフェクト（なくてもOK）
 	public GameObject hitEffectPrefab;
 
@@ -22,7 +22,7 @@ public class Summon : MonoBehaviour
 		}
 
 		attackElapsedSec += Time.deltaTime;
-		if (attackElapsedSec < attackIntervalSec) {
+		if (attackElapsedSec < ATTACK_INTERVAL_SEC) {
 			return;
 		}
 		attackElapsedSec = 0f;

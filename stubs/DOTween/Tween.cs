@@ -1,6 +1,6 @@
-// Stand-in for DOTween's DG.Tweening core (Tween, Tweener, TweenCallback, Ease, RotateMode, the DOGetter/
+// Stand-in for DOTween's DG.Tweening core (Tween, Tweener, TweenCallback, Ease, the DOGetter/
 // DOSetter delegates, DOTween.ToAlpha, TweenSettingsExtensions): a tween waits its delay, takes its start
-// value, moves linearly (the ease is kept but not shaped) to its end value over its duration of simulated
+// value, moves linearly (the ease is not shaped) to its end value over its duration of simulated
 // time, then fires OnComplete. Tweens run from the hidden StandInRunner; one whose target was destroyed
 // is dropped without completing.
 using System;
@@ -20,13 +20,10 @@ namespace DG.Tweening
 
     public enum Ease { Linear, InSine, OutSine, InBack, OutBack, OutElastic, OutBounce }
 
-    public enum RotateMode { Fast }
-
     public abstract class Tween
     {
         internal float delay;
         internal bool relative;
-        internal Ease ease;
         internal TweenCallback onComplete;
     }
 
@@ -91,7 +88,7 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
         public static T SetRelative<T>(this T t) where T : Tween { t.relative = true; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }

@@ -17,13 +17,9 @@ namespace UnityEngine.Purchasing
 
     public enum ProductType { Consumable }
 
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum InitializationFailureReason { }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { ProductUnavailable, PaymentDeclined }
 
     public enum PurchaseProcessingResult { Complete, Pending }
 
@@ -105,8 +101,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(string productId, string payload);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreExtension { }
@@ -151,8 +145,6 @@ namespace UnityEngine.Purchasing
             products = new ProductCollection(all);
         }
 
-        public void InitiatePurchase(string productId) { InitiatePurchase(productId, string.Empty); }
-
         public void InitiatePurchase(string productId, string payload)
         {
             Product product = products.WithID(productId);
@@ -169,7 +161,6 @@ namespace UnityEngine.Purchasing
             });
         }
 
-        public void ConfirmPendingPurchase(Product product) { }
 
         public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
 

@@ -6,10 +6,6 @@ using UnityEngine;
 
 namespace Spine
 {
-    public class ExposedList<T> : List<T>
-    {
-    }
-
     public class SlotData
     {
         public string name;
@@ -22,7 +18,7 @@ namespace Spine
 
     public class Skeleton
     {
-        public ExposedList<Slot> slots = new ExposedList<Slot>();
+        public List<Slot> slots = new List<Slot>();
         internal readonly Dictionary<string, Sprite> attachments = new Dictionary<string, Sprite>();
     }
 
@@ -49,7 +45,7 @@ namespace Spine.Unity
     public class SkeletonAnimation : SkeletonRenderer
     {
         // Seconds of the one animation track.
-        public const float AnimationLength = 1f;
+        const float AnimationLength = 1f;
 
         public AnimationState state = new AnimationState();
         private float time;
@@ -69,7 +65,7 @@ namespace Spine.Unity.Modules
 {
     public static class SpriteAttachmentExtensions
     {
-        public static void AttachUnitySprite(this Skeleton skeleton, string slotName, Sprite sprite, string shaderName = "Spine/Skeleton", bool applyPMA = true)
+        public static void AttachUnitySprite(this Skeleton skeleton, string slotName, Sprite sprite, string shaderName)
         {
             skeleton.attachments[slotName] = sprite;
         }

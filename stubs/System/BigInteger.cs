@@ -45,7 +45,6 @@ namespace System.Numerics
         public static BigInteger operator *(BigInteger a, BigInteger b) { return new BigInteger(a.V * b.V); }
         // Truncates toward zero, as integer division does.
         public static BigInteger operator /(BigInteger a, BigInteger b) { return new BigInteger(a.V / b.V); }
-        public static BigInteger operator %(BigInteger a, BigInteger b) { return new BigInteger(a.V % b.V); }
 
         public static bool operator <(BigInteger a, BigInteger b) { return a.V < b.V; }
         public static bool operator >(BigInteger a, BigInteger b) { return a.V > b.V; }

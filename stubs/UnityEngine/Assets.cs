@@ -1,6 +1,7 @@
 // Stand-in for Unity's asset types Texture, Texture2D, Sprite, Font, Material and AudioClip (engine
 // absent): there is no art here, so each is a blank asset that holds its name (Object.name) and its size.
-// Resources.Load and the scene fill create them with their public parameterless constructors.
+// Resources.Load and the scene fill create the blank ones with their parameterless constructors; the game
+// makes a Texture2D with its size.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -9,16 +10,14 @@ namespace UnityEngine
 {
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
+		public int width { get; set; }
+		public int height { get; set; }
 	}
 
 	/// <summary>A pixel buffer. Nothing is drawn here, so ReadPixels reads a black screen.</summary>
 	public sealed class Texture2D : Texture
 	{
 		Color32[] pixels;
-
-		public Texture2D() : this(0, 0, TextureFormat.ARGB32, false) { }
 
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
@@ -94,9 +93,6 @@ namespace UnityEngine
 	/// <summary>A blank sprite: its name (Object.name) says which art it stands for.</summary>
 	public sealed class Sprite : Object
 	{
-		public Sprite() { }
-		public Sprite(string name) { this.name = name; }
-
 		/// <summary>The sprite's area in pixels in its texture; blank art is 0 x 0.</summary>
 		public Rect rect { get; set; }
 	}

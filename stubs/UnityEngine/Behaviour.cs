@@ -16,6 +16,5 @@ namespace UnityEngine
 				if (this is MonoBehaviour mb && gameObject != null) Engine.SetEnabled(mb, value);
 			}
 		}
-		public bool isActiveAndEnabled { get { return on && gameObject != null && gameObject.activeInHierarchy; } }
 	}
 }

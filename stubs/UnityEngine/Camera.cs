@@ -3,7 +3,7 @@ namespace UnityEngine
 {
 	public sealed class Camera : Behaviour
 	{
-		public float orthographicSize = 5.68f;
+		const float OrthographicSize = 5.68f;
 
 		// The camera tagged MainCamera (else the first enabled one) among active objects.
 		public static Camera main
@@ -25,7 +25,7 @@ namespace UnityEngine
 			}
 		}
 
-		float UnitsPerPixel { get { return 2f * orthographicSize / Screen.height; } }
+		float UnitsPerPixel { get { return 2f * OrthographicSize / Screen.height; } }
 		public Vector3 ScreenToWorldPoint(Vector3 p)
 		{
 			var c = transform.position;

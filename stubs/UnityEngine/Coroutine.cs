@@ -3,9 +3,7 @@ using System.Collections;
 
 namespace UnityEngine
 {
-	public class YieldInstruction { }
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
@@ -15,14 +13,14 @@ namespace UnityEngine
 		internal int frame;
 	}
 
-	// Reusable: the wait starts when it is yielded (scaled time).
-	public sealed class WaitForSeconds : YieldInstruction
+	// Reusable: the wait starts when it is yielded (simulated time).
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public sealed class WaitForEndOfFrame { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{

@@ -50,7 +50,6 @@ namespace UnityEngine
 				m = x.GetMethods(All).FirstOrDefault(k => k.Name == name && !k.IsGenericMethodDefinition && k.GetParameters().Length <= 1);
 			return messages[(t, name)] = m;
 		}
-		internal static bool Has(MonoBehaviour mb, string name) { return Find(mb.GetType(), name) != null; }
 		internal static void Send(MonoBehaviour mb, string name, object arg = null)
 		{
 			var m = Find(mb.GetType(), name);

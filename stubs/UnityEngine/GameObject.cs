@@ -12,7 +12,6 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -95,6 +94,5 @@ namespace UnityEngine
 			foreach (var go in Engine.Live()) if (go.activeInHierarchy && go.tag == tag) list.Add(go);
 			return list.ToArray();
 		}
-		public bool CompareTag(string t) { return tag == t; }
 	}
 }

@@ -29,17 +29,12 @@ namespace UnityEngine
 			return ReferenceEquals(x, y);
 		}
 		public static bool operator !=(Object x, Object y) { return !(x == y); }
-		public static implicit operator bool(Object o) { return Alive(o); }
 
 		public static Object Instantiate(Object original) { return Engine.Instantiate(original, null, null); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Engine.Instantiate(original, null, null); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Engine.Instantiate(original, position, rotation);
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Engine.Instantiate(original, position, rotation);
 		}
 
 		public static void Destroy(Object obj) { Engine.Destroy(obj); }

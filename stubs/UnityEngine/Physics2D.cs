@@ -8,9 +8,8 @@ namespace UnityEngine
 {
 	public abstract class Collider2D : Behaviour
 	{
-		public Vector2 offset;
 		public bool isTrigger;
-		internal Vector2 Center { get { return transform.TransformPoint(offset); } }
+		internal Vector2 Center { get { return transform.position; } }
 		internal abstract Vector2 Half { get; }   // half extents of the box, or (r, r)
 		internal abstract bool Circle { get; }
 		internal bool Live { get { return enabled && gameObject.activeInHierarchy && !destroyed; } }
@@ -65,14 +64,13 @@ namespace UnityEngine
 	{
 		const float Gravity = -9.81f, Friction = 0.9f;   // Physics2D.gravity.y; sliding speed kept per frame of contact
 		public Vector2 velocity { get; set; }
-		public float gravityScale { get; set; } = 1f;
 
 		// One frame: the bodies fall, move, and are pushed out of the static colliders they entered.
 		internal static void Step(List<Rigidbody2D> bodies, List<Collider2D> statics, float dt)
 		{
 			foreach (var rb in bodies)
 			{
-				rb.velocity += new Vector2(0f, Gravity * rb.gravityScale * dt);
+				rb.velocity += new Vector2(0f, Gravity * dt);
 				rb.transform.position += new Vector3(rb.velocity.x * dt, rb.velocity.y * dt, 0f);
 				foreach (var own in rb.gameObject.components)
 					if (own is Collider2D col && col.Live && !col.isTrigger)
@@ -113,9 +111,7 @@ namespace UnityEngine
 	public struct RaycastHit2D
 	{
 		public Collider2D collider { get; internal set; }
-		public Vector2 point { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public class Physics2D
@@ -131,7 +127,7 @@ namespace UnityEngine
 				foreach (var c in go.components)
 					if (c is Collider2D col && col.Live && col.Contains(origin)) found = col;
 			}
-			return new RaycastHit2D { collider = found, point = origin };
+			return new RaycastHit2D { collider = found };
 		}
 	}
 
@@ -139,11 +135,5 @@ namespace UnityEngine
 	{
 		static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "tap_obj", "tap_click_obj" };
 		public static int NameToLayer(string layerName) { return Array.IndexOf(names, layerName); }
-		public static int GetMask(params string[] layerNames)
-		{
-			int m = 0;
-			foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-			return m;
-		}
 	}
 }

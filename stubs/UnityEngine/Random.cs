@@ -8,7 +8,6 @@ namespace UnityEngine
 
 		public static void InitState(int seed) { generator = new System.Random(seed); }
 
-		public static float value { get { return (float)generator.NextDouble(); } }
 
 		public static int Range(int min, int max)
 		{

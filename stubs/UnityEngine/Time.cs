@@ -4,26 +4,20 @@ namespace UnityEngine
 	public sealed class Time
 	{
 		public static float deltaTime { get; private set; }
-		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
-		public static float realtimeSinceStartup { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float timeScale { get; set; } = 1f;
 		public static float timeSinceLevelLoad { get { return time - Engine.levelTime; } }
 
 		internal static void Advance()
 		{
 			frameCount++;
-			unscaledDeltaTime = EngineHost.FrameSeconds;
-			deltaTime = unscaledDeltaTime * timeScale;
+			deltaTime = EngineHost.FrameSeconds;
 			time += deltaTime;
-			realtimeSinceStartup += unscaledDeltaTime;
 		}
 		internal static void Reset()
 		{
-			deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
+			deltaTime = time = 0f;
 			frameCount = 0;
-			timeScale = 1f;
 		}
 	}
 }

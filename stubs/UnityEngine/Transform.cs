@@ -14,7 +14,6 @@ namespace UnityEngine
 
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
 		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -82,7 +81,6 @@ namespace UnityEngine
 			return new Vector3((float)(x * d), (float)(y * d), (float)(z * d));
 		}
 
-		public void SetParent(Transform p) { SetParent(p, true); }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == this || p == parentT) return;

@@ -12,7 +12,6 @@ namespace UnityEngine
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
-		public bool isDone { get { return true; } }
 		public override bool keepWaiting { get { return false; } }
 		public Texture2D textureNonReadable { get { return error == null ? new Texture2D(2, 2, TextureFormat.ARGB32, false) : null; } }
 

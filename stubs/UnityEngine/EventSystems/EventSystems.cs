@@ -11,15 +11,11 @@ namespace UnityEngine.EventSystems
 		}
 	}
 
-	public class BaseEventData { }
+	public class PointerEventData { }
 
-	public class PointerEventData : BaseEventData { }
+	public interface IPointerDownHandler { void OnPointerDown(PointerEventData eventData); }
 
-	public interface IEventSystemHandler { }
+	public interface IPointerUpHandler { void OnPointerUp(PointerEventData eventData); }
 
-	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-
-	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IPointerExitHandler { void OnPointerExit(PointerEventData eventData); }
 }

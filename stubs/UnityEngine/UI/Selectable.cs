@@ -28,14 +28,11 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public float minValue { get; set; } = 0f;
-		public float maxValue { get; set; } = 1f;
-
-		/// <summary>Kept between minValue and maxValue, as in Unity.</summary>
+		/// <summary>Kept between 0 and 1 (the default range), as in Unity.</summary>
 		public virtual float value
 		{
 			get { return m_Value; }
-			set { m_Value = Mathf.Clamp(value, minValue, maxValue); }
+			set { m_Value = Mathf.Clamp01(value); }
 		}
 		float m_Value;
 	}
