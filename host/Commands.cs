@@ -34,7 +34,9 @@ public static class Commands
 			default: output.WriteLine("unknown command: " + words[0]); break;
 			}
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException)
+		// A word that does not convert to the parameter's type is a mistake of the command, like a missing word.
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is InvalidCastException
+			|| e is ArgumentException || e is OverflowException)
 		{
 			output.WriteLine("bad command: " + line);
 		}
@@ -61,7 +63,8 @@ public static class Commands
 		return found;
 	}
 
-	/// <summary>What a scene-wired call does: METHOD (public or not) on the first component of OBJECT that has it.</summary>
+	/// <summary>What a scene-wired call does: a public instance METHOD on the first component of OBJECT that has it
+	/// (a button's persistent call in a scene can name no other).</summary>
 	public static string Send(string objectPath, string method, string arg)
 	{
 		var go = Find(objectPath);
@@ -70,7 +73,7 @@ public static class Commands
 		foreach (var c in go.GetComponents<Component>())
 			for (var t = c.GetType(); t != null; t = t.BaseType)
 			{
-				var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+				var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
 					.FirstOrDefault(k => k.Name == method && k.GetParameters().Count(p => !p.IsOptional) <= count && k.GetParameters().Length >= count);
 				if (m == null) continue;
 				// The given argument, then the defaults of any optional parameters.
@@ -78,7 +81,7 @@ public static class Commands
 				var args = ps.Select((p, i) => i < count ? Convert(arg, p.ParameterType) : p.DefaultValue).ToArray();
 				try
 				{
-					var result = m.Invoke(m.IsStatic ? null : c, args);
+					var result = m.Invoke(c, args);
 					return "sent " + t.Name + "." + method + (result != null ? " -> " + result : "");
 				}
 				catch (TargetInvocationException e) { return "exception in " + method + ": " + e.InnerException; }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The start: does Unity's part. Loads start_scene, runs a second of frames, then reads one command a line from
-/// standard input (see Commands) and prints what the stand-ins recorded after each one.
+/// standard input (see Commands) and prints what the stand-ins recorded after each one; at the end the app quits.
 /// </summary>
 public static class Program
 {
@@ -19,6 +19,7 @@ public static class Program
 			if (!Commands.Execute(line, Console.Out)) break;
 			shown = PrintRecords(shown);
 		}
+		EngineHost.Quit();	// quit or the end of standard input: what Unity does when the app quits
 	}
 
 	static int PrintRecords(int from)

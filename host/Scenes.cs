@@ -15,7 +15,7 @@ public static class Scenes
             "Camera", "AspectCamera", "StageManager", "EnemyManager", "PopManager", "TapObjManager",
             "StageVersionChecker", "StageButtonListener", "GlobalMenuManager", "PlayerStatusManager",
             "SkillManager", "ServantManager", "ArtifactManager", "GachaManager", "TradeCenterManager",
-            "ShopManager", "DungeonManager", "EventManager", "DailyOrderManager", "VipManager",
+            "ShopManager", "ItemManager", "DungeonManager", "EventManager", "DailyOrderManager", "VipManager",
             "ConfigMenuManager", "PlayDataManager", "MaterialManager", "PresentManager", "NewsManager",
             "ReturnBonusManager", "SpecialDialogManager", "VideoRouletteManager", "AdManager",
             "AdmobBanner", "AdmobInterstitial", "IMobileBanner", "StageDebugManager" };

@@ -1,6 +1,6 @@
 using System;
-using System.Collections;
 using UnityEngine;
+using AdNetwork;
 
 /// <summary>
 /// 広告の管理 (バナー、インタースティシャル、ネイティブ、動画リワード)
@@ -24,25 +24,26 @@ public class AdManager : MonoBehaviour
 		}
 	}
 
-	const float VIDEO_SEC = 3f;	// 動画広告の再生秒数
-
 	public AdmobBanner admobBanner;
 	public IMobileBanner iMobileBanner;
 	public AdmobInterstitial admobInterstitial;
 
 	AdTypeData adTypeData = new AdTypeData();
+	VideoAd videoAd;
+	NativeAd nativeAd;
 	bool isNativeAdShowing;
-	bool isVideoAdLoaded;
 
 	void Awake()
 	{
 		if (_instance == null)
 			_instance = this;
+		videoAd = new VideoAd(adTypeData.videoad_type);
+		nativeAd = new NativeAd(adTypeData.nativead_type);
 	}
 
 	void Start()
 	{
-		StartCoroutine(LoadVideoAd());
+		videoAd.Load();
 	}
 
 	public void ShowBanner()
@@ -64,7 +65,7 @@ public class AdManager : MonoBehaviour
 		if (isNativeAdShowing)
 			return;
 		isNativeAdShowing = true;
-		EngineHost.Record("ad native " + adTypeData.nativead_type + " show");
+		nativeAd.Show();
 	}
 
 	public void HideNativeAd()
@@ -72,7 +73,7 @@ public class AdManager : MonoBehaviour
 		if (!isNativeAdShowing)
 			return;
 		isNativeAdShowing = false;
-		EngineHost.Record("ad native " + adTypeData.nativead_type + " hide");
+		nativeAd.Hide();
 	}
 
 	public bool IsInstReady()
@@ -99,7 +100,7 @@ public class AdManager : MonoBehaviour
 
 	public void IsVideoAdReady(Action<bool> callback)
 	{
-		callback(isVideoAdLoaded);
+		callback(videoAd.IsLoaded());
 	}
 
 	/// <summary>
@@ -107,30 +108,17 @@ public class AdManager : MonoBehaviour
 	/// </summary>
 	public void ShowVideoAd(Action<bool> onFinished)
 	{
-		if (!isVideoAdLoaded)
+		if (!videoAd.IsLoaded())
 		{
 			onFinished(false);
 			return;
 		}
-		StartCoroutine(PlayVideoAd(onFinished));
-	}
+		videoAd.Show((bool finished) =>
+		{
+			onFinished(finished);
 
-	IEnumerator PlayVideoAd(Action<bool> onFinished)
-	{
-		isVideoAdLoaded = false;
-		EngineHost.Record("ad video " + adTypeData.videoad_type + " show");
-		yield return new WaitForSeconds(VIDEO_SEC);
-		EngineHost.Record("ad video " + adTypeData.videoad_type + " close");
-		onFinished(true);
-
-		// 次の動画を読み込む
-		StartCoroutine(LoadVideoAd());
-	}
-
-	IEnumerator LoadVideoAd()
-	{
-		EngineHost.Record("ad video " + adTypeData.videoad_type + " load");
-		yield return null;
-		isVideoAdLoaded = true;
+			// 次の動画を読み込む
+			videoAd.Load();
+		});
 	}
 }

@@ -1,5 +1,6 @@
-using System.Text;
+using System.Collections.Generic;
 using UnityEngine;
+using Analytics;
 
 /// <summary>
 /// 分析イベントの送信
@@ -42,12 +43,12 @@ public class AnalyticsManager : MonoBehaviour
 			pairEnd--;
 		}
 
-		var sb = new StringBuilder("analytics " + sendType + " " + eventName);
+		var parameters = new List<KeyValuePair<string, object>>();
 		for (int i = 0; i + 1 < pairEnd; i += 2)
 		{
-			sb.Append(" " + args[i] + "=" + args[i + 1]);
+			parameters.Add(new KeyValuePair<string, object>(args[i].ToString(), args[i + 1]));
 		}
-		EngineHost.Record(sb.ToString());
+		EventLog.Send(sendType.ToString(), eventName, parameters);
 	}
 
 	/// <summary>
@@ -55,6 +56,6 @@ public class AnalyticsManager : MonoBehaviour
 	/// </summary>
 	public void SendIAPTransaction(string productId, decimal price, string currencyCode, string receipt, string signature)
 	{
-		EngineHost.Record("analytics IAP " + productId + " " + price + " " + currencyCode);
+		EventLog.SendPurchase(productId, price, currencyCode, receipt, signature);
 	}
 }

@@ -52,7 +52,6 @@ public class AudioManager : MonoBehaviour
 
 		seSource.volume = volume;
 		seSource.PlayOneShot(GetClip(SE_PATH, seName));
-		EngineHost.Record("se " + seName);
 	}
 
 	/// <summary>
@@ -89,7 +88,6 @@ public class AudioManager : MonoBehaviour
 			return;
 
 		GetClip(BGM_PATH, bgmName);
-		EngineHost.Record("bgm load " + bgmName);
 	}
 
 	/// <summary>
@@ -108,8 +106,6 @@ public class AudioManager : MonoBehaviour
 	{
 		StopFade();
 		bgmSource.Stop();
-		if (currentBgmName != string.Empty)
-			EngineHost.Record("bgm stop " + currentBgmName);
 		currentBgmName = string.Empty;
 		isBgmPaused = false;
 	}
@@ -122,7 +118,6 @@ public class AudioManager : MonoBehaviour
 		StopFade();
 		bgmSource.Pause();
 		isBgmPaused = true;
-		EngineHost.Record("bgm pause " + currentBgmName);
 	}
 
 	/// <summary>
@@ -135,7 +130,6 @@ public class AudioManager : MonoBehaviour
 
 		isBgmPaused = false;
 		bgmSource.UnPause();
-		EngineHost.Record("bgm resume " + currentBgmName);
 		StartCoroutine(ExecFade(0f, 0f, null, false));
 	}
 
@@ -158,7 +152,6 @@ public class AudioManager : MonoBehaviour
 		bgmSource.Play();
 		currentBgmName = bgmName;
 		isBgmPaused = false;
-		EngineHost.Record("bgm play " + bgmName);
 	}
 
 	/// <summary>

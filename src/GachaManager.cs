@@ -258,15 +258,14 @@ public class GachaManager : MonoBehaviour {
 			ggcList = contentsList;
 		}
 
-		// The forced-servant filter runs after the guarantee filter and works from the full
-		// contentsList, so it overrides a rarity guarantee on the same draw. Each forced draw uses
-		// up one saved count, even when the table has no servants and the list falls back to
-		// everything.
+		// The forced-servant filter runs after the guarantee filter and narrows the guaranteed
+		// list, so a rarity guarantee holds on the same draw. Each forced draw uses up one saved
+		// count, even when the list has no servants and falls back to the whole guaranteed list.
 		if(GetGachaForceServantNum() > 0) {
-			ggcList = GetGachaContentListForceServant(contentsList);
+			ggcList = GetGachaContentListForceServant(ggcList);
 			DecrementGachaForceServantNum();
 		} else if(SERVANT_PRIORITY_MIN_HAVE_NUM > ServantManager.Instance.GetUserServantDataCount()) {
-			ggcList = GetGachaContentListForceServant(contentsList);
+			ggcList = GetGachaContentListForceServant(ggcList);
 		}
 
 		int totalWeight = 0;

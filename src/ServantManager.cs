@@ -833,7 +833,7 @@ public class ServantManager : MonoBehaviour
 	#region notification delegate
 	private void OnGameMoneyChanged (Hashtable hash)
 	{
-		// A message with no TYPE defaults to LEVEL, so it is ignored. Only RELIC changes affect
+		// A message with no TYPE defaults to NONE, so it is ignored. Only RELIC changes affect
 		// the level-up mark.
 		int type = hash.ContainsKey ("TYPE") ? (int)hash ["TYPE"] : (int)GameMoney.TYPE.NONE;
 		if (type != (int)GameMoney.TYPE.RELIC) {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using OfferWall;
 
 /// <summary>
 /// オファーウォール (Tapjoy)
@@ -23,10 +24,10 @@ public class TapJoyManager : MonoBehaviour
 	const string OFFER_WALL_PLACEMENT = "offerwall";
 
 	/// <summary>
-	/// オファーウォールを表示 (Tapjoy SDK はこのビルドに無いので表示の依頼を記録する)
+	/// オファーウォールを表示
 	/// </summary>
 	public void ShowOfferWall()
 	{
-		EngineHost.Record("offerwall " + OFFER_WALL_PLACEMENT + " user " + GlobalSaveDataManager.Instance.GetUserId());
+		OfferWallService.Show(OFFER_WALL_PLACEMENT, GlobalSaveDataManager.Instance.GetUserId().ToString());
 	}
 }

@@ -23,17 +23,13 @@ public class UIAPManager : MonoBehaviour, IStoreListener
 		}
 	}
 
-	// 課金失敗の理由 (PurchaseFailureReason と同じ並び、NOT_INITIALIZED は初期化前の購入)
+	// 課金失敗の理由 (PurchaseFailureReason の名前を大文字の区切りにしたもの、NOT_INITIALIZED は初期化前の購入)
 	public enum ERRORCODE
 	{
 		USER_CANCELLED,
-		PURCHASING_UNAVAILABLE,
 		EXISTING_PURCHASE_PENDING,
 		PRODUCT_UNAVAILABLE,
-		SIGNATURE_INVALID,
 		PAYMENT_DECLINED,
-		DUPLICATE_TRANSACTION,
-		UNKNOWN,
 		NOT_INITIALIZED,
 	}
 

@@ -83,7 +83,7 @@ public class VipManager : MonoBehaviour
 
 	private void OnGameMoneyUsed( Hashtable hash )
 	{
-		// A missing TYPE counts as ZENIE and is ignored; a missing VALUE adds 0.
+		// A missing TYPE counts as NONE and is ignored; a missing VALUE adds 0.
 		GameMoney.TYPE moneyType = (hash.ContainsKey( "TYPE" ) ? (GameMoney.TYPE)(int)hash["TYPE"] : GameMoney.TYPE.NONE);
 
 		/* 課金通貨以外の変更ならばVIPポイント増加はしない */

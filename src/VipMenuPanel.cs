@@ -37,9 +37,9 @@ public class VipMenuPanel : ScrollMenuPanel {
         // Scaling by 1000 before BigInteger division keeps three decimals: 250 of 1000 points into
         // a rank gives 250, so the slider shows 0.25.
         var valueSub = new BigInteger( 1000 )  * ( currentVp - currentRankVp );
-        // Equal rank thresholds make this zero and the division throws.
+        // At the top rank both thresholds are equal (no further target): the slider shows full.
         var valueSubBox = nextRankVp - currentRankVp;
-        var value = valueSub / ( valueSubBox );
+        var value = valueSubBox == 0 ? new BigInteger( 1000 ) : valueSub / ( valueSubBox );
         // Going through a string lets values beyond a long still convert to float.
         vipPtSlider.value = float.Parse( value.ToString() ) / 1000;
     }

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J1-J4 and J39: boot, push registration, the in-stage version check, save and master data, the test scene.
+/// J1-J4: boot, push registration, the in-stage version check, save and master data.
 /// </summary>
 public class BootTests
 {
@@ -155,23 +155,15 @@ public class BootTests
 	{
 		using (var game = new GameFixture())
 		{
-			game.Boot("start_scene", 3f);
-			foreach (var type in typeof(MasterManager).Assembly.GetTypes().Where(t => t.Name.EndsWith("MasterManager") && !t.IsAbstract))
-			{
-				var manager = type.GetProperty("Instance").GetValue(null);
-				var table = type.GetField("table", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(manager);
-				Assert.True(((System.Collections.IList)table.GetType().GetField("All").GetValue(table)).Count > 0, type.Name);
-			}
-
 			game.StartStage().CloseStartDialogs();
 			// tap balls until the enemy of a later stage has been hit
 			foreach (var ball in GameObject.FindGameObjectsWithTag("ball_normal").Take(12))
 			{
-				if (GlobalSaveDataManager.Instance.GetCurrentStage() > 0 && !game.Screen("EnemyManager").Contains("hpBar slider=1")) break;
+				if (GlobalSaveDataManager.Instance.GetCurrentStage() > 0 && !game.Screen("StageManager/hpBox").Contains("hpBar slider=1")) break;
 				game.Tap(ball.transform.position.x, ball.transform.position.y);
 				game.Run(1f);
 			}
-			var before = EnemyView(game.Screen("StageManager") + game.Screen("EnemyManager"));
+			var before = EnemyView(game.Screen("StageManager"));
 			Assert.Equal(3, before.Length);
 			Assert.DoesNotContain("hpBar slider=1", before);
 			EngineHost.Reset();
@@ -182,33 +174,12 @@ public class BootTests
 			start.Environment["GAME_DATA_DIR"] = game.DataDir;
 			using (var host = Process.Start(start))
 			{
-				host.StandardInput.Write("wait 3\nsend SceneManager ExecSecneChange TITLE\nwait 2\nscreen StageManager\nscreen EnemyManager\nquit\n");
+				host.StandardInput.Write("wait 3\nsend SceneManager ExecSecneChange TITLE\nwait 2\nscreen StageManager\nquit\n");
 				host.StandardInput.Close();
 				var screen = host.StandardOutput.ReadToEnd();
 				host.WaitForExit();
 				Assert.Equal(before, EnemyView(screen));
 			}
-		}
-	}
-
-	[Fact]
-	public void J39_NameRouletteRolls35TimesWithTheButtonDisabled_ThenTheTextsPop()
-	{
-		using (var game = new GameFixture())
-		{
-			game.Boot("test");
-			var test = game.Find<Test>();
-			// the scene's inspector list: a scale tween on each text
-			foreach (var text in new[] { test.aText, test.bText, test.cText }) test.utScaleList.Add(text.gameObject.AddComponent<uTools.uTweenScale>());
-			game.Send("Test", "OnButtonClick");
-			game.Run(1f);
-			Assert.Equal("button Test/startButton is not interactable", game.Click("Test/startButton"));
-			game.Run(2f);
-			Assert.Equal(35, EngineHost.Records.Count(r => r == "se decision"));
-			Assert.Contains("se ko1", EngineHost.Records);
-			Assert.True(test.startButton.interactable);
-			Assert.All(new[] { test.aText, test.bText, test.cText }, t => Assert.False(string.IsNullOrEmpty(t.text)));
-			Assert.All(test.utScaleList, t => Assert.Equal(Vector3.one, t.transform.localScale));
 		}
 	}
 

@@ -28,7 +28,7 @@ public class CollectionTests
 			game.Send("GlobalMenuManager", "OnButtonClick", "SERVANT");
 			game.Run(1f);
 			game.Send(ServantList, "OnClick");
-			game.Send(ServantDialog, "OnButtonClick", "select");
+			game.Click(ServantDialog + "/selectButton");
 			game.Run(0.5f);
 			game.Send(Deck0, "OnClick");
 			game.Tap(0f, 5f);	// the release that ends the set mode
@@ -41,13 +41,13 @@ public class CollectionTests
 			Assert.NotEqual(firstEnemy, Text(game, "StageManager/enemyTitleText"));
 
 			game.Send(Deck0, "OnClick");
-			game.Send(ServantDialog, "OnButtonClick", "lvup");
+			game.Click(ServantDialog + "/lvUpContainer/lvUpButton");
 			game.Run(2f);	// the charge effect, then the result
 			Assert.Equal("2/10", Text(game, ServantDialog + "/lvText"));
 			Assert.Equal("4", Money(GameMoney.TYPE.GOD_JUICE));
 			Assert.Equal("Lv2", Text(game, Deck0 + "/text"));
 
-			game.Send(ServantDialog, "OnButtonClick", "unEquip");
+			game.Click(ServantDialog + "/unEquipButton");
 			game.Run(0.5f);
 			Assert.Null(game.Object("ServantManager/stand_0"));
 			Assert.Null(game.Find<Servant>());
@@ -72,21 +72,21 @@ public class CollectionTests
 			game.Send(ServantList, "OnClick");
 			Assert.Equal("成功率 50%", Text(game, ServantDialog + "/perText"));
 			Random.InitState(2);	// the roll is 77: a failure at 50 %
-			game.Send(ServantDialog, "OnButtonClick", "lvup");
+			game.Click(ServantDialog + "/lvUpContainer/lvUpButton");
 			game.Run(2f);
 			Assert.Equal("9/10", Text(game, ServantDialog + "/lvText"));
 			Assert.Equal("3", Money(GameMoney.TYPE.GOD_JUICE));
 
-			for (int i = 0; i < 12; i++) game.Send(ServantDialog, "OnPerChangeButtonClick", "plus");	// stops at 100 %
+			for (int i = 0; i < 12; i++) game.Click(ServantDialog + "/lvUpContainer/perPlusButton");	// stops at 100 %: the button turns off
 			Assert.Equal("成功率 100%", Text(game, ServantDialog + "/perText"));
 			Random.InitState(2);
-			game.Send(ServantDialog, "OnButtonClick", "lvup");
+			game.Click(ServantDialog + "/lvUpContainer/lvUpButton");
 			game.Run(2f);
 			Assert.Equal("10/10", Text(game, ServantDialog + "/lvText"));
 			Assert.Equal("10", Money(GameMoney.TYPE.IAP_ITEM));
 			Assert.Equal("0", Money(GameMoney.TYPE.GOD_JUICE));
 
-			game.Send(ServantDialog, "OnButtonClick", "lvup");	// at the max level nothing happens
+			Assert.Equal("button " + ServantDialog + "/lvUpContainer/lvUpButton is not interactable", game.Click(ServantDialog + "/lvUpContainer/lvUpButton"));	// at the max level
 			game.Run(2f);
 			Assert.Equal("10/10", Text(game, ServantDialog + "/lvText"));
 			Assert.Equal("10", Money(GameMoney.TYPE.IAP_ITEM));
@@ -107,12 +107,12 @@ public class CollectionTests
 			game.Run(1f);
 			Assert.Equal("+0%", Text(game, "ArtifactManager/ballPerText"));
 			game.Send("ArtifactManager/menuPanel/list/scrollItemContainerPrefab(Clone)", "OnClick");
-			game.Send(ArtifactDialog, "OnButtonClick", "select");
+			game.Click(ArtifactDialog + "/selectButton");
 			game.Run(0.5f);
 			Assert.Equal("+10%", Text(game, "ArtifactManager/ballPerText"));
 
 			game.Send("ArtifactManager/menuPanel/deck/scrollItemContainerPrefab(Clone)", "OnClick");
-			game.Send(ArtifactDialog, "OnButtonClick", "lvup");
+			game.Click(ArtifactDialog + "/lvUpContainer/lvUpButton");
 			game.Run(2f);
 			Assert.Equal("2/5", Text(game, ArtifactDialog + "/lvText"));
 			Assert.Equal("+20%", Text(game, "ArtifactManager/ballPerText"));
@@ -137,17 +137,17 @@ public class CollectionTests
 			game.Run(12f);
 
 			Assert.Equal("10", Money(GameMoney.TYPE.IAP_ITEM));
-			var icons = game.Object("gachaResultCanvasPrefab(Clone)/contentNodeObj").GetComponentsInChildren<SelectButton>();
+			var icons = game.Object("GachaResultCanvas(Clone)/contentNodeObj").GetComponentsInChildren<SelectButton>();
 			Assert.Equal(10, icons.Length);
 			var duplicates = icons.Select(i => i.GetComponentsInChildren<GachaDuplicatePanel>().FirstOrDefault()).Where(p => p != null).ToList();
 			int godBalls = duplicates.Sum(p => int.Parse(p.countText.text.TrimStart('x')));
 			Assert.Equal(godBalls.ToString(), Money(GameMoney.TYPE.GOD_BALL));
 			Assert.Equal(10 - duplicates.Count, ServantManager.Instance.GetUserServantDataCount() + ArtifactManager.Instance.GetUserArtifactDataCount());
-			Assert.True(ServantManager.Instance.GetUserServantDataCount() > 0);	// servants first while fewer than 3 are owned
+			Assert.True(ServantManager.Instance.IsHaveServant(3));	// the ★3 guarantee holds while servants come first (fewer than 3 owned)
 
-			game.Send("gachaResultCanvasPrefab(Clone)", "OnButtonClick", "close");
+			game.Click("GachaResultCanvas(Clone)/buttonContainer/closeButton");
 			game.Run(0.5f);
-			Assert.Null(game.Object("gachaResultCanvasPrefab(Clone)"));
+			Assert.Null(game.Object("GachaResultCanvas(Clone)"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -165,18 +165,18 @@ public class CollectionTests
 			game.Send("GachaManager/menuPanel/contentNodeObj/tradeCenterEnterMenuPrefab(Clone)", "OnButtonClick");
 			Assert.Equal("30", Text(game, TradeCenter + "servant/servantIconPrefab(Clone)/text"));
 			game.Send(TradeCenter + "servant/servantIconPrefab(Clone)", "OnClick");
-			game.Send(ServantDialog, "OnButtonClick", "trade");
+			game.Click(ServantDialog + "/tradeButton");
 			game.Run(0.5f);
 			Assert.True(ServantManager.Instance.IsHaveServant(3));
 			Assert.NotNull(game.Object("RewardMenuDialog(Clone)"));
 			Assert.NotNull(game.Object(TradeCenter + "servant/servantIconPrefab(Clone)/tradeCenterDuplicatePanelPrefab(Clone)"));	// once each
-			game.Send("RewardMenuDialog(Clone)", "OnButtonClick");
+			game.Click("RewardMenuDialog(Clone)/closeButton");
 
 			game.Send(TradeCenter + "artifact/artifactIconPrefab(Clone)", "OnClick");
-			game.Send(ArtifactDialog, "OnButtonClick", "trade");
+			game.Click(ArtifactDialog + "/tradeButton");
 			game.Run(0.5f);
 			Assert.True(ArtifactManager.Instance.IsHaveArtifact(3));
-			game.Send("RewardMenuDialog(Clone)", "OnButtonClick");
+			game.Click("RewardMenuDialog(Clone)/closeButton");
 
 			game.Send(TradeCenter + "other/ResourceContainerCost(Clone)", "OnClick");
 			Assert.Equal("clicked PurchaseMenuDialog(Clone)/purchaseButton", game.Click("PurchaseMenuDialog(Clone)/purchaseButton"));
@@ -195,7 +195,7 @@ public class CollectionTests
 			game.StartStage().CloseStartDialogs();
 			MaterialManager.Instance.AddMaterial(2, 4);	// as a drop or a trade adds it
 
-			game.Send("ConfigMenuManager", "ShowMenuPanel");
+			game.Send("StageButtonListener", "OnButtonClick", "CONFIG");
 			game.Run(0.5f);
 			game.Object("ConfigMenuManager/menuPanel").GetComponentsInChildren<ConfigButton>()
 				.Single(b => b.master.type == "MATERIAL").mainButton.onClick.Invoke();

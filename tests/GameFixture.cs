@@ -19,7 +19,6 @@ public sealed class GameFixture : IDisposable
 		EngineHost.Reset();
 		SaveWrapper.DeleteAll();	// a new install: also empties the save caches a previous test filled
 		UnityEngine.Purchasing.StoreStandIn.PayNext = false;	// the store answers unpaid unless a test says otherwise
-		DialogManager.NextAnswer = true;
 		UnityEngine.Random.InitState(1);	// each test draws the same enemies, drops and gacha results
 	}
 

@@ -102,7 +102,7 @@ public class PanelTests
 			Assert.False(StageManager.Instance.IsWaitingRevenge());
 			Assert.Null(game.Object("StageManager/bossRevengeBoxObj"));
 			Assert.Equal("5体目の魔物\nスライムキング", Title(game));
-			Assert.Equal("100", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("100", Text(game, "StageManager/hpBox/currentHpText"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -118,10 +118,10 @@ public class PanelTests
 			Assert.Equal("動画を見ると5～50コインが当たります。", Text(game, "VideoBoxMenuDialog(Clone)/bodyText"));
 			var money = GameMoney.Get();
 			game.Click("VideoBoxMenuDialog(Clone)/buttonParentObj/2");
-			game.Run(12f);
+			game.Run(16f);	// the video, then the roulette until its close button shows
 			Assert.Contains("ad video maio show", EngineHost.Records);
 			Assert.Single(game.Object("VideoRewardRouletteCanvas(Clone)").GetComponentsInChildren<Transform>(), t => t.name == "select");	// the drawn slot lit
-			game.Send("VideoRewardRouletteCanvas(Clone)", "OnCloseButtonClick");
+			Assert.Equal("clicked VideoRewardRouletteCanvas(Clone)/closeButton", game.Click("VideoRewardRouletteCanvas(Clone)/closeButton"));
 			game.Run(3f);
 			TapRow(game, -2.3f); game.Run(2f);
 			Assert.True(GameMoney.Get() >= money + 5);	// at least the smallest roulette prize
@@ -201,8 +201,10 @@ public class PanelTests
 			game.Pause(true); game.Pause(false);
 			game.Run(1f);
 			Assert.Equal("5コインを獲得しました。", Text(game, "ReturnBonusDialog(Clone)/resultText"));	// the 1 h step: 5 coins
+			Assert.Equal("10分", Text(game, "ReturnBonusDialog(Clone)/tier_0/time"));	// the first and last of the five steps
+			Assert.Equal("1日", Text(game, "ReturnBonusDialog(Clone)/tier_4/time"));
 			var money = GameMoney.Get();
-			game.Send("ReturnBonusDialog(Clone)", "OnButtonClick", "claim");
+			Assert.Equal("clicked ReturnBonusDialog(Clone)/claimButtonObj", game.Click("ReturnBonusDialog(Clone)/claimButtonObj"));
 			game.Run(1f);
 			Assert.Equal(money + 5, GameMoney.Get());
 			game.Pause(true); game.Pause(false); game.Run(1f);
@@ -241,7 +243,7 @@ public class PanelTests
 
 				game.StartStage();	// the next launch restores the running stage
 				Assert.Equal("メンテナンスのお知らせ", Text(game, "ServerNoticeDialog(Clone)/text"));
-				game.Send("ServerNoticeDialog(Clone)", "OnButtonClick", "yes");
+				Assert.Equal("clicked ServerNoticeDialog(Clone)/yesButton", game.Click("ServerNoticeDialog(Clone)/yesButton"));
 				game.Run(1f);
 				Assert.Contains("OpenURL https://info.example/n1", EngineHost.Records);
 				game.StartStage();

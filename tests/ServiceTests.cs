@@ -127,12 +127,12 @@ public class ServiceTests
 			Assert.Equal(30, Application.targetFrameRate);
 			int start = EngineHost.Records.Count;
 			TapBalls(game, 3);
-			Assert.DoesNotContain(RecordsFrom(start), r => r.StartsWith("se "));
+			Assert.DoesNotContain(RecordsFrom(start), r => r.StartsWith("sound "));
 			ClickConfig(game, "SE");
 			Assert.Equal("効果音 ON", ConfigRow(game, "SE").titleText.text);
 			game.Send("ConfigMenuManager", "HideMenuPanel");
 			TapBalls(game, 3);
-			Assert.Contains(EngineHost.Records.Skip(start), r => r == "se se_tap");
+			Assert.Contains(EngineHost.Records.Skip(start), r => r.StartsWith("sound se_tap "));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -161,6 +161,8 @@ public class ServiceTests
 			game.StartStage().CloseStartDialogs();
 			TapBalls(game, 5);	// the first enemy has 20 HP, a normal ball hits 5
 			game.Run(3f);
+			EngineHost.Quit();	// the app quits before the 30 s flush: the counts are saved all the same
+			game.StartStage().CloseStartDialogs();
 			ClickConfig(game, "STATUS");
 			Assert.Equal("5", PlayDataRow(game, "通常玉タップ数"));
 			Assert.Equal("1", PlayDataRow(game, "通常の敵撃破数"));

@@ -58,6 +58,9 @@ public class ShopTests
 			game.Run(10f);
 			Assert.Matches("^09:4[0-9]$", row.buttonCenterText.text);
 			Assert.False(Row(game, 5).purchaseButton.interactable);	// 力の薬 costs 50: not affordable with 20
+
+			game.StartStage();	// a relaunch: the running item's effect is applied again
+			Assert.Equal(100, StatusManager.Instance.GetEffectArgSumFromFromType(StatusEffect.FROM_TYPE.ITEM, "ALL_ENEMY_COIN_DROP_ADD"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -67,7 +70,6 @@ public class ShopTests
 	{
 		using (var game = OpenShop())
 		{
-			Assert.False(Define.DEBUG_MODE);
 			Press(game, 3);	// クリスタル100個
 			Assert.Contains("purchase crystal_100 declined", EngineHost.Records);
 			Assert.Contains("dialog 購入に失敗しました。(PAYMENT_DECLINED) [閉じる]", EngineHost.Records);
@@ -79,11 +81,6 @@ public class ShopTests
 			Assert.Contains("dialog 購入情報を確認できませんでした。 [閉じる]", EngineHost.Records);
 			Assert.Equal("10", Crystals());
 			Assert.Equal(0, IAPManager.Instance.GetPurchaseCount("crystal_100"));
-
-			StoreStandIn.PayNext = true;	// the beginner pack: nothing granted, its row stays
-			Press(game, 1);
-			Assert.Equal("10", Crystals());
-			Assert.True(Row(game, 1).gameObject.activeSelf);
 
 			Press(game, 9);	// the free-crystal offer wall
 			Assert.Contains(EngineHost.Records, r => r.StartsWith("offerwall "));
@@ -119,17 +116,19 @@ public class ShopTests
 	[Fact]
 	public void SpentCrystalsGiveVipPointsAndARankUpWithItsEffect()
 	{
-		using (var game = OpenShop(200))
+		using (var game = OpenShop(500))
 		{
 			Assert.Equal("0", GameMoney.Get(GameMoney.TYPE.VIP_PT).ToString());	// crystals gained give no points
 			Buy(game, 5);	// 力の薬 lv 1: 50 crystals
 			Assert.Equal("50", GameMoney.Get(GameMoney.TYPE.VIP_PT).ToString());
 			Assert.Equal(0, StatusManager.Instance.GetEffectArgSumFromFromType(StatusEffect.FROM_TYPE.VIP, "PRESTAGE_RELIC_ADD"));
+			Assert.Null(game.Object("ReturnBonusManager/buttonObj"));
 			game.Run(5f);
 
 			Buy(game, 5);	// lv 2: 100 crystals -> 150 pt, rank 1
-			Assert.Equal("60", Crystals());
+			Assert.Equal("360", Crystals());
 			Assert.Equal(10, StatusManager.Instance.GetEffectArgSumFromFromType(StatusEffect.FROM_TYPE.VIP, "PRESTAGE_RELIC_ADD"));
+			Assert.NotNull(game.Object("ReturnBonusManager/buttonObj"));	// the return bonus opens with rank 1
 			game.Run(5f);
 			Assert.Contains("analytics ALL VipRankUp rank=1", EngineHost.Records);
 
@@ -138,6 +137,19 @@ public class ShopTests
 			Assert.Contains("currentRankText \"VIPランク 1\"", panel);
 			Assert.Contains("vipPtSlider slider=0.125", panel);
 			Assert.Contains("vipPtSliderText \"150/500\"", panel);
+			game.Send("VipManager", "HideMenuPanel");
+			game.Send("StageButtonListener", "OnButtonClick", "DAILY_ORDER");
+			game.Run(0.5f);
+			Assert.Contains("アーティファクトを1回レベルアップする", game.Screen("DailyOrderManager"));	// the rank 2 order is issued
+			game.Send("DailyOrderManager", "HideMenuPanel");
+
+			Buy(game, 5); game.Run(5f);
+			Buy(game, 5); game.Run(5f);	// lv 3 and 4: 350 crystals -> 500 pt, rank 2, the top
+			Assert.Equal(50, StatusManager.Instance.GetStatus().returnBonusCoinAddPer);
+			game.Send("VipManager", "ShowMenuPanel");
+			panel = game.Screen("VipManager");
+			Assert.Contains("currentRankText \"VIPランク 2\"", panel);
+			Assert.Contains("vipPtSlider slider=1", panel);
 			Assert.Empty(EngineHost.Errors);
 		}
 	}

@@ -124,7 +124,7 @@ public class SkillTests
 
 			Assert.Equal("clicked " + SkillButtons + "SkillButton2/execButton", game.Click(SkillButtons + "SkillButton2/execButton"));
 			game.Run(1f);
-			Assert.Equal("9", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("9", Text(game, "StageManager/hpBox/currentHpText"));
 			Assert.Equal("button " + SkillButtons + "SkillButton2/execButton is not interactable", game.Click(SkillButtons + "SkillButton2/execButton"));
 
 			var clock = Stopwatch.StartNew();

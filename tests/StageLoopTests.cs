@@ -60,10 +60,10 @@ public class StageLoopTests
 		{
 			Start(game);
 			Assert.Equal("1体目の魔物", Text(game, "StageManager/enemyTitleText"));
-			Assert.Equal("10", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("10", Text(game, "StageManager/hpBox/currentHpText"));
 			TapOn(game, "ball_normal");
 			game.Run(1f);
-			Assert.Equal("5", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("5", Text(game, "StageManager/hpBox/currentHpText"));
 			TapOn(game, "ball_normal");
 			game.Run(3f);
 			Assert.Equal("2体目の魔物", Text(game, "StageManager/enemyTitleText"));
@@ -71,11 +71,11 @@ public class StageLoopTests
 			Assert.Equal(1, GlobalSaveDataManager.Instance.GetCurrentStage());
 			TapOn(game, "ball_normal");
 			game.Run(1f);
-			Assert.Equal("15", Text(game, "EnemyManager/currentHpText"));	// stage 2's gold enemy: 20 HP
+			Assert.Equal("15", Text(game, "StageManager/hpBox/currentHpText"));	// stage 2's gold enemy: 20 HP
 
 			game.StartStage();	// the next launch: the same stage and the hurt enemy
 			Assert.Equal("2体目の魔物", Text(game, "StageManager/enemyTitleText"));
-			Assert.Equal("15", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("15", Text(game, "StageManager/hpBox/currentHpText"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -90,11 +90,31 @@ public class StageLoopTests
 			Assert.NotNull(game.Object("enemy_metal_001(Clone)"));
 			TapOn(game, "ball_normal");
 			game.Run(1f);
-			Assert.Equal("19", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("19", Text(game, "StageManager/hpBox/currentHpText"));
 			for (int i = 0; i < 19; i++) TapOn(game, "ball_normal");
 			game.Run(1f);
 			Assert.Single(Active("relic_s"));
 			Assert.Single(Active("coin_s"));
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void J6_TapHitAndExplosionEffectsAreGoneAfterTheirLifetime()
+	{
+		using (var game = new GameFixture())
+		{
+			Start(game);
+			var ball = Resources.Load<GameObject>("Prefab/pop_obj/ball_normal").GetComponent<Ball>();
+			var effects = new[] { PopManager.Instance.holeTapEffectPrefab, ball.tapEffectPrefab,
+				ball.moveObjPrefab.GetComponent<MoveObjBase>().hitEffectPrefab, EnemyManager.Instance.effectEnemyExplosionPrefab }
+				.Select(p => p.GetInstanceID().ToString()).ToArray();	// the pool names each copy after its prefab
+			System.Func<int> live = () => EngineHost.SceneRoots().Count(r => effects.Contains(r.name));
+			for (int i = 0; i < 20; i++) { game.Tap(0f, 1f); game.Run(0.3f); TapOn(game, "ball_normal"); game.Run(0.3f); }
+			Assert.InRange(live(), 1, 10);	// only the last taps' effects still play
+			game.Run(1.5f);
+			Assert.Equal(0, live());
+			Assert.True(GlobalSaveDataManager.Instance.GetCurrentStage() > 0);	// enemies died: explosions were made too
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -144,10 +164,10 @@ public class StageLoopTests
 		using (var game = AtFirstBoss())
 		{
 			game.Run(10f);
-			Assert.Equal("100", Text(game, "EnemyManager/currentHpText"));
-			Assert.True(float.Parse(Text(game, "StageManager/timerText"), System.Globalization.CultureInfo.InvariantCulture) < 25f);
+			Assert.Equal("100", Text(game, "StageManager/hpBox/currentHpText"));
+			Assert.True(float.Parse(Text(game, "StageManager/timerBox/timerText"), System.Globalization.CultureInfo.InvariantCulture) < 25f);
 			game.Run(25f);
-			Assert.Equal("0.0", Text(game, "StageManager/timerText"));
+			Assert.Null(game.Object("StageManager/timerBox"));	// the lost boss's timer is hidden with its HP
 			Assert.NotNull(game.Object("StageManager/bossRevengeBoxObj"));
 			Assert.Null(game.Object("StageManager/hpBox"));
 			Assert.True(StageManager.Instance.IsWaitingRevenge());
@@ -161,19 +181,35 @@ public class StageLoopTests
 	}
 
 	[Fact]
+	public void J8_TheBossTimerStandsStillWhileTheAppIsAway()
+	{
+		using (var game = AtFirstBoss())
+		{
+			game.Pause(true);	// in the background no frames run, however long the host waits
+			game.Run(60f);
+			game.Pause(false);
+			game.Run(1f);
+			Assert.Equal("100", Text(game, "StageManager/hpBox/currentHpText"));
+			Assert.True(float.Parse(Text(game, "StageManager/timerBox/timerText"), System.Globalization.CultureInfo.InvariantCulture) > 25f);
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
 	public void J8_BossKilledWithinFiveSecondsPaysTheSpeedBonus()
 	{
 		using (var game = AtFirstBoss())
 		{
 			for (int i = 0; i < 20; i++) TapOn(game, "ball_normal");	// 20 x 5 damage
 			game.Run(0.5f);
-			Assert.Equal("0", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("0", Text(game, "StageManager/hpBox/currentHpText"));
 			Assert.Equal("スーパースピードボーナス", Text(game, "NotificationPanel(Clone)/titleText"));
 			Assert.Equal("5秒以内に撃破\nボーナス +3", Text(game, "NotificationPanel(Clone)/bodyText"));
 			Assert.Equal(5 + 3, Active("coin_s").Length);	// the boss's 5 coins and 3 x 1 bonus
 			game.Run(5f);
 			Assert.Equal(5, GlobalSaveDataManager.Instance.GetCurrentStage());
 			Assert.Equal("6体目の魔物", Text(game, "StageManager/enemyTitleText"));
+			Assert.Null(game.Object("StageManager/timerBox/timerText"));	// a normal stage shows no boss time
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -205,7 +241,7 @@ public class StageLoopTests
 			game.Run(1f);
 			TapOn(game, "ball_normal");
 			game.Run(1f);
-			Assert.Equal("4", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("4", Text(game, "StageManager/hpBox/currentHpText"));
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -260,7 +296,7 @@ public class StageLoopTests
 			game.Run(3f);
 			Assert.Equal("2体目の魔物", Text(game, "StageManager/enemyTitleText"));
 			Assert.NotNull(game.Object("enemy_gold_001(Clone)"));	// the forced gold enemy: 20 HP
-			Assert.Equal("20", Text(game, "EnemyManager/currentHpText"));
+			Assert.Equal("20", Text(game, "StageManager/hpBox/currentHpText"));
 		}
 		using (var game = new GameFixture())
 		{

@@ -1,14 +1,11 @@
 // Stand-in for the native dialog plug-in's DialogManager: each dialog is recorded (EngineHost.Records)
-// with its button labels and answered on the next frame: a submit dialog by its one button (true), a
-// select dialog with DialogManager.NextAnswer.
-// TEST-ONLY: DialogManager.NextAnswer (default true, the first button) is the answer to select dialogs.
+// with its button labels and answered on the next frame: a submit dialog by its one button, a select
+// dialog by its first (decide) button; both answer true.
 using System;
 using UnityEngine;
 
 public class DialogManager
 {
-    public static bool NextAnswer = true;
-
     private static readonly DialogManager instance = new DialogManager();
     public static DialogManager Instance { get { return instance; } }
 
@@ -34,8 +31,7 @@ public class DialogManager
 
     public void ShowSelectDialog(string message, Action<bool> callback)
     {
-        bool answer = NextAnswer;
-        EngineHost.Record("dialog " + message + " [" + decide + "/" + cancel + "] -> " + (answer ? decide : cancel));
-        StandInRunner.Later(() => callback(answer));
+        EngineHost.Record("dialog " + message + " [" + decide + "/" + cancel + "] -> " + decide);
+        StandInRunner.Later(() => callback(true));
     }
 }

@@ -79,7 +79,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
         public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
         public bool availableToPurchase { get { return true; } }
         internal Product(ProductDefinition definition) { this.definition = definition; }
     }
@@ -155,8 +154,7 @@ namespace UnityEngine.Purchasing
             {
                 if (product == null) { listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable); return; }
                 if (!pay) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
-                product.transactionID = "standin." + (++transactions);
-                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"unsigned\"}";
+                product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"standin." + (++transactions) + "\",\"Payload\":\"unsigned\"}";
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             });
         }

@@ -17,7 +17,7 @@ namespace UnityEngine
 		static readonly List<(MonoBehaviour mb, string name, float at)> invokes = new List<(MonoBehaviour, string, float)>();
 		static readonly List<Object> doomed = new List<Object>();
 		static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
-		internal static bool inFrame;
+		internal static bool inFrame, paused;
 		internal static string pendingLevel, levelName = "";
 		internal static float levelTime;
 
@@ -352,8 +352,10 @@ namespace UnityEngine
 		internal static void Invoke(MonoBehaviour mb, string name, float time) { invokes.Add((mb, name, Time.time + time - 1e-4f)); }
 
 		// ---- frames ----
+		// A paused (backgrounded) app runs no frames until it resumes.
 		internal static void Step()
 		{
+			if (paused) return;
 			inFrame = true;
 			Time.Advance();
 			Input.BeginFrame();
@@ -394,10 +396,22 @@ namespace UnityEngine
 		static bool Usable(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy; }
 		internal static void Pause(bool paused)
 		{
+			if (Engine.paused == paused) return;
+			Engine.paused = paused;
+			Broadcast("OnApplicationPause", paused);
+		}
+		// The app quits: OnApplicationQuit to every active behaviour, then every object is disabled and destroyed.
+		internal static void Quit()
+		{
+			Broadcast("OnApplicationQuit", null);
+			foreach (var r in Roots()) DestroyNow(r);
+		}
+		static void Broadcast(string message, object arg)
+		{
 			foreach (var go in live.ToArray())
 				if (go.activeInHierarchy)
 					foreach (var c in go.components.ToArray())
-						if (c is MonoBehaviour mb && mb.awoken) Send(mb, "OnApplicationPause", paused);
+						if (c is MonoBehaviour mb && mb.awoken) Send(mb, message, arg);
 		}
 
 		// ---- scenes ----
@@ -458,7 +472,7 @@ namespace UnityEngine
 			pendingLevel = null;
 			levelName = "";
 			levelTime = 0f;
-			inFrame = false;
+			inFrame = paused = false;
 			Time.Reset();
 			Input.Reset();
 			Resources.Reset();

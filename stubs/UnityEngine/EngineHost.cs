@@ -32,10 +32,12 @@ namespace UnityEngine
 			for (int i = 0; i < frames; i++) Step();
 		}
 		public static void Pause(bool paused) { Engine.Pause(paused); }
+		public static void Quit() { Engine.Quit(); }
 
-		// A press at world point (x, y) on one frame and the release on the next.
+		// A press at world point (x, y) on one frame and the release on the next (none while paused: the app is away).
 		public static void Tap(float x, float y)
 		{
+			if (Engine.paused) return;
 			var cam = Camera.main;
 			var p = new Vector3(x, y, 0f);
 			Input.Press(cam != null ? cam.WorldToScreenPoint(p) : p);

@@ -6,9 +6,8 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
-		public string url { get; private set; }
 		public byte[] bytes { get; private set; }
 		public string error { get; private set; }
 		public string text { get { return bytes == null ? "" : Encoding.UTF8.GetString(bytes); } }
@@ -17,7 +16,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			if (url.StartsWith("file://"))
 			{
 				var path = Uri.UnescapeDataString(url.Substring("file://".Length));
@@ -28,6 +26,5 @@ namespace UnityEngine
 		}
 
 		public static string EscapeURL(string s, Encoding e) { return Uri.EscapeDataString(s); }
-		public void Dispose() { }
 	}
 }

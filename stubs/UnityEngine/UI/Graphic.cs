@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI graphics (engine absent): Graphic, MaskableGraphic, Image, RawImage
+// Stand-in for Unity's UnityEngine.UI graphics (engine absent): Graphic, Image, RawImage
 // and Text hold what the game sets (text, colour, sprite, fill) for the host to show and the code to read.
 // Nothing is drawn.
 using UnityEngine.EventSystems;
@@ -13,9 +13,7 @@ namespace UnityEngine.UI
 		public virtual void SetVerticesDirty() { }
 	}
 
-	public abstract class MaskableGraphic : Graphic { }
-
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		public Sprite sprite { get; set; }
 		public float fillAmount
@@ -26,12 +24,12 @@ namespace UnityEngine.UI
 		float m_FillAmount = 1f;
 	}
 
-	public class RawImage : MaskableGraphic
+	public class RawImage : Graphic
 	{
 		public Texture texture { get; set; }
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public virtual string text { get; set; } = "";
 		public Font font { get; set; }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.UI layout pieces (engine absent): ScrollRect, LayoutGroup,
+// Stand-in for Unity's UnityEngine.UI layout pieces (engine absent): ScrollRect,
 // GridLayoutGroup and LayoutElement hold the settings the game writes; no layout is computed.
 using UnityEngine.EventSystems;
 
@@ -17,9 +17,7 @@ namespace UnityEngine.UI
 		float m_VerticalPosition = 1f;
 	}
 
-	public abstract class LayoutGroup : UIBehaviour { }
-
-	public class GridLayoutGroup : LayoutGroup
+	public class GridLayoutGroup : UIBehaviour
 	{
 		public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
 	}

@@ -13,7 +13,7 @@ namespace UnityEngine.UI
 	}
 
 	/// <summary>A list of vertices and the triangles (index triples) over them.</summary>
-	public class VertexHelper : IDisposable
+	public class VertexHelper
 	{
 		readonly List<UIVertex> vertices = new List<UIVertex>();
 		readonly List<int> indices = new List<int>();
@@ -41,8 +41,6 @@ namespace UnityEngine.UI
 				vertices.Add(v);
 			}
 		}
-
-		public void Dispose() { Clear(); }
 	}
 
 	public abstract class BaseMeshEffect : UIBehaviour
