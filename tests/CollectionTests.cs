@@ -27,10 +27,10 @@ public class CollectionTests
 
 			game.Send("GlobalMenuManager", "OnButtonClick", "SERVANT");
 			game.Run(1f);
-			game.Send(ServantList, "OnClick");
+			game.Click(ServantList);
 			game.Click(ServantDialog + "/selectButton");
 			game.Run(0.5f);
-			game.Send(Deck0, "OnClick");
+			game.Click(Deck0);
 			game.Tap(0f, 5f);	// the release that ends the set mode
 			game.Run(0.5f);
 			Assert.Equal("Lv1", Text(game, Deck0 + "/text"));
@@ -40,7 +40,7 @@ public class CollectionTests
 			game.Run(3f);	// the servant attacks the enemy on its own
 			Assert.NotEqual(firstEnemy, Text(game, "StageManager/enemyTitleText"));
 
-			game.Send(Deck0, "OnClick");
+			game.Click(Deck0);
 			game.Click(ServantDialog + "/lvUpContainer/lvUpButton");
 			game.Run(2f);	// the charge effect, then the result
 			Assert.Equal("2/10", Text(game, ServantDialog + "/lvText"));
@@ -69,7 +69,7 @@ public class CollectionTests
 
 			game.Send("GlobalMenuManager", "OnButtonClick", "SERVANT");
 			game.Run(1f);
-			game.Send(ServantList, "OnClick");
+			game.Click(ServantList);
 			Assert.Equal("成功率 50%", Text(game, ServantDialog + "/perText"));
 			Random.InitState(2);	// the roll is 77: a failure at 50 %
 			game.Click(ServantDialog + "/lvUpContainer/lvUpButton");
@@ -106,12 +106,14 @@ public class CollectionTests
 			game.Send("GlobalMenuManager", "OnButtonClick", "ARTIFACT");
 			game.Run(1f);
 			Assert.Equal("+0%", Text(game, "ArtifactManager/ballPerText"));
-			game.Send("ArtifactManager/menuPanel/list/scrollItemContainerPrefab(Clone)", "OnClick");
+			Assert.Equal("button ArtifactManager/menuPanel/deck/scrollItemContainerPrefab(Clone) is not interactable",
+				game.Click("ArtifactManager/menuPanel/deck/scrollItemContainerPrefab(Clone)"));	// an empty frame
+			game.Click("ArtifactManager/menuPanel/list/scrollItemContainerPrefab(Clone)");
 			game.Click(ArtifactDialog + "/selectButton");
 			game.Run(0.5f);
 			Assert.Equal("+10%", Text(game, "ArtifactManager/ballPerText"));
 
-			game.Send("ArtifactManager/menuPanel/deck/scrollItemContainerPrefab(Clone)", "OnClick");
+			game.Click("ArtifactManager/menuPanel/deck/scrollItemContainerPrefab(Clone)");
 			game.Click(ArtifactDialog + "/lvUpContainer/lvUpButton");
 			game.Run(2f);
 			Assert.Equal("2/5", Text(game, ArtifactDialog + "/lvText"));

@@ -40,10 +40,11 @@ public sealed class GameFixture : IDisposable
 		return this;
 	}
 
-	/// <summary>Closes what the stage shows on its first start: the welcome dialog and the news pop-up.</summary>
+	/// <summary>Closes what the stage shows on its start: the welcome dialog, the server's notice and the news pop-up.</summary>
 	public GameFixture CloseStartDialogs()
 	{
 		if (Object("MenuDialog(Clone)/buttonParentObj/1") != null) Click("MenuDialog(Clone)/buttonParentObj/1");
+		if (Object("ServerNoticeDialog(Clone)/noButton") != null) Click("ServerNoticeDialog(Clone)/noButton");
 		Send("NewsManager", "HideMenuPanel");
 		Run(1f);
 		return this;

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J6 boss clear, J8 revenge, J26 ad boxes, J32 presents, J34 news, J35 return bonus, J36 special and server dialogs.</summary>
+/// <summary>J6 boss clear with a story due, J26 ad boxes, J32 presents, J34 news, J35 return bonus, J36 special and server dialogs.</summary>
 public class PanelTests
 {
 	static string Text(GameFixture game, string path) { return game.Object(path).GetComponent<Text>().text; }
@@ -59,23 +59,6 @@ public class PanelTests
 	}
 
 	[Fact]
-	public void BossClearShowsTheClearCanvasThenTheNextStage()
-	{
-		using (var game = BeforeBoss())
-		{
-			Assert.Equal("5体目の魔物\nスライムキング", Title(game));
-			KillEnemy(game);
-			Assert.Equal("5体目の魔物", Text(game, "stageClaerCanvasPrefab(Clone)/stageText"));
-			Assert.Equal("スライムキング", Text(game, "stageClaerCanvasPrefab(Clone)/bossNameText"));
-			Assert.Null(game.Object("stageClaerCanvasPrefab(Clone)/storyButton"));	// no story due: it fades out by itself
-			game.Run(3f);
-			Assert.Null(game.Object("stageClaerCanvasPrefab(Clone)"));
-			Assert.Equal("6体目の魔物", Title(game));
-			Assert.Equal(5, GlobalSaveDataManager.Instance.GetCurrentStage());
-		}
-	}
-
-	[Fact]
 	public void BossClearWithAStoryDueOffersTheStoryButton()
 	{
 		using (var game = BeforeBoss(8))	// the stage 10 boss; its clear makes the second story due
@@ -86,24 +69,6 @@ public class PanelTests
 			Assert.Equal("clicked stageClaerCanvasPrefab(Clone)/storyButton", game.Click("stageClaerCanvasPrefab(Clone)/storyButton"));
 			game.Run(3f);
 			Assert.Equal("story", game.Scene);
-		}
-	}
-
-	[Fact]
-	public void LostBossWaitsForRevengeAndTheBoxRestartsIt()
-	{
-		using (var game = BeforeBoss())
-		{
-			game.Run(36f);	// the 30 s limit runs out
-			Assert.True(StageManager.Instance.IsWaitingRevenge());
-			Assert.Equal("", Title(game));
-			Assert.Equal("clicked StageManager/bossRevengeBoxObj", game.Click("StageManager/bossRevengeBoxObj"));
-			game.Run(8f);
-			Assert.False(StageManager.Instance.IsWaitingRevenge());
-			Assert.Null(game.Object("StageManager/bossRevengeBoxObj"));
-			Assert.Equal("5体目の魔物\nスライムキング", Title(game));
-			Assert.Equal("100", Text(game, "StageManager/hpBox/currentHpText"));
-			Assert.Empty(EngineHost.Errors);
 		}
 	}
 
@@ -143,7 +108,7 @@ public class PanelTests
 			Assert.True(GameMoney.Get() > money);
 
 			StageManager.Instance.UpdateStageRecordUpdateNoticeStage();	// what a prestage saves; the next stage start reads it
-			Application.LoadLevel("stage"); game.Run(2f); game.Send("NewsManager", "HideMenuPanel");
+			Application.LoadLevel("stage"); game.Run(2f); game.CloseStartDialogs();
 			KillEnemy(game, true);	// a new record: the notice, then a share box
 			game.Run(2f);
 			TapRow(game, -2.1f);
@@ -230,26 +195,16 @@ public class PanelTests
 	[Fact]
 	public void ServerNoticeShowsOnceOnRestart()
 	{
-		var server = Path.Combine(Path.GetTempPath(), "game-server-" + Guid.NewGuid().ToString("N")) + "/";
-		var url = Define.SERVER_URL;
-		try
+		using (var game = Stage())
 		{
-			using (var game = Stage())
-			{
-				Directory.CreateDirectory(server);
-				foreach (var f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "MasterData"))) File.Copy(f, server + Path.GetFileName(f));
-				File.WriteAllText(server + "ServerNotice.json", "[{\"id\":\"n1\",\"text\":\"メンテナンスのお知らせ\",\"link_url\":\"https://info.example/n1\",\"image_url\":\"\"}]");
-				Define.SERVER_URL = "file://" + server;	// the server now has a notice
-
-				game.StartStage();	// the next launch restores the running stage
-				Assert.Equal("メンテナンスのお知らせ", Text(game, "ServerNoticeDialog(Clone)/text"));
-				Assert.Equal("clicked ServerNoticeDialog(Clone)/yesButton", game.Click("ServerNoticeDialog(Clone)/yesButton"));
-				game.Run(1f);
-				Assert.Contains("OpenURL https://info.example/n1", EngineHost.Records);
-				game.StartStage();
-				Assert.Null(game.Object("ServerNoticeDialog(Clone)"));
-			}
+			Assert.Null(game.Object("ServerNoticeDialog(Clone)"));	// a new player's first stage: not yet
+			game.StartStage();	// the next launch restores the running stage
+			Assert.Equal("いつも遊んでいただきありがとうございます。", Text(game, "ServerNoticeDialog(Clone)/text"));
+			Assert.Equal("clicked ServerNoticeDialog(Clone)/yesButton", game.Click("ServerNoticeDialog(Clone)/yesButton"));
+			game.Run(1f);
+			Assert.Contains("OpenURL https://example.com/notice_1", EngineHost.Records);
+			game.StartStage();
+			Assert.Null(game.Object("ServerNoticeDialog(Clone)"));
 		}
-		finally { Define.SERVER_URL = url; try { Directory.Delete(server, true); } catch (IOException) { } }
 	}
 }

@@ -123,6 +123,7 @@ public class ServiceTests
 			game.Send("SceneManager", "ExecSecneChange", "TITLE");
 			game.Run(3f);
 			Assert.Equal("stage", game.Scene);
+			game.CloseStartDialogs();
 			Assert.Equal(0f, AudioManager.Instance.GetComponents<AudioSource>()[0].volume);
 			Assert.Equal(30, Application.targetFrameRate);
 			int start = EngineHost.Records.Count;

@@ -163,9 +163,12 @@ public class StageLoopTests
 	{
 		using (var game = AtFirstBoss())
 		{
+			game.Pause(true);	// in the background no frames run, however long the host waits
+			game.Run(60f);
+			game.Pause(false);
 			game.Run(10f);
 			Assert.Equal("100", Text(game, "StageManager/hpBox/currentHpText"));
-			Assert.True(float.Parse(Text(game, "StageManager/timerBox/timerText"), System.Globalization.CultureInfo.InvariantCulture) < 25f);
+			Assert.InRange(float.Parse(Text(game, "StageManager/timerBox/timerText"), System.Globalization.CultureInfo.InvariantCulture), 15f, 25f);
 			game.Run(25f);
 			Assert.Null(game.Object("StageManager/timerBox"));	// the lost boss's timer is hidden with its HP
 			Assert.NotNull(game.Object("StageManager/bossRevengeBoxObj"));
@@ -176,21 +179,12 @@ public class StageLoopTests
 			game.StartStage();	// the next launch waits for the revenge too
 			Assert.NotNull(game.Object("StageManager/bossRevengeBoxObj"));
 			Assert.Equal("", Text(game, "StageManager/enemyTitleText"));
-			Assert.Empty(EngineHost.Errors);
-		}
-	}
-
-	[Fact]
-	public void J8_TheBossTimerStandsStillWhileTheAppIsAway()
-	{
-		using (var game = AtFirstBoss())
-		{
-			game.Pause(true);	// in the background no frames run, however long the host waits
-			game.Run(60f);
-			game.Pause(false);
-			game.Run(1f);
+			Assert.Equal("clicked StageManager/bossRevengeBoxObj", game.Click("StageManager/bossRevengeBoxObj"));	// the box brings the boss back
+			game.Run(8f);
+			Assert.False(StageManager.Instance.IsWaitingRevenge());
+			Assert.Null(game.Object("StageManager/bossRevengeBoxObj"));
+			Assert.Equal("5体目の魔物\nスライムキング", Text(game, "StageManager/enemyTitleText"));
 			Assert.Equal("100", Text(game, "StageManager/hpBox/currentHpText"));
-			Assert.True(float.Parse(Text(game, "StageManager/timerBox/timerText"), System.Globalization.CultureInfo.InvariantCulture) > 25f);
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -206,7 +200,12 @@ public class StageLoopTests
 			Assert.Equal("スーパースピードボーナス", Text(game, "NotificationPanel(Clone)/titleText"));
 			Assert.Equal("5秒以内に撃破\nボーナス +3", Text(game, "NotificationPanel(Clone)/bodyText"));
 			Assert.Equal(5 + 3, Active("coin_s").Length);	// the boss's 5 coins and 3 x 1 bonus
-			game.Run(5f);
+			for (int i = 0; i < 30 && game.Object("stageClaerCanvasPrefab(Clone)") == null; i++) game.Run(0.1f);	// the boss's fall
+			Assert.Equal("5体目の魔物", Text(game, "stageClaerCanvasPrefab(Clone)/stageText"));
+			Assert.Equal("スライムキング", Text(game, "stageClaerCanvasPrefab(Clone)/bossNameText"));
+			Assert.Null(game.Object("stageClaerCanvasPrefab(Clone)/storyButton"));	// no story due: it fades out by itself
+			game.Run(4f);
+			Assert.Null(game.Object("stageClaerCanvasPrefab(Clone)"));
 			Assert.Equal(5, GlobalSaveDataManager.Instance.GetCurrentStage());
 			Assert.Equal("6体目の魔物", Text(game, "StageManager/enemyTitleText"));
 			Assert.Null(game.Object("StageManager/timerBox/timerText"));	// a normal stage shows no boss time
