@@ -404,15 +404,15 @@ public class DailyOrderManager : MonoBehaviour
 
     public void AddCount(ORDER_TYPE orderType, int addCount = 1)
     {
-        this.ResetOutDateData();
-        this.CheckAddNewDailyOrderData();
-
         // An empty list may just mean it was never loaded (menu not yet opened), so it is loaded
-        // before the type check.
+        // before expired missions are retired.
         if( this.activeUserMasterDataList.Count == 0 )
         {
             this.UpdateActiveUserMasterDataList();
         }
+
+        this.ResetOutDateData();
+        this.CheckAddNewDailyOrderData();
 
         if( false == this.activeOrderTypeList.Contains( orderType ) )
         {

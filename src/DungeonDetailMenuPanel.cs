@@ -21,6 +21,7 @@ public class DungeonDetailMenuPanel : MenuPanel
 
 	private List<DungeonGrowStatusContainer> growStatusContainerList = new List<DungeonGrowStatusContainer>();
 	private List<DungeonRewardContainer> rewardContainerList = new List<DungeonRewardContainer>();
+	private List<GameObject> rewardSubtitleObjList = new List<GameObject>();
 
 	// Use this for initialization
 	void Awake () {
@@ -93,6 +94,7 @@ public class DungeonDetailMenuPanel : MenuPanel
 					subtitleRewardContainerObj.transform.SetParent(this.rewardContentsNode.transform, false);
 					DungeonRewardSubtitleContainer c = subtitleRewardContainerObj.GetComponent<DungeonRewardSubtitleContainer>();
 					c.SetText( StringMasterManager.Instance.Get("UI_ENEMY_TITLE_DEFAULT", stageReward.stage.ToString(), DungeonManager.Instance.GetEnemyName()) );
+					this.rewardSubtitleObjList.Add(subtitleRewardContainerObj);
 
 					// For example, stages 1,1,2 give one subtitle for 1, then one for 2, with
 					// three reward rows.
@@ -115,6 +117,10 @@ public class DungeonDetailMenuPanel : MenuPanel
 			GameObject.Destroy(container.gameObject);
 		}
 		this.rewardContainerList.Clear();
+		foreach (GameObject subtitleObj in this.rewardSubtitleObjList) {
+			GameObject.Destroy(subtitleObj);
+		}
+		this.rewardSubtitleObjList.Clear();
 
 		this.rewardNothingObj.SetActive(true);
 	}

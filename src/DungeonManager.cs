@@ -216,6 +216,7 @@ public class DungeonManager : MonoBehaviour
             dungeonListMenuPanelComponent.isInitialized = true;
         }
 
+        dungeonListMenuPanelComponent.Show();
         // The list is rebuilt on every show, so dungeons that open or close while the app runs are
         // picked up.
         UpdateListMenuPanel();
@@ -323,6 +324,7 @@ public class DungeonManager : MonoBehaviour
     /// </summary>
     private void ShowDetailMenuPanel()
     {
+        dungeonDetailMenuPanelComponent.Show();
         UpdateDetailMenuPanel();
     }
 

@@ -25,22 +25,20 @@ public class DungeonMenuContainer : MonoBehaviour {
 		this.image.sprite = Resources.Load<Sprite>("Sprite/dungeon_image/" + this.master.image);
 		this.titleText.text = StringMasterManager.Instance.Get(this.master.name_key);
 		this.descText.text = StringMasterManager.Instance.Get(this.master.desc_key);
-		// date_to must parse as a date, or Convert.ToDateTime throws.
-		this.remainTimeText.text = DispTimeString.GetRemainTimeDispStringFromLimitDate(Convert.ToDateTime(this.master.date_to));
+		// An empty date_to means no end date (as the availability filter reads it), so no remaining time is shown.
+		this.remainTimeText.text = this.master.date_to == string.Empty ? string.Empty : DispTimeString.GetRemainTimeDispStringFromLimitDate(Convert.ToDateTime(this.master.date_to));
 
-		// When the condition is 0, the button is left exactly as the prefab set it.
-		if (this.master.defualt_stage_progress_condition != 0) {
-			if (this.master.defualt_stage_progress_condition <= PlayDataManager.Instance.GetDefaultDungeonMaxStage()) {
-				this.enterButton.interactable = true;
-				this.enterButtonText.text = StringMasterManager.Instance.Get("UI_BUTTON_DUNGEON_ENTER");
-				// A listener is added on every call, so calling SetData twice fires the callback
-				// twice.
-				this.enterButton.onClick.AddListener(OnEnterButtonClick);
-			}
-			else {
-				this.enterButton.interactable = false;
-				this.enterButtonText.text = StringMasterManager.Instance.Get("UI_BUTTON_DUNGEON_CANT_ENTER", this.master.defualt_stage_progress_condition.ToString());
-			}
+		// A condition of 0 means no stage requirement, which any max stage meets.
+		if (this.master.defualt_stage_progress_condition <= PlayDataManager.Instance.GetDefaultDungeonMaxStage()) {
+			this.enterButton.interactable = true;
+			this.enterButtonText.text = StringMasterManager.Instance.Get("UI_BUTTON_DUNGEON_ENTER");
+			// A listener is added on every call, so calling SetData twice fires the callback
+			// twice.
+			this.enterButton.onClick.AddListener(OnEnterButtonClick);
+		}
+		else {
+			this.enterButton.interactable = false;
+			this.enterButtonText.text = StringMasterManager.Instance.Get("UI_BUTTON_DUNGEON_CANT_ENTER", this.master.defualt_stage_progress_condition.ToString());
 		}
 	}
 

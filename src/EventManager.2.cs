@@ -499,7 +499,7 @@ public class EventManager : MonoBehaviour {
             }
         }
 
-        if (this.buttonMarkImageObj.activeInHierarchy != isButtonMarkVisible) {
+        if (this.buttonMarkImageObj.activeSelf != isButtonMarkVisible) {
             this.buttonMarkImageObj.SetActive(isButtonMarkVisible);
         }
     }

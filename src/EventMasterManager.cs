@@ -51,11 +51,17 @@ public class EventMasterManager : MasterManager {
 
 	/// <summary>
 	/// An empty date_to means the event is always on. Otherwise dates are read as month/day in the
-	/// current year, so an event is live strictly after date_from and strictly before date_to.
+	/// current year, so an event is live strictly after date_from and strictly before date_to; a
+	/// window whose date_to comes before its date_from crosses New Year and is live after
+	/// date_from or before date_to.
 	/// </summary>
 	public bool IsAvailableDate(EventMaster master){
 		if(master.date_to == string.Empty){
 			return true;
+		}
+
+		if(this.GetCurrentYearDateTime(master.date_to) < this.GetCurrentYearDateTime(master.date_from)){
+			return this.GetCurrentYearDateTime(master.date_from) < System.DateTime.Now || System.DateTime.Now < this.GetCurrentYearDateTime(master.date_to);
 		}
 
 		if(this.GetCurrentYearDateTime(master.date_from) >= System.DateTime.Now){
@@ -69,8 +75,7 @@ public class EventMasterManager : MasterManager {
 	}
 
 	/// <summary>
-	/// Prepends the current year, so "12/25" becomes "&lt;year&gt;/12/25". A range that crosses New
-	/// Year therefore compares against the wrong year.
+	/// Prepends the current year, so "12/25" becomes "&lt;year&gt;/12/25".
 	/// </summary>
 	private System.DateTime GetCurrentYearDateTime(string dateText){
 		dateText = System.DateTime.Now.Year.ToString() + "/" + dateText;
@@ -101,11 +106,16 @@ public class EventMasterManager : MasterManager {
 		List<LocalNotifacationData> localList = new List<LocalNotifacationData>();
 		List<EventMaster> tmpList = GetAvailableEventList();
 		foreach(EventMaster master in tmpList){
+			// An always-on event has no end to notify.
+			if(master.date_to == string.Empty)continue;
+
 			LocalNotifacationData d = new LocalNotifacationData();
 			d.text = StringMasterManager.Instance.Get("NOTIFICATION_EVENT_END",StringMasterManager.Instance.Get(master.title_key));
 
-			// The end time is resolved in the current year, the same way as in IsAvailableDate.
+			// The end time is resolved in the current year, the same way as in IsAvailableDate; a
+			// running event whose end has passed this year crosses New Year and ends next year.
 			System.DateTime toTime = this.GetCurrentYearDateTime(master.date_to);
+			if(toTime <= System.DateTime.Now)toTime = this.GetNextYearDateTime(master.date_to);
 
 			d.sec = (toTime - System.DateTime.Now).TotalSeconds;
 

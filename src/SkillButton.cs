@@ -87,6 +87,12 @@ public class SkillButton : MonoBehaviour
             return;
         }
 
+        // A running skill is ended first, so its effect is removed under its own skill id.
+        if (isDuringSkill && skillData != null)
+        {
+            EndSkill();
+        }
+
         gameObject.SetActive(true);
         this.skillData = _skillData;
 
@@ -259,9 +265,6 @@ public class SkillButton : MonoBehaviour
         /// 最終発動日更新
         UpdateLastSkillUseDate();
 
-        /// スキル発動開始のアップデート
-        UpdateDuringSkillState();
-
         /// ログに保存する
         LogManager.Instance.AddLog(LogManager.LOG_TYPE.SKILL, 1, this.logArgHash);
 
@@ -325,6 +328,9 @@ public class SkillButton : MonoBehaviour
                 StatusManager.Instance.AddEffect(StatusEffect.FROM_TYPE.SKILL, skillData.masterData.skill_id, skillData.effectData);
                 break;
         }
+
+        /// スキル発動開始のアップデート (after the effects are set up, since a zero effect time ends the skill here)
+        UpdateDuringSkillState();
     }
 
     private void EndSkill()

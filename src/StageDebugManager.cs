@@ -23,7 +23,7 @@ public class StageDebugManager : MonoBehaviour {
 	private List<int> artifactIdList = new List<int>();
 	private List<string> debugDataSetNameList = new List<string>();
 	private int debugDataSetNameIndex = 0;
-	private int stage = 0;
+	private int stage = 1;
 	private string servantName = string.Empty;
 	private string artifactName = string.Empty;
 	private string masterSaveDate = string.Empty;
@@ -208,13 +208,12 @@ public class StageDebugManager : MonoBehaviour {
 
 			if (GUI.Button(new Rect(this.startX, this.startY + cnt * this.marginHeight, this.width / 8, this.height), "<")) {
 				this.stage--;
-				if (this.stage < 0) {
-					this.stage = 0;
+				if (this.stage < 1) {
+					this.stage = 1;
 				}
 			}
 			if (GUI.Button(new Rect(this.startX + this.width / 8, this.startY + cnt * this.marginHeight, this.width / 8 * 4, this.height), "Go Stage " + this.stage.ToString())) {
-				// Converts the one-based display number back to the zero-based save value. Display
-				// 0 stores -1.
+				// Converts the one-based display number back to the zero-based save value.
 				GlobalSaveDataManager.Instance.SetCurrentStage(this.stage - 1);
 				FindObjectOfType<StageManager>().DebugClearCurrentEnemy();
 				AdManager.Instance.HideBanner();
@@ -396,6 +395,9 @@ public class StageDebugManager : MonoBehaviour {
 		string label = string.Empty;
 
 		var fields = t.GetType().GetFields();
+		// The background box is drawn first, one row per label below, so the labels are painted on
+		// top of it.
+		GUI.Box(new Rect(startX, startY, width, (fields.Length - 2 + 3 * (status.skillEffectList.Count + status.servantEffectList.Count)) * marginHeight), string.Empty);
 		foreach (var info in fields) {
 			if (info.Name == "skillEffectList" || info.Name == "servantEffectList") continue;
 			// Any field whose name contains "Damage" must hold a value whose ToString parses as a
@@ -424,9 +426,6 @@ public class StageDebugManager : MonoBehaviour {
 			label = string.Format("speedAddPer: {0}", effect.speedAddPer.ToString());
 			GUI.Label(new Rect(startX + 10, startY + cnt++ * marginHeight, width, height), label);
 		}
-		// The background box is drawn after the labels, with a height of one row times the number
-		// of rows drawn. IMGUI paints later controls on top of earlier ones.
-		GUI.Box(new Rect(startX, startY, width, cnt * marginHeight), string.Empty);
 	}
 
 	/// <summary>

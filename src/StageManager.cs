@@ -926,7 +926,8 @@ public class StageManager : MonoBehaviour {
 		var enemyMetalWeight = StatusManager.Instance.GetStatus().enemyMetalWeight;
 
 		// Gold and metal weights are only added when the system-disable list allows them. When
-		// they are excluded, the total is smaller, so the draw cannot reach their ranges.
+		// they are excluded, the total is smaller; an excluded gold range is skipped below, so the
+		// draws past the normal range fall to metal.
 		var totalEnemyWeight = 0;
 		totalEnemyWeight += normalWeight;
 		if (IsCanAppearEnemyGold ()) {
@@ -944,7 +945,7 @@ public class StageManager : MonoBehaviour {
 
 		if (normalWeight > enemyWeight) {
 			return EnemyMasterManager.Instance.GetNormal ();
-		} else if (normalWeight + enemyGoldWeight > enemyWeight) {
+		} else if (IsCanAppearEnemyGold () && normalWeight + enemyGoldWeight > enemyWeight) {
 			return EnemyMasterManager.Instance.GetGold ();
 		} else if (normalWeight + enemyGoldWeight + enemyMetalWeight > enemyWeight) {
 			return EnemyMasterManager.Instance.GetMetal ();
@@ -1196,7 +1197,7 @@ public class StageManager : MonoBehaviour {
 		SetIsWaitingRevenge (false, dungeonId);
 
 		// 視聴回数をリセット
-		ClearBossLoseVideoUseCount ();
+		ClearBossLoseVideoUseCount (dungeonId);
 
 		// 現在ステージデータ消去
 		SaveWrapper.DeleteKey(GetCurrentStageDataSaveKey(dungeonId));
@@ -1217,7 +1218,7 @@ public class StageManager : MonoBehaviour {
 			dungeonId = GlobalSaveDataManager.Instance.GetCurrentDungeonId ();
 		}
 
-		var remainNum = ConstMasterManager.Instance.Get("BOSS_LOSE_VIDEO_USE_LIMIT_COUNT") - GetBossLoseVideoUseCount();
+		var remainNum = ConstMasterManager.Instance.Get("BOSS_LOSE_VIDEO_USE_LIMIT_COUNT") - GetBossLoseVideoUseCount(dungeonId);
 		return remainNum;
 	}
 

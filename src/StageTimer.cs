@@ -56,7 +56,8 @@ public class StageTimer : MonoBehaviour
 	{
 		if( isChangeTempData == true )
 		{
-			foreach( string key in tempRemainSecList.Keys )
+			// A copy of the keys, since SetRamainSec drops each key's pending value.
+			foreach( string key in new List<string>( tempRemainSecList.Keys ) )
 			{
 				SetRamainSec( key, tempRemainSecList[key] );
 			}
@@ -193,6 +194,8 @@ public class StageTimer : MonoBehaviour
 
 	public void SetRamainSec( string key, float sec )
 	{
+		// A pending progressed value would override the value set here, so it is dropped.
+		tempRemainSecList.Remove( key );
 		if( remainSecSaveDict.ContainsKey( key ) == true )
 		{
 			remainSecSaveDict[key] = sec;
@@ -205,6 +208,7 @@ public class StageTimer : MonoBehaviour
 
 	public void ResetRamainSec( string key )
 	{
+		tempRemainSecList.Remove( key );
 		if( remainSecSaveDict.ContainsKey( key ) == true )
 		{
 			// Only existing keys are reset; unknown keys stay absent.

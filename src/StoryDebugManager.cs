@@ -88,7 +88,8 @@ public class StoryDebugManager : MonoBehaviour {
 	/// </summary>
 	private void BackStoryId() {
 		int currentIndex = this.storyIdList.IndexOf(this.storyId);
-		if (currentIndex != 0) {
+		// An id not in the list (-1) wraps to the last entry too.
+		if (currentIndex > 0) {
 			currentIndex--;
 		} else {
 			currentIndex = this.storyIdList.Count - 1;

@@ -246,7 +246,7 @@ public class StoryManager : MonoBehaviour
                 switch( tag )
                 {
                     case "wait":
-                        var timeSec = float.Parse( param );
+                        var timeSec = float.Parse( param, System.Globalization.CultureInfo.InvariantCulture );
                         // Example: [wait=1.5] sets the timer to -1.5, so the next character
                         // appears after about 1.535 s at the default speed.
                         timer = timeSec * -1;
@@ -331,7 +331,7 @@ public class StoryManager : MonoBehaviour
                     case "label":
                         break;
                     case "textSpeed":
-                        textDispSec = float.Parse( param );
+                        textDispSec = float.Parse( param, System.Globalization.CultureInfo.InvariantCulture );
                         break;
                     case "voiceFlag":
                         isPlayVoice = bool.Parse( param );
@@ -344,7 +344,7 @@ public class StoryManager : MonoBehaviour
                         _progressStoryData();
                         break;
                     case "voicePitch":
-                        voicePitch = float.Parse(param);
+                        voicePitch = float.Parse(param, System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     case "waitSpine":
                         isWaitSpine = true;

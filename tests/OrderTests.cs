@@ -102,6 +102,32 @@ public class OrderTests
 		}
 	}
 
+	[Fact]
+	public void DailyOrdersOfAnEarlierDayExpireAtTheFirstCount_BeforeTheMenuIsOpened()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			game.Send("StageButtonListener", "OnButtonClick", "DAILY_ORDER");
+			game.Send("DailyOrderManager", "HideMenuPanel");
+			// the save of a player whose batch was issued a day ago, one ball short of the 30
+			var yesterday = DateTime.Now.AddDays(-1);
+			var active = SaveWrapper.GetClass<UserDailyOrderDataList>("DAILY_ORDER_SAVE_DATA_SAVE_KEY0");
+			foreach (var order in active.list) order.start_date = yesterday.ToBinary().ToString();
+			active.list.Single(o => o.order_id == 2).count = 29;
+			SaveWrapper.SetClass("DAILY_ORDER_SAVE_DATA_SAVE_KEY0", active);
+			SaveWrapper.SetDate("LAST_ORDER_ADD_DATE_SAVE_KEY", yesterday);
+
+			Relaunch(game);
+			TapBalls(game, 1);	// the new session's first count, the menu not yet opened
+			game.Send("StageButtonListener", "OnButtonClick", "DAILY_ORDER");
+			game.Run(0.5f);
+			Assert.Equal(4, Lines(game, DailyRows, "titleText").Length);	// today's batch only, nothing cleared
+			Assert.Equal("countText \"1/30\"", Lines(game, DailyRows, "countText")[1]);
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
 	const string EventCard = "EventManager/menuPanel/contentNodeObj/eventMenuContainerPrefab(Clone)";
 
 	[Fact]
@@ -144,14 +170,44 @@ public class OrderTests
 	}
 
 	[Fact]
+	public void AnAlwaysOnEventAndOneAcrossNewYear_RunAndTheirNotificationsAreScheduled()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			var scheduled = SA_Singleton<AndroidNotificationManager>.instance.scheduled;
+			var festival = EventMasterManager.Instance.Get(101);
+			festival.date_to = "";	// always on: no end to notify
+			game.Pause(true);
+			Assert.Contains(scheduled, n => n.sec == 32 * 86400);	// the last return reminder
+			Assert.DoesNotContain(scheduled, n => n.body == "収穫祭はまもなく終了します。");
+			game.Pause(false);
+
+			// a window across New Year (its end before its start in the year): from yesterday to the day before
+			var from = DateTime.Now.AddDays(-1);
+			var to = DateTime.Now.AddDays(-2);
+			festival.date_from = from.Month + "/" + from.Day;
+			festival.date_to = to.Month + "/" + to.Day;
+			Relaunch(game);
+			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");
+			game.Run(0.5f);
+			Assert.Equal("収穫祭", Text(game, EventCard + "/titleText"));
+			game.Send("GlobalMenuManager", "OnCloseButtonClick");
+			game.Pause(true);
+			Assert.Contains(scheduled, n => n.body == "収穫祭はまもなく終了します。" && n.sec > 300 * 86400);
+			game.Pause(false);
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
 	public void J24_EnterAnEventDungeon_ReachAStageReward_LevelAnEffect_ExitToTheDefault()
 	{
 		using (var game = new GameFixture())
 		{
 			const string entry = "DungeonManager/dungeonListMenuPanel/contentNodeObj/DungeonMenuContainer(Clone)";
 			game.StartStage().CloseStartDialogs();
-			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");
-			game.Click("DungeonManager/defaultDungeonInfoBoxObj/dungeonButton");
+			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");	// the EVENT panel shows the dungeon list
 			Assert.Equal("試練のダンジョン", Text(game, entry + "/titleText"));
 			Assert.Equal("ステージ1で入場可能", Text(game, entry + "/enterButtonText"));	// a new player: not yet
 			Assert.Equal("button " + entry + "/enterButton is not interactable", game.Click(entry + "/enterButton"));
@@ -177,8 +233,7 @@ public class OrderTests
 			game.Run(1f);
 
 			const string grow = "DungeonManager/dungeonDetailMenuPanel/growStatusContentsNode/DungeonGrowStatusContainer(Clone)";
-			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");
-			game.Click("DungeonManager/eventDungeonInfoBoxObj/detailButton");
+			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");	// in an event dungeon: its detail
 			Assert.Equal("ボス戦の時間+20%", Text(game, "DungeonManager/dungeonDetailMenuPanel/spEffectText"));
 			Assert.Equal(new[] { "Lv1", "10" }, new[] { Text(game, grow + "/lvText"), Text(game, grow + "/priceText") });
 			Assert.NotNull(game.Object("DungeonManager/dungeonDetailMenuPanel/rewardContentsNode/rewardContainerPrefab(Clone)/doneImageObj"));
@@ -195,6 +250,27 @@ public class OrderTests
 			Assert.Equal("2体目の魔物", Text(game, "StageManager/enemyTitleText"));	// back where the default dungeon was left
 			Assert.Equal(coins, Money(GameMoney.TYPE.MONEY));
 			Assert.NotNull(game.Object("DungeonManager/defaultDungeonInfoBoxObj"));
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
+	public void ADungeonWithNoEndDateAndNoStageRequirement_IsListedAndEnteredByANewPlayer()
+	{
+		using (var game = new GameFixture())
+		{
+			const string entry = "DungeonManager/dungeonListMenuPanel/contentNodeObj/DungeonMenuContainer(Clone)";
+			game.StartStage().CloseStartDialogs();
+			var dungeon = DungeonMasterManager.Instance.Get(2);
+			dungeon.date_to = "";	// no end date, which the list lets through
+			dungeon.defualt_stage_progress_condition = 0;	// no stage required
+			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");
+			game.Run(0.2f);
+			Assert.Equal("", Text(game, entry + "/remainTimeText"));
+			Assert.Equal("入場", Text(game, entry + "/enterButtonText"));
+			game.Click(entry + "/enterButton");
+			game.Run(3f);
+			Assert.Equal(2, GlobalSaveDataManager.Instance.GetCurrentDungeonId());
 			Assert.Empty(EngineHost.Errors);
 		}
 	}

@@ -125,6 +125,8 @@ public class SkillTests
 			Assert.Equal("clicked " + SkillButtons + "SkillButton2/execButton", game.Click(SkillButtons + "SkillButton2/execButton"));
 			game.Run(1f);
 			Assert.Equal("9", Text(game, "StageManager/hpBox/currentHpText"));
+			var usingEffect = game.Object(SkillButtons + "SkillButton2").GetComponent<SkillButton>().skillEffectUsingPrefab;
+			Assert.Null(game.Object(SkillButtons + "SkillButton2/" + usingEffect.GetInstanceID()));	// no effect time: its in-use effect is gone
 			Assert.Equal("button " + SkillButtons + "SkillButton2/execButton is not interactable", game.Click(SkillButtons + "SkillButton2/execButton"));
 
 			var clock = Stopwatch.StartNew();

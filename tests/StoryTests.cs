@@ -1,3 +1,4 @@
+using System.Globalization;
 using Xunit;
 
 /// <summary>J25: a due story plays (typed lines, taps, a choice panel), is marked seen, and the stage follows.</summary>
@@ -56,6 +57,26 @@ public class StoryTests
 			SceneManager.Instance.ExecSecneChange(SceneManager.FROM_TYPE.PRESTAGE);	// seen: not played twice
 			game.Run(1f);
 			Assert.Equal("stage", game.Scene);
+		}
+	}
+
+	[Fact]
+	public void AFractionalWaitPlaysOnADeviceWhoseLocaleWritesADecimalComma()
+	{
+		var culture = CultureInfo.CurrentCulture;
+		using (var game = new GameFixture())
+		{
+			GlobalSaveDataManager.Instance.SetCurrentStage(10);	// story 2 is due at stage 10; its line holds [wait=0.5]
+			game.Boot("start_scene", 3f);
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+				SceneManager.Instance.ExecSecneChange(SceneManager.FROM_TYPE.STAGE);
+				game.Run(3f);
+				Assert.StartsWith("強い敵を倒した。先へ進もう。", Message(game));
+				Assert.Empty(UnityEngine.EngineHost.Errors);
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
 		}
 	}
 }
