@@ -23,7 +23,7 @@ public class StageDebugManager : MonoBehaviour {
 	private List<int> artifactIdList = new List<int>();
 	private List<string> debugDataSetNameList = new List<string>();
 	private int debugDataSetNameIndex = 0;
-	private int stage = 1;
+	private int stage = 0;
 	private string servantName = string.Empty;
 	private string artifactName = string.Empty;
 	private string masterSaveDate = string.Empty;
