@@ -181,8 +181,8 @@ public class AdBoxObj : TapObjBase
 							break;
 						//クリスタル支払いして、オーブを削除し、報酬を出す
 						case ShareMenuDialog.RESULT_TYPE.CRYSTAL:
-							// If the crystal payment fails the box is released without the count
-							// decrement or reward; the stage is still resumed after the switch.
+							// If the crystal payment fails the box is released without the reward;
+							// the stage is still resumed after the switch.
 							if(GameMoney.Use(sharePriceCrystal, GameMoney.TYPE.IAP_ITEM))
 							{
                                 PlayBoxOpenAnimation(() =>
@@ -195,6 +195,7 @@ public class AdBoxObj : TapObjBase
 							else
 							{
 								ObjectPool.instance.ReleaseGameObject(this.gameObject, 0);
+								PopManager.Instance.MinusAdBoxObjNum(type, true);
 							}
 							break;
 						case ShareMenuDialog.RESULT_TYPE.SHARE:

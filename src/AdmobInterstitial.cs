@@ -19,12 +19,14 @@ public class AdmobInterstitial : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// If no ad is loaded, a new request starts but Show still runs on the unloaded ad.
+	/// If no ad is loaded, the unloaded ad is dropped, a new request starts and nothing is shown.
 	/// </summary>
 	public void Show(Action callback = null) {
 
 		if (!interstitial.IsLoaded ()) {
+			interstitial.Destroy ();
 			RequestInterstitial ();
+			return;
 		}
 
 		interstitial.Show();

@@ -537,7 +537,7 @@ public class ArtifactManager : MonoBehaviour
         }
 
         // SetActive is called only when the state changes.
-        if (buttonMarkImageObj.activeInHierarchy != isExistNotSetFrame)
+        if (buttonMarkImageObj.activeSelf != isExistNotSetFrame)
         {
             buttonMarkImageObj.SetActive(isExistNotSetFrame);
         }

@@ -64,7 +64,7 @@ public class DispTimeString : MonoBehaviour {
         }
         else
         {
-            return StringMasterManager.Instance.Get( "UI_TIME_SECONDS", sec.ToString() );
+            return StringMasterManager.Instance.Get( "UI_TIME_SECONDS", ((int)sec).ToString() );
         }
     }
 
@@ -91,7 +91,7 @@ public class DispTimeString : MonoBehaviour {
             var minutes = (int)(sec / 60);
             str += StringMasterManager.Instance.Get( "UI_TIME_MINUTES", minutes.ToString() );
         }
-        else
+        else if( str == string.Empty )
         {
 			//何も表示しないのはさすがにまずいので1分だけ書いておく.
             var minutes = 1;

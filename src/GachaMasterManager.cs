@@ -86,6 +86,7 @@ public class GachaMasterManager : MasterManager {
 		List<LocalNotifacationData> localList = new List<LocalNotifacationData>();
 		List<GachaMaster> tmpList = GetAvailableList();
 		foreach(GachaMaster master in tmpList){
+			if(master.date_to == string.Empty)continue;
 			LocalNotifacationData d = new LocalNotifacationData();
 			// The text carries no gacha title, so several gachas produce identical messages.
 			d.text = StringMasterManager.Instance.Get("NOTIFICATION_GACHA_END");

@@ -271,8 +271,8 @@ public class GlobalSaveDataManager : MonoBehaviour
         var playerLv = SaveWrapper.GetInt(GetPlayerLvSaveKey(type, dungeonId));
         if (playerLv == 0)
         {
-            // 取得できなかった場合は、全項目一旦DefaultのLvで上書きしてから取得
-            ResetAllPlayerLv(dungeonId);
+            // 取得できなかった場合は、その項目だけDefaultのLvで上書きしてから取得
+            SaveWrapper.SetInt(GetPlayerLvSaveKey(type, dungeonId), 1);
             return GetPlayerLv(type, dungeonId);
         }
         return playerLv;

@@ -78,14 +78,16 @@ public class NotificationPanelManager : MonoBehaviour
 		NotifactionPanelData data = notificationPanelDataList [0];
 		notificationPanelDataList.RemoveAt (0);
 
+		isShowing = true;
 		NotificationPanel.Show (data.title, data.body, () => {
+			isShowing = false;
 			if (data.callback != null) {
 				data.callback ();
-
-				data = null;
-
-				ShowNotificationPanel();
 			}
+
+			data = null;
+
+			ShowNotificationPanel();
 		});
 	}
 

@@ -363,7 +363,7 @@ public class PlayerStatusManager : MonoBehaviour {
 
         // The marker is only toggled when its state changes, so repeated money events do not
         // reapply it.
-        if (this.buttonMarkImageObj.activeInHierarchy != isMarked) {
+        if (this.buttonMarkImageObj.activeSelf != isMarked) {
             this.buttonMarkImageObj.SetActive(isMarked);
         }
 	}

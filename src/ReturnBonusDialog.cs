@@ -65,8 +65,7 @@ public class ReturnBonusDialog : MonoBehaviour {
 		{
 			if( rewardTextList.Count > i )
 			{
-				// Reward rows are hidden, not filled; the strings are used only for their count.
-				rewardTextList[i].gameObject.SetActive(false);
+				rewardTextList[i].text = rewardStringList[i];
 			}
 		}
 

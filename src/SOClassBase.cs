@@ -118,11 +118,11 @@ public class SOClassBase<T> : ScriptableObject where T : new() {
 		} else if(fieldInfo.FieldType == typeof (string)) {
 			fieldInfo.SetValue( t, value);
 		} else if(fieldInfo.FieldType == typeof(double)) {
-			fieldInfo.SetValue( t, double.Parse(value));
+			fieldInfo.SetValue( t, double.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
 		} else if(fieldInfo.FieldType == typeof(float)) {
-			fieldInfo.SetValue( t, float.Parse(value));
+			fieldInfo.SetValue( t, float.Parse(value, System.Globalization.CultureInfo.InvariantCulture));
 		} else if(fieldInfo.FieldType == typeof(decimal)) {
-			fieldInfo.SetValue( t, decimal.Parse(value) );
+			fieldInfo.SetValue( t, decimal.Parse(value, System.Globalization.CultureInfo.InvariantCulture) );
         } else if (fieldInfo.FieldType == typeof (bool)) {
             fieldInfo.SetValue (t, (value == "0") ? false : true);
         } else if (fieldInfo.FieldType == typeof (System.Numerics.BigInteger)) {

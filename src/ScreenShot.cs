@@ -86,6 +86,7 @@ public class ScreenShot : MonoBehaviour {
 		tex.Apply ();
 
 		byte[] pngData = tex.EncodeToPNG();
+		Destroy(tex);
 
 		string screenShotPath = _getRectScreenShotPath();
 		File.Delete(screenShotPath);

@@ -70,6 +70,7 @@ public class ServerNoticeDialog : MonoBehaviour
 			// The coroutine stops if the dialog is destroyed before the download completes.
 			var www = new WWW(imageUrl);
 			yield return www;
+			if(www.error != null) yield break;
 
 			image.texture = www.textureNonReadable;
 			image.gameObject.SetActive(true);

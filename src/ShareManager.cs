@@ -67,10 +67,10 @@ public class ShareManager : MonoBehaviour {
 			break;
 		case SHARE_TYPE.TWITTER:
 			// Only Twitter reports a real outcome: the callback is true only when the result is
-			// Done.
+			// Completed.
 			UnityTweetSharer.TweetSharer.Instance.Tweet( message, ( result ) => {
 				if ( callback != null ) {
-					bool isSuccess = ( result == UnityTweetSharer.TweetResult.Done );
+					bool isSuccess = ( result == UnityTweetSharer.TweetResult.Completed );
 					callback( isSuccess );
 				}
 			}, string.Empty, imagePath );

@@ -140,6 +140,7 @@ public class ShopManager : MonoBehaviour {
 					} else {
 						if ( userItemData.haveNum > 0 ) {
 							container.SetButtonData( StringMasterManager.Instance.Get( "UI_BUTTON_ITEM_USE", userItemData.haveNum.ToString() ) );
+							container.purchaseButton.interactable = true;
 						
 						} else {
 							

@@ -233,10 +233,9 @@ public class TradeCenterManager : MonoBehaviour
 			return string.Empty;
 		}
 
-		// If the first entry lacks a date, the empty seed is replaced by the first dated entry
-		// inside the loop.
-		string minDateText = masterList[0].date_from;
-		string maxDateText = masterList[0].date_to;
+		// The empty seeds are replaced by the first dated entry inside the loop.
+		string minDateText = string.Empty;
+		string maxDateText = string.Empty;
 		foreach( var master in masterList ) {
 			/* 値が入っていなければ比較しない */
 			if( master.date_from == string.Empty || master.date_to == string.Empty ) {

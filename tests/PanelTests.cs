@@ -168,6 +168,8 @@ public class PanelTests
 			Assert.Equal("5コインを獲得しました。", Text(game, "ReturnBonusDialog(Clone)/resultText"));	// the 1 h step: 5 coins
 			Assert.Equal("10分", Text(game, "ReturnBonusDialog(Clone)/tier_0/time"));	// the first and last of the five steps
 			Assert.Equal("1日", Text(game, "ReturnBonusDialog(Clone)/tier_4/time"));
+			Assert.Equal("1", Text(game, "ReturnBonusDialog(Clone)/tier_0/reward"));	// each step's coins
+			Assert.Equal("50", Text(game, "ReturnBonusDialog(Clone)/tier_4/reward"));
 			var money = GameMoney.Get();
 			Assert.Equal("clicked ReturnBonusDialog(Clone)/claimButtonObj", game.Click("ReturnBonusDialog(Clone)/claimButtonObj"));
 			game.Run(1f);

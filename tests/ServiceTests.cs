@@ -72,6 +72,25 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void ShareBoxSkippedWithoutCrystalsLetsTheNextAdBoxPop()
+	{
+		using (var game = new GameFixture())
+		{
+			game.StartStage().CloseStartDialogs();
+			game.Send("PopManager", "ForcePopShareBox");
+			game.Run(3f);
+			var box = game.Find<AdBoxObj>().transform.position;
+			game.Tap(box.x, box.y);
+			game.Run(0.5f);
+			GameMoney.Set(0, GameMoney.TYPE.IAP_ITEM);	// a player who has spent the crystals
+			game.Send("ShareMenuDialog(Clone)", "OnButtonClick", "crystal");
+			game.Run(121f);	// an interstitial box every 120 s
+			Assert.NotNull(game.Find<AdBoxObj>());
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
 	public void BannerAtStartAndAnInterstitialOnReturningAfterFiveMinutes()
 	{
 		using (var game = new GameFixture())
@@ -94,6 +113,12 @@ public class ServiceTests
 				shown += RecordsFrom(start).Count(r => r == "ad interstitial show ");
 			}
 			Assert.InRange(shown, 1, 7);
+			for (int i = 0; i < 8; i++) {	// away again while the shown ad is still up (no frame between)
+				game.Pause(true);
+				AwayFor(game, 301);
+				game.Pause(false);
+			}
+			Assert.DoesNotContain(EngineHost.Records, r => r.EndsWith("(not loaded)"));	// an ad not yet loaded is not shown
 			Assert.Empty(EngineHost.Errors);
 		}
 	}
@@ -213,6 +238,14 @@ public class ServiceTests
 			game.Pause(true);
 			Assert.Empty(scheduled);
 			game.Pause(false);
+			Assert.Empty(EngineHost.Errors);
+
+			ClickConfig(game, "NOTIFICATION");	// on again
+			var table = System.IO.Path.Combine(game.DataDir, "MasterData", "GachaMasterTable.csv");
+			System.IO.File.WriteAllText(table, System.IO.File.ReadAllText(table).Replace("1/1,12/31 23:59:59", "1/1,"));	// the gacha has no end date
+			game.StartStage().CloseStartDialogs();
+			game.Pause(true);
+			Assert.Contains(SA_Singleton<AndroidNotificationManager>.instance.scheduled, n => n.sec == 32 * 86400);
 			Assert.Empty(EngineHost.Errors);
 		}
 	}

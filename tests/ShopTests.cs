@@ -66,6 +66,25 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void AnItemGainedWhileItsRowWasUnaffordableIsUsed()
+	{
+		using (var game = OpenShop())
+		{
+			Assert.False(Row(game, 7).purchaseButton.interactable);	// no crystals for 金運の札
+			ItemManager.Instance.AddItemHaveNum(3);	// the item gained another way (as the debug screen adds it)
+			game.Send("GlobalMenuManager", "OnButtonClick", "SHOP");	// close and open again
+			game.Send("GlobalMenuManager", "OnButtonClick", "SHOP");
+			game.Run(1f);
+			Assert.Equal("使う", Row(game, 7).buttonCenterText.text);
+			Press(game, 7);
+			game.Click("MenuDialog(Clone)/buttonParentObj/2");	// OK
+			game.Run(1f);
+			Assert.Equal(100, StatusManager.Instance.GetEffectArgSumFromFromType(StatusEffect.FROM_TYPE.ITEM, "ALL_ENEMY_COIN_DROP_ADD"));
+			Assert.Equal(0, ItemManager.Instance.GetItemHaveNum(3));
+		}
+	}
+
+	[Fact]
 	public void IapIsDeclinedAndAnUnverifiedReceiptGrantsNothing()
 	{
 		using (var game = OpenShop())

@@ -242,6 +242,11 @@ public class StageLoopTests
 			game.Run(1f);
 			Assert.Equal("4", Text(game, "StageManager/hpBox/currentHpText"));
 			Assert.Empty(EngineHost.Errors);
+
+			GlobalSaveDataManager.Instance.SetPlayerLv(PlayerStatusManager.PLAYER_STATUS_TYPE.money, 0);	// a save without the coin level
+			game.StartStage();
+			Assert.Equal(1, GlobalSaveDataManager.Instance.GetPlayerLv(PlayerStatusManager.PLAYER_STATUS_TYPE.money));
+			Assert.Equal(2, GlobalSaveDataManager.Instance.GetPlayerLv(PlayerStatusManager.PLAYER_STATUS_TYPE.attack));
 		}
 	}
 

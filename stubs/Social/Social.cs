@@ -1,6 +1,5 @@
 // Stand-in for the share plug-ins SocialConnector and UnityTweetSharer: what is shared or tweeted is
-// recorded (EngineHost.Records); a tweet is answered as posted (Done, also called Completed) on the
-// next frame.
+// recorded (EngineHost.Records); a tweet is answered as posted (Completed) on the next frame.
 using System;
 using UnityEngine;
 
@@ -14,7 +13,7 @@ public class SocialConnector
 
 namespace UnityTweetSharer
 {
-    public enum TweetResult { Done, Completed = Done }
+    public enum TweetResult { Completed }
 
     public class TweetSharer : MonoBehaviour
     {
@@ -37,7 +36,7 @@ namespace UnityTweetSharer
         public void Tweet(string message, Action<TweetResult> callback, string url, string imagePath)
         {
             EngineHost.Record("tweet " + message + (string.IsNullOrEmpty(url) ? "" : " " + url) + (string.IsNullOrEmpty(imagePath) ? "" : " image " + imagePath));
-            if (callback != null) StandInRunner.Later(() => callback(TweetResult.Done));
+            if (callback != null) StandInRunner.Later(() => callback(TweetResult.Completed));
         }
     }
 }
