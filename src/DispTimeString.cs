@@ -122,6 +122,8 @@ public class DispTimeString : MonoBehaviour {
     // m/d の形式などを m/d~ms/ds の今年形式の文字列に変えて戻す.
     public static string GetDateStringFromToString( string fromDateString, string toDateString )
     {
+        // An empty end date means always on: there is no period to show.
+        if( toDateString == string.Empty ) return string.Empty;
         return GetDateStringFromTo( GetCurrentYearDateTime( fromDateString ), GetCurrentYearDateTime( toDateString ) );
     }
 

@@ -54,11 +54,16 @@ public class GachaMasterManager : MasterManager {
 
 	/// <summary>
 	/// Unlike the event version, a gacha whose date_from equals now already counts as available. An
-	/// empty date_to means always available.
+	/// empty date_to means always available; a window whose date_to comes before its date_from
+	/// crosses New Year.
 	/// </summary>
 	public bool IsAvailableDate(GachaMaster master){
 		if(master.date_to == string.Empty){
 			return true;
+		}
+
+		if(this.GetCurrentYearDateTime(master.date_to) < this.GetCurrentYearDateTime(master.date_from)){
+			return this.GetCurrentYearDateTime(master.date_from) <= System.DateTime.Now || System.DateTime.Now < this.GetCurrentYearDateTime(master.date_to);
 		}
 
 		if(this.GetCurrentYearDateTime(master.date_from) > System.DateTime.Now){
@@ -74,8 +79,7 @@ public class GachaMasterManager : MasterManager {
 	}
 
 	/// <summary>
-	/// Dates are month/day strings completed with the current year, so cross-year ranges are not
-	/// handled.
+	/// Dates are month/day strings completed with the current year.
 	/// </summary>
 	private System.DateTime GetCurrentYearDateTime(string dateText){
 		dateText = System.DateTime.Now.Year.ToString() + "/" + dateText;
@@ -92,6 +96,8 @@ public class GachaMasterManager : MasterManager {
 			d.text = StringMasterManager.Instance.Get("NOTIFICATION_GACHA_END");
 			
 			System.DateTime toTime = this.GetCurrentYearDateTime(master.date_to);
+			// A running gacha whose end has passed this year crosses New Year and ends next year.
+			if(toTime <= System.DateTime.Now)toTime = toTime.AddYears(1);
 			
 			d.sec = (toTime - System.DateTime.Now).TotalSeconds;
 			

@@ -155,6 +155,34 @@ public class CollectionTests
 	}
 
 	[Fact]
+	public void GachasAcrossNewYearAndAlwaysOpenAreListedAndNotified()
+	{
+		using (var game = new GameFixture())
+		{
+			const string card = "GachaManager/menuPanel/contentNodeObj/GachaMenuContainer(Clone)";
+			game.StartStage().CloseStartDialogs();
+			var gacha = GachaMasterManager.Instance.GetAll()[0];
+			var from = System.DateTime.Now.AddDays(-1);	// a window across New Year (its end before its start in the year)
+			var to = System.DateTime.Now.AddDays(-2);
+			gacha.date_from = from.Month + "/" + from.Day;
+			gacha.date_to = to.Month + "/" + to.Day;
+			game.Send("GlobalMenuManager", "OnButtonClick", "GACHA");
+			game.Run(1f);
+			Assert.NotNull(game.Object(card));
+			game.Send("GlobalMenuManager", "OnCloseButtonClick");
+			game.Pause(true);
+			Assert.Contains(SA_Singleton<AndroidNotificationManager>.instance.scheduled, n => n.body == "ガチャがまもなく終了します。" && n.sec > 300 * 86400);
+			game.Pause(false);
+
+			gacha.date_to = "";	// always open: no period to show
+			Assert.Equal("sent GlobalMenuManager.OnButtonClick", game.Send("GlobalMenuManager", "OnButtonClick", "GACHA"));
+			game.Run(1f);
+			Assert.Equal("", game.Object(card).GetComponent<GachaMenuContainer>().dateText.text);
+			Assert.Empty(EngineHost.Errors);
+		}
+	}
+
+	[Fact]
 	public void TradeCenterGivesAServantAnArtifactAndMaterialsForGodBalls()
 	{
 		using (var game = new GameFixture())
