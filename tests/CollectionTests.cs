@@ -162,10 +162,8 @@ public class CollectionTests
 			const string card = "GachaManager/menuPanel/contentNodeObj/GachaMenuContainer(Clone)";
 			game.StartStage().CloseStartDialogs();
 			var gacha = GachaMasterManager.Instance.GetAll()[0];
-			var from = System.DateTime.Now.AddDays(-1);	// a window across New Year (its end before its start in the year)
-			var to = System.DateTime.Now.AddDays(-2);
-			gacha.date_from = from.Month + "/" + from.Day;
-			gacha.date_to = to.Month + "/" + to.Day;
+			gacha.date_from = GameFixture.MonthDay(-1);	// a window across New Year (its end before its start in the year)
+			gacha.date_to = GameFixture.MonthDay(-2);
 			game.Send("GlobalMenuManager", "OnButtonClick", "GACHA");
 			game.Run(1f);
 			Assert.NotNull(game.Object(card));

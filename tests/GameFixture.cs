@@ -34,6 +34,12 @@ public sealed class GameFixture : IDisposable
 	public GameFixture StartStage()
 	{
 		Boot("start_scene", 3f);
+		return ToStage();
+	}
+
+	/// <summary>From the title of a booted game: the tap-to-start, tap through a due story, on to the stage.</summary>
+	public GameFixture ToStage()
+	{
 		Send("SceneManager", "ExecSecneChange", "TITLE");
 		for (int i = 0; i < 30 && Scene != "stage"; i++) { Run(1f); if (Scene == "story") Tap(0f, 0f); }
 		Run(2f);
@@ -49,6 +55,9 @@ public sealed class GameFixture : IDisposable
 		Run(1f);
 		return this;
 	}
+
+	/// <summary>Today moved by the given days, as the month/day text the master tables' date windows hold.</summary>
+	public static string MonthDay(int days) { var d = DateTime.Now.AddDays(days); return d.Month + "/" + d.Day; }
 
 	public void Run(float seconds) { EngineHost.Run(seconds); }
 	public void Tap(float x, float y) { EngineHost.Tap(x, y); }

@@ -37,6 +37,18 @@ public class OrderTests
 
 	const string DailyRows = "DailyOrderManager/menuPanelObj/contentNodeObj";
 
+	/// <summary>Saves the active daily batch (after edit) as issued a day ago, as a player's save from yesterday; returns it.</summary>
+	static UserDailyOrderDataList SaveBatchIssuedYesterday(Action<UserDailyOrderDataList> edit)
+	{
+		var yesterday = DateTime.Now.AddDays(-1);
+		var active = SaveWrapper.GetClass<UserDailyOrderDataList>("DAILY_ORDER_SAVE_DATA_SAVE_KEY0");
+		foreach (var order in active.list) order.start_date = yesterday.ToBinary().ToString();
+		edit(active);
+		SaveWrapper.SetClass("DAILY_ORDER_SAVE_DATA_SAVE_KEY0", active);
+		SaveWrapper.SetDate("LAST_ORDER_ADD_DATE_SAVE_KEY", yesterday);
+		return active;
+	}
+
 	[Fact]
 	public void J22_TheRanksDailyOrdersProgressWithPlay_AClearedOneIsClaimedOnce()
 	{
@@ -82,13 +94,9 @@ public class OrderTests
 			game.Send("DailyOrderManager", "HideMenuPanel");
 			TapBalls(game, 3);
 			// the save of a player whose batch was issued a day ago, with some progress
-			var yesterday = DateTime.Now.AddDays(-1);
-			var active = SaveWrapper.GetClass<UserDailyOrderDataList>("DAILY_ORDER_SAVE_DATA_SAVE_KEY0");
+			var active = SaveBatchIssuedYesterday(batch => { });
 			Assert.True(active.list.Single(o => o.order_id == 2).count > 0);
-			foreach (var order in active.list) order.start_date = yesterday.ToBinary().ToString();
 			var ids = active.list.Select(o => o.id).ToArray();
-			SaveWrapper.SetClass("DAILY_ORDER_SAVE_DATA_SAVE_KEY0", active);
-			SaveWrapper.SetDate("LAST_ORDER_ADD_DATE_SAVE_KEY", yesterday);
 
 			Relaunch(game);
 			game.Send("StageButtonListener", "OnButtonClick", "DAILY_ORDER");
@@ -111,12 +119,7 @@ public class OrderTests
 			game.Send("StageButtonListener", "OnButtonClick", "DAILY_ORDER");
 			game.Send("DailyOrderManager", "HideMenuPanel");
 			// the save of a player whose batch was issued a day ago, one ball short of the 30
-			var yesterday = DateTime.Now.AddDays(-1);
-			var active = SaveWrapper.GetClass<UserDailyOrderDataList>("DAILY_ORDER_SAVE_DATA_SAVE_KEY0");
-			foreach (var order in active.list) order.start_date = yesterday.ToBinary().ToString();
-			active.list.Single(o => o.order_id == 2).count = 29;
-			SaveWrapper.SetClass("DAILY_ORDER_SAVE_DATA_SAVE_KEY0", active);
-			SaveWrapper.SetDate("LAST_ORDER_ADD_DATE_SAVE_KEY", yesterday);
+			SaveBatchIssuedYesterday(batch => batch.list.Single(o => o.order_id == 2).count = 29);
 
 			Relaunch(game);
 			TapBalls(game, 1);	// the new session's first count, the menu not yet opened
@@ -184,10 +187,8 @@ public class OrderTests
 			game.Pause(false);
 
 			// a window across New Year (its end before its start in the year): from yesterday to the day before
-			var from = DateTime.Now.AddDays(-1);
-			var to = DateTime.Now.AddDays(-2);
-			festival.date_from = from.Month + "/" + from.Day;
-			festival.date_to = to.Month + "/" + to.Day;
+			festival.date_from = GameFixture.MonthDay(-1);
+			festival.date_to = GameFixture.MonthDay(-2);
 			Relaunch(game);
 			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");
 			game.Run(0.5f);

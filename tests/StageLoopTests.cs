@@ -325,9 +325,7 @@ public class StageLoopTests
 			// the lock of stages 1-3 names gold instead of metal: normal 90, gold 5 (locked), metal 5
 			SystemDisableMasterManager.Instance.Get(1, 3, 0).Single(m => m.type == "metal").type = "gold";
 			UnityEngine.Random.InitState(5);	// a draw of 90-94
-			game.Send("SceneManager", "ExecSecneChange", "TITLE");
-			for (int i = 0; i < 30 && game.Scene != "stage"; i++) { game.Run(1f); if (game.Scene == "story") game.Tap(0f, 0f); }
-			game.Run(2f);
+			game.ToStage();
 			Assert.NotNull(game.Object("enemy_metal_001(Clone)"));
 			Assert.Empty(EngineHost.Errors);
 		}
