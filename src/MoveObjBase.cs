@@ -178,7 +178,7 @@ public class MoveObjBase : MonoBehaviour
 		if(a < -1.0f)	a = -1.0f;
 		if(a > 1.0f)	a = 1.0f;
 
-		return (float)Mathf.Acos(a);
+		return Mathf.Acos(a);
 	}
 
 	void UpdateSpeed()

@@ -815,9 +815,9 @@ public class StageManager : MonoBehaviour {
 		// 元の位置
 		var x = this.timerBonusLineTransform1.localPosition.y;
 		// 10~6秒
-		var pos1 = Mathf.Lerp (-139.5f+0, 139.5f+0, (float)(this.currentStageData.limitSec - 5f) / this.currentStageData.limitSec);
+		var pos1 = Mathf.Lerp (-139.5f+0, 139.5f+0, (this.currentStageData.limitSec - 5f) / this.currentStageData.limitSec);
 		// 20~16秒
-		var pos2 = Mathf.Lerp (-139.5f+0, 139.5f+0, (float)(this.currentStageData.limitSec - 15f) / this.currentStageData.limitSec);
+		var pos2 = Mathf.Lerp (-139.5f+0, 139.5f+0, (this.currentStageData.limitSec - 15f) / this.currentStageData.limitSec);
 		this.timerBonusLineTransform1.localPosition = new Vector2(pos1, x);
 		this.timerBonusLineTransform2.localPosition = new Vector2(pos2, x);
 	}

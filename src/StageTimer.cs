@@ -118,7 +118,7 @@ public class StageTimer : MonoBehaviour
 		}
 
 		// Uses Unity frame time, so this advances even while the local timer is paused.
-		float dt = remainSec - (float)Time.deltaTime;
+		float dt = remainSec - Time.deltaTime;
 		dt = Mathf.Clamp( dt, 0, remainSec );
 		tempRemainSecList[key] = dt;
 		isChangeTempData = true;
