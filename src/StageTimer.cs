@@ -94,14 +94,14 @@ public class StageTimer : MonoBehaviour
 		}
 
 		// Uses the pausable local timer, so this countdown stops while any pause flag is held.
-		float dt = remainSec - (float)localTimer.deltaTime;
+		float newRemainSec = remainSec - (float)localTimer.deltaTime;
 		// Clamping keeps the result between zero and the previous value; with 3 seconds left and a
 		// delta of 5, this returns 0.
-		dt = Mathf.Clamp( dt, 0, remainSec );
-		tempRemainSecList[key] = dt;
+		newRemainSec = Mathf.Clamp( newRemainSec, 0, remainSec );
+		tempRemainSecList[key] = newRemainSec;
 		isChangeTempData = true;
 
-		return dt;
+		return newRemainSec;
 	}
 
 	public float ForceProgressAndGetRemainSec( string key )
@@ -118,12 +118,12 @@ public class StageTimer : MonoBehaviour
 		}
 
 		// Uses Unity frame time, so this advances even while the local timer is paused.
-		float dt = remainSec - Time.deltaTime;
-		dt = Mathf.Clamp( dt, 0, remainSec );
-		tempRemainSecList[key] = dt;
+		float newRemainSec = remainSec - Time.deltaTime;
+		newRemainSec = Mathf.Clamp( newRemainSec, 0, remainSec );
+		tempRemainSecList[key] = newRemainSec;
 		isChangeTempData = true;
 
-		return dt;
+		return newRemainSec;
 	}
 
 	public float GetRemainSecWithoutProgress( string key )
