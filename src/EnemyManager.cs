@@ -161,25 +161,25 @@ public class EnemyManager : MonoBehaviour {
       return;
     }
 
-    GameObject loadDamageTextPrefab;
+    GameObject damageTextObj;
     switch (damageFromType) {
     case DAMAGE_FROM_TYPE.SERVANT:
-      loadDamageTextPrefab = ObjectPool.instance.GetGameObject(servantDamageTextPrefab);
+      damageTextObj = ObjectPool.instance.GetGameObject(servantDamageTextPrefab);
       break;
     case DAMAGE_FROM_TYPE.PLAYER_CRITICAL:
-      loadDamageTextPrefab = ObjectPool.instance.GetGameObject(criticalDamageTextPrefab);
+      damageTextObj = ObjectPool.instance.GetGameObject(criticalDamageTextPrefab);
       break;
     case DAMAGE_FROM_TYPE.SKILL:
-      loadDamageTextPrefab = ObjectPool.instance.GetGameObject(criticalDamageTextPrefab);
+      damageTextObj = ObjectPool.instance.GetGameObject(criticalDamageTextPrefab);
       break;
     case DAMAGE_FROM_TYPE.PLAYER_NORMAL:
     default:
-      loadDamageTextPrefab = ObjectPool.instance.GetGameObject(normalDamageTextPrefab);
+      damageTextObj = ObjectPool.instance.GetGameObject(normalDamageTextPrefab);
       break;
     }
-    loadDamageTextPrefab.GetComponent<RectTransform>().SetParent(damageTextParentCanvasRectTransform, false);
+    damageTextObj.GetComponent<RectTransform>().SetParent(damageTextParentCanvasRectTransform, false);
 
-    var damageText = loadDamageTextPrefab.GetComponent<DamageText>();
+    var damageText = damageTextObj.GetComponent<DamageText>();
     damageText.SetNum(minusNum);
     damageText.SetPos(damageTextParentCanvasRectTransform, damageTextPos);
 
@@ -324,13 +324,13 @@ public class EnemyManager : MonoBehaviour {
     // Both bars are stored as per-mille of max HP using BigInteger math, so huge HP values never
     // overflow a float before division. Example: lastHp 750, enemyHp 1000 gives 750, then 0.75 on
     // the slider.
-    var fromMin = (1000 * lastHp) / currentStageData.enemyHp;
-    var targetHp = (1000 * currentHp) / currentStageData.enemyHp;
+    var fromPerMille = (1000 * lastHp) / currentStageData.enemyHp;
+    var toPerMille = (1000 * currentHp) / currentStageData.enemyHp;
 
     // BigInteger has no direct float conversion here, so the per-mille value goes through its
     // string form; it is at most 1000, so parsing is exact.
-    float from = float.Parse(fromMin.ToString()) / 1000f;
-    float to = float.Parse(targetHp.ToString()) / 1000f;
+    float from = float.Parse(fromPerMille.ToString()) / 1000f;
+    float to = float.Parse(toPerMille.ToString()) / 1000f;
 
     hpBarTweenSlider.Reset();
     hpBarTweenSlider.duration = 0.1f;
@@ -455,7 +455,7 @@ public class EnemyManager : MonoBehaviour {
 
     // エフェクトがあれば
     if (hitEffectPrefab != null) {
-      var obj = ObjectPool.instance.GetGameObject(hitEffectPrefab, (Vector2)hitPos);
+      ObjectPool.instance.GetGameObject(hitEffectPrefab, (Vector2)hitPos);
     }
 
     // メタルスライムなら1
