@@ -439,12 +439,12 @@ public class PopManager : MonoBehaviour
 				int popNum = (int)(passedSec / ballPopIntervalSec);
 
 				// すでに出現させた数を取得して最大出現数との差から、追加で出現できる数を計算。その値までにterm的な
-				int tempDiffPopNum = _getAlreadyPopObjCountSum();
+				int alreadyPopNum = _getAlreadyPopObjCountSum();
 				// Free slots are MAX_POP_COUNT minus the items already counted. If the saved
 				// counts already reach the maximum, this goes to zero or below and nothing is
 				// created. For example, 125 seconds at a 10-second interval gives 12 pops, but
 				// with 75 of 80 slots used only 5 are made.
-				int nextPopNum = Mathf.Min(popNum, this.MAX_POP_COUNT - tempDiffPopNum);
+				int nextPopNum = Mathf.Min(popNum, this.MAX_POP_COUNT - alreadyPopNum);
 
 				// 計算分玉を生成
 				this._createRandomNewObj(nextPopNum, pos, dropType);
@@ -465,8 +465,8 @@ public class PopManager : MonoBehaviour
 		// The shake restarts on every tap, even when no slots are free.
 		wiggler.Initialize(0.1F, 3, new Vector3(0.02F, 0.02F, 0));
 
-		int tempDiffPopNum = _getAlreadyPopObjCountSum();
-		newPopCount = Mathf.Min(newPopCount, this.MAX_POP_COUNT - tempDiffPopNum);
+		int alreadyPopNum = _getAlreadyPopObjCountSum();
+		newPopCount = Mathf.Min(newPopCount, this.MAX_POP_COUNT - alreadyPopNum);
 
 		if (newPopCount > 0)
 		{
