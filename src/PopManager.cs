@@ -648,7 +648,7 @@ public class PopManager : MonoBehaviour
 		default:
 
 			// 20%の確率で、1日以上経っていたらスペシャル動画ボックスを出す
-			int tempRand = UnityEngine.Random.Range(0, REWARD_POP_OBJ_L_VALUE);
+			int tempRand = UnityEngine.Random.Range(0, 100);
 
 			if ( tempRand < 20 && GetPassedSecFromSpVideoBoxUseDate() >= 86400) {
 				popPrefab = GetSpecialVideoBoxPrefab();
