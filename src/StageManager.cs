@@ -377,16 +377,16 @@ public class StageManager : MonoBehaviour {
 			AudioManager.Instance.StopBgm ();
 
 			// 経過時間15秒以下だった場合はボーナスコインを付与
-			var benefitSec = this.currentStageData.limitSec - StageTimer.Instance.GetRemainSecWithoutProgress (GetStageRemainSecSaveKey ());
+			var elapsedSec = this.currentStageData.limitSec - StageTimer.Instance.GetRemainSecWithoutProgress (GetStageRemainSecSaveKey ());
 			// Boss bonus tiers by elapsed time: elapsed = limitSec - remaining. With limitSec 30
 			// and 26 s left, elapsed is 4, so the 3x tier applies; with 18 s left, elapsed is 12,
 			// so the 1x tier applies; above 15 s nothing is paid.
-			if (benefitSec <= 15f) {
+			if (elapsedSec <= 15f) {
 				var title = string.Empty;
 				var body = string.Empty;
 				var mul = 0;
 				var sec = 0;
-				if (benefitSec <= 5f) {
+				if (elapsedSec <= 5f) {
 					mul = 3;
 					sec = 5;
 					title = StringMasterManager.Instance.Get ("UI_BOSS_BONUS_TITLE_1");
@@ -527,10 +527,10 @@ public class StageManager : MonoBehaviour {
 		// dialog is shown, the stored stage is left as is, so it can show again on the next loss
 		// there.
 		if (this.currentStageData.stage == GetLastLoseStage() && PlayerStatusManager.Instance.IsCanPrestage()) {
-			var go = ImageMenuDialog.CreateInstance();
-			go.SetImage (Resources.Load<Sprite> ("Sprite/special_dialog/tuto_skill_get"));
-			go.SetData (StringMasterManager.Instance.Get ("UI_DIALOG_TUTO_LOSE_PRESTAGE"));
-			go.Show (delegate (int buttonIndex) {
+			var dialog = ImageMenuDialog.CreateInstance();
+			dialog.SetImage (Resources.Load<Sprite> ("Sprite/special_dialog/tuto_skill_get"));
+			dialog.SetData (StringMasterManager.Instance.Get ("UI_DIALOG_TUTO_LOSE_PRESTAGE"));
+			dialog.Show (delegate (int buttonIndex) {
 				callback();
 			}); 
 		} else {
@@ -813,13 +813,13 @@ public class StageManager : MonoBehaviour {
 	/// </summary>
 	private void UpdateTimerBonusLinePos() {
 		// 元の位置
-		var x = this.timerBonusLineTransform1.localPosition.y;
+		var lineY = this.timerBonusLineTransform1.localPosition.y;
 		// 10~6秒
 		var pos1 = Mathf.Lerp (-139.5f+0, 139.5f+0, (this.currentStageData.limitSec - 5f) / this.currentStageData.limitSec);
 		// 20~16秒
 		var pos2 = Mathf.Lerp (-139.5f+0, 139.5f+0, (this.currentStageData.limitSec - 15f) / this.currentStageData.limitSec);
-		this.timerBonusLineTransform1.localPosition = new Vector2(pos1, x);
-		this.timerBonusLineTransform2.localPosition = new Vector2(pos2, x);
+		this.timerBonusLineTransform1.localPosition = new Vector2(pos1, lineY);
+		this.timerBonusLineTransform2.localPosition = new Vector2(pos2, lineY);
 	}
 
 	// 指定されたステージに就任するステージデータを取得する
@@ -1357,7 +1357,7 @@ public class StageManager : MonoBehaviour {
 		var ballServantDamage = ServantManager.Instance.GetServantBallPerSec ();
 
 		// 推定プレイ時間（秒）
-		var operationStageNum = 0;
+		var estimatedPlaySec = 0;
 
 		// 開始ステージ情報をログ内に追加
 		logTextList.Add ("開始ステージ:" + (startStage + 1));
@@ -1408,8 +1408,8 @@ public class StageManager : MonoBehaviour {
 			// limit 30 gives 1000 >= 900, so it is lost with 10 percent left.
 			if (this.currentStageData.enemyType == "boss" && this.currentStageData.enemyHp >= dpsAll * this.currentStageData.limitSec) {
 				// 負け
-				var damage = (this.currentStageData.enemyHp - dpsAll * this.currentStageData.limitSec) * 100 / this.currentStageData.enemyHp;
-				resultText = this.currentStageData.stage + "の魔神に敗北(残HP:" + damage + "%)";
+				var remainHpPer = (this.currentStageData.enemyHp - dpsAll * this.currentStageData.limitSec) * 100 / this.currentStageData.enemyHp;
+				resultText = this.currentStageData.stage + "の魔神に敗北(残HP:" + remainHpPer + "%)";
 				StageTimer.Instance.SetRamainSec (GetStageRemainSecSaveKey(), 0);
 				logTextList.Add (resultText);
 				break;
@@ -1425,7 +1425,7 @@ public class StageManager : MonoBehaviour {
 					requiredSec = 1;
 				}
 
-				operationStageNum += requiredSec;
+				estimatedPlaySec += requiredSec;
 				resultText = resultText + requiredSec + "秒";
 				var rewardCoin = this.currentStageData.enemyCoin;
 				var rewardRelic = StatusManager.Instance.GetEnemyRewardRelic(this.currentStageData.enemyRelic, this.currentStageData.enemyType);
@@ -1461,9 +1461,9 @@ public class StageManager : MonoBehaviour {
 		confirmText += "\n" + (startStage+1) + "から" + (endStage+1) + "まで進捗！";
 		// The total seconds are formatted as hh:mm:ss, e.g. 3725 gives 01:02:05.
 		confirmText += "\n推定プレイ時間:" + 
-			(operationStageNum / 60 / 60).ToString ("00") + ":" + 
-			((operationStageNum % (60 * 60)) / 60).ToString("00") + ":" + 
-			(operationStageNum % 60).ToString("00");
+			(estimatedPlaySec / 60 / 60).ToString ("00") + ":" + 
+			((estimatedPlaySec % (60 * 60)) / 60).ToString("00") + ":" + 
+			(estimatedPlaySec % 60).ToString("00");
 		foreach (var lvText in PlayerStatusManager.Instance.DebugGetAllLvTextList()) {
 			confirmText += "\n" + lvText;
 		}
