@@ -131,8 +131,6 @@ public class StageManager : MonoBehaviour {
 			// keeps counting down, and the dialog check is skipped so it does not cover a running
 			// boss timer.
 			if (this.currentStageData.limitSec != 0) {
-				// The intent of SetRamainSec with 0 here depends on StageTimer's semantics, which
-				// the shown code does not define, so it is left unexplained.
 				StageTimer.Instance.SetRamainSec (GetStageRemainSecSaveKey (), 0);
 				UpdateStageTimerView (StageTimer.Instance.GetRemainSec (GetStageRemainSecSaveKey ()));
 				this.isDuringTimeBattle = true;
