@@ -136,21 +136,21 @@ public class StageDebugManager : MonoBehaviour {
 				SaveWrapper.DeleteAll();
 				var debugDataSetList = DebugDataMasterManager.Instance.Get(this.debugDataSetName);
 				foreach (var debugData in debugDataSetList) {
-					int type = 0;
+					int intValue = 0;
 					{
 						// Every value is parsed as a BigInteger. Values above int.MaxValue leave
 						// the int form at 0, so only the currency cases keep large numbers. For
 						// example, "5000000000" sets money fully but would make a stage or level
 						// 0.
-						var tmp = new BigInteger(debugData.value);
-						if (tmp <= int.MaxValue) {
-							type = int.Parse(tmp.ToString());
+						var bigValue = new BigInteger(debugData.value);
+						if (bigValue <= int.MaxValue) {
+							intValue = int.Parse(bigValue.ToString());
 						}
 					}
 
 					switch (debugData.type) {
 						case "stage":
-							GlobalSaveDataManager.Instance.SetCurrentStage(type);
+							GlobalSaveDataManager.Instance.SetCurrentStage(intValue);
 							break;
 						case "money":
 							GameMoney.Set(new BigInteger(debugData.value), GameMoney.TYPE.MONEY);
@@ -168,10 +168,10 @@ public class StageDebugManager : MonoBehaviour {
 							GameMoney.Set(new BigInteger(debugData.value), GameMoney.TYPE.GOD_BALL);
 							break;
 						case "prestage":
-							GlobalSaveDataManager.Instance.SetPrestageCount(type);
+							GlobalSaveDataManager.Instance.SetPrestageCount(intValue);
 							break;
 						case "player_attack":
-							GlobalSaveDataManager.Instance.SetPlayerLv(PlayerStatusManager.PLAYER_STATUS_TYPE.attack, type);
+							GlobalSaveDataManager.Instance.SetPlayerLv(PlayerStatusManager.PLAYER_STATUS_TYPE.attack, intValue);
 							break;
 						// These types are accepted but have no effect.
 						case "player_money":
@@ -181,13 +181,13 @@ public class StageDebugManager : MonoBehaviour {
 						case "skill":
 							break;
 						case "servant":
-							ServantManager.Instance.SetServantLv(debugData.id, type);
+							ServantManager.Instance.SetServantLv(debugData.id, intValue);
 							break;
 						case "artifact":
-							ArtifactManager.Instance.SetArtifactLv(debugData.id, type);
+							ArtifactManager.Instance.SetArtifactLv(debugData.id, intValue);
 							break;
 						case "material":
-							MaterialManager.Instance.AddMaterial(debugData.id, type);
+							MaterialManager.Instance.AddMaterial(debugData.id, intValue);
 							break;
 						default:
 							break;
