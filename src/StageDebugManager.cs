@@ -383,7 +383,6 @@ public class StageDebugManager : MonoBehaviour {
 	/// </summary>
 	private void DrawStatus() {
 		var status = StatusManager.Instance.GetStatus();
-		var t = status as object;
 
 		int width = Screen.width / 4;
 		int startX = Screen.width - width;
@@ -394,7 +393,7 @@ public class StageDebugManager : MonoBehaviour {
 		int cnt = 0;
 		string label = string.Empty;
 
-		var fields = t.GetType().GetFields();
+		var fields = status.GetType().GetFields();
 		// The background box is drawn first, one row per label below, so the labels are painted on
 		// top of it.
 		GUI.Box(new Rect(startX, startY, width, (fields.Length - 2 + 3 * (status.skillEffectList.Count + status.servantEffectList.Count)) * marginHeight), string.Empty);
@@ -402,7 +401,7 @@ public class StageDebugManager : MonoBehaviour {
 			if (info.Name == "skillEffectList" || info.Name == "servantEffectList") continue;
 			// Any field whose name contains "Damage" must hold a value whose ToString parses as a
 			// BigInteger; it is then shown in the game's short number format.
-			string disp = info.GetValue(t).ToString();
+			string disp = info.GetValue(status).ToString();
 			if (info.Name.Contains("Damage")) {
 				BigInteger bigInt = new BigInteger(disp);
 				disp = NumStringConverter.NumConvertToDispString(bigInt);
