@@ -53,19 +53,19 @@ public class NumTextUpdater : MonoBehaviour
 	}
 
 	// 数値を徐々に表示
-	public void UpdateNum (BigInteger t, float d)
+	public void UpdateNum (BigInteger num, float duration)
 	{
 		from = this.value;
-		to = t;
-		this.duration = d;
+		to = num;
+		this.duration = duration;
 		timer = 0;
 		isEnd = false;
 	}
 
 	// 数値をすぐに表示
-	public void SetNum (BigInteger t)
+	public void SetNum (BigInteger num)
 	{
-		value = t;
+		value = num;
 		text.text = headText + NumStringConverter.NumConvertToDispString (value) + afterText;
 	}
 }

@@ -36,19 +36,19 @@ public class NumTextUpdaterFloat : NumTextUpdater
 	}
 
 	// 数値を徐々に表示
-	public void UpdateNum (float t, float d)
+	public void UpdateNum (float num, float duration)
 	{
 		from = this.value;
-		to = t;
-		this.duration = d;
+		to = num;
+		this.duration = duration;
 		timer = 0;
 		isEnd = false;
 	}
 
 	// 数値をすぐに表示
-	public void SetNum (float t)
+	public void SetNum (float num)
 	{
-		value = t;
+		value = num;
 		text.text = headText + value.ToString() + afterText;
 	}
 }
