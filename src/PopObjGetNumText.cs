@@ -36,25 +36,25 @@ public class PopObjGetNumText : MonoBehaviour {
 
 	public void SetType( TapObjManager.POP_OBJ_TYPE type )
 	{
-		Color cor = Color.white;
+		Color color = Color.white;
 		switch( type )
 		{
 			case TapObjManager.POP_OBJ_TYPE.COIN:
-				cor = coinTextColor;
+				color = coinTextColor;
 				break;
 
 			case TapObjManager.POP_OBJ_TYPE.RELIC:
-				cor = relicTextColor;
+				color = relicTextColor;
 				break;
 
 			case TapObjManager.POP_OBJ_TYPE.CRYSTAL:
-				cor = crystalTextColor;
+				color = crystalTextColor;
 				break;
 		}
 
-		if( text.color != cor )
+		if( text.color != color )
 		{
-			text.color = cor;
+			text.color = color;
 		}
 	}
 
