@@ -140,8 +140,7 @@ public class TapObjManager : MonoBehaviour
 		var textComponent = obj.GetComponent<PopObjGetNumText>();
 
 		/* テキストセット */
-		var text = "+" + dispText;
-		textComponent.SetString( text );
+		textComponent.SetString( "+" + dispText );
 
 		/* 種類セット */
 		textComponent.SetType( type );
