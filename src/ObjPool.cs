@@ -60,7 +60,7 @@ public class ObjectPool : MonoBehaviour {
 		string prefabName = prefab.GetInstanceID().ToString ();
 
 		for( int i = 0; i < num ; i ++) {
-			GameObject go = Instantiate (prefab) as GameObject;
+			GameObject go = Instantiate (prefab);
 			// ReleaseGameObject parses the name back into the pool key, so a pooled object must
 			// keep this name.
 			go.name = prefabName;
@@ -88,9 +88,9 @@ public class ObjectPool : MonoBehaviour {
 				if (!rotation.HasValue) {
 					rotation = Quaternion.identity;
 				}
-				go = Instantiate (prefab, position.Value, rotation.Value) as GameObject;
+				go = Instantiate (prefab, position.Value, rotation.Value);
 			} else {
-				go = Instantiate (prefab) as GameObject;
+				go = Instantiate (prefab);
 			}
 			go.name = prefab.GetInstanceID ().ToString ();
 			return go;

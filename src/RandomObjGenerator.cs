@@ -19,7 +19,7 @@ public class RandomObjGenerator : MonoBehaviour {
 
 		if ( prefabs [randIndex] != null) {
 
-			GameObject go = Instantiate( prefabs[randIndex] ) as GameObject;
+			GameObject go = Instantiate( prefabs[randIndex] );
 
 			// An empty name keeps Unity's default "(Clone)" name.
 			if( instanceObjectName != string.Empty ) {
