@@ -1090,9 +1090,9 @@ public class PopManager : MonoBehaviour
 	public void PopRewardObj(REWARD_POP_OBJ_TYPE type, int count, Vector2 popPos, POP_OBJ_DROP_TYPE dropType, BigInteger moneyPerCoin=null)
 	{
 		// 適当にサイズ違いの数を計算
-		int popObjCountS = count % 10;
-		int popObjCountM = count % 100 / 10;
-		int popObjCountL = count / 100;
+		int popObjCountS = count % REWARD_POP_OBJ_M_VALUE;
+		int popObjCountM = count % REWARD_POP_OBJ_L_VALUE / REWARD_POP_OBJ_M_VALUE;
+		int popObjCountL = count / REWARD_POP_OBJ_L_VALUE;
 		
 		switch (type)
 		{
