@@ -559,12 +559,12 @@ public class EventManager : MonoBehaviour {
     // order save ------------------------- 
     //-------------------------------------------------------------
     private List<UserEventOrderData> GetOrderSaveDataList () {
-        UserEventOrderDataList immigrationCategoryListData = SaveWrapper.GetClass<UserEventOrderDataList>(this.GetOrderSaveDataSaveKey());
+        UserEventOrderDataList userEventOrderDataList = SaveWrapper.GetClass<UserEventOrderDataList>(this.GetOrderSaveDataSaveKey());
         // A missing save yields a new empty list rather than null.
-        if (immigrationCategoryListData == null) {
+        if (userEventOrderDataList == null) {
             return new List<UserEventOrderData>();
         }
-        return immigrationCategoryListData.list;
+        return userEventOrderDataList.list;
     }
 
     /// <summary>
@@ -572,19 +572,19 @@ public class EventManager : MonoBehaviour {
     /// in-memory list is always rebuilt from it after syncing.
     /// </summary>
     private void SaveCurrentActiveUserMasterDataList () {
-        List<UserEventOrderData> immigrationCategoryList = new List<UserEventOrderData>();
+        List<UserEventOrderData> orderSaveDataList = new List<UserEventOrderData>();
 
         foreach (EventOrderUserMasterData eventOrderUserMasterData in this.activeUserMasterDataList) {
-            immigrationCategoryList.Add(eventOrderUserMasterData.userData);
+            orderSaveDataList.Add(eventOrderUserMasterData.userData);
         }
 
-        this.SetOrderSaveDataList(immigrationCategoryList);
+        this.SetOrderSaveDataList(orderSaveDataList);
     }
 
     private void SetOrderSaveDataList (List<UserEventOrderData> list) {
-        UserEventOrderDataList immigrationCategoryListData = new UserEventOrderDataList();
-        immigrationCategoryListData.list = list;
-        SaveWrapper.SetClass<UserEventOrderDataList>(this.GetOrderSaveDataSaveKey(), immigrationCategoryListData);
+        UserEventOrderDataList userEventOrderDataList = new UserEventOrderDataList();
+        userEventOrderDataList.list = list;
+        SaveWrapper.SetClass<UserEventOrderDataList>(this.GetOrderSaveDataSaveKey(), userEventOrderDataList);
     }
 
     private string GetOrderSaveDataSaveKey () {
