@@ -360,7 +360,7 @@ public class EventManager : MonoBehaviour {
                         }
                     case ORDER_TYPE.SERVANT_ATTACK_ATTRIBUTE: {
                             UserServantData userServantData = (UserServantData)argHash["userServantData"];
-                            int attribute = (int)userServantData.masterData.attribute;
+                            int attribute = userServantData.masterData.attribute;
                             if (this.activeUserMasterDataList[i].masterData.order_type_arg != attribute) {
                                 continue;
                             }
@@ -368,7 +368,7 @@ public class EventManager : MonoBehaviour {
                         }
                     case ORDER_TYPE.SERVANT_ATTACK_BATTLE_TYPE: {
                             UserServantData userServantData = (UserServantData)argHash["userServantData"];
-                            int battleType = (int)userServantData.masterData.battle_type;
+                            int battleType = userServantData.masterData.battle_type;
                             if (this.activeUserMasterDataList[i].masterData.order_type_arg != battleType) {
                                 continue;
                             }

@@ -55,7 +55,7 @@ public class PrestageMenuDialog : MenuDialog {
 	public static PrestageMenuDialog CreateInstance()
 	{
 		GameObject prefab = Resources.Load( "Prefab/ui/PrestageMenuDialog" ) as GameObject;
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 
 		PrestageMenuDialog dialog = go.GetComponent<PrestageMenuDialog>();
 

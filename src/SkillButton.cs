@@ -162,7 +162,7 @@ public class SkillButton : MonoBehaviour
         }
         // Gauge runs from 1 down to 0 over skillEffectSec; a zero effect time gives a NaN fill and
         // ends the skill at once.
-        timerImage.fillAmount = (float)(remainSec / skillEffectSec);
+        timerImage.fillAmount = remainSec / skillEffectSec;
 
         if (remainSec <= 0)
         {
@@ -279,7 +279,7 @@ public class SkillButton : MonoBehaviour
         // An empty effect_prefab means the skill has no extra visual.
         if (this.skillData.masterData.effect_prefab != string.Empty)
         {
-            effectPrefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/skill_effect/" + this.skillData.masterData.effect_prefab));
+            effectPrefab = Instantiate(Resources.Load<GameObject>("Prefab/skill_effect/" + this.skillData.masterData.effect_prefab));
         }
 
         skillEffectUsingObj = ObjectPool.instance.GetGameObject(skillEffectUsingPrefab, this.transform.position);

@@ -294,7 +294,7 @@ public class SkillManager : MonoBehaviour
 		saveDataList.Sort((a, b) => a.skillFrameId - b.skillFrameId);
 		foreach (SkillSaveData saveData in saveDataList) {
 			if (!skillButtonDic.ContainsKey(saveData.skillFrameId)) {
-				GameObject buttonObj = Instantiate(skillButtonPrefab) as GameObject;
+				GameObject buttonObj = Instantiate(skillButtonPrefab);
 				buttonObj.name = "SkillButton" + saveData.skillFrameId.ToString();
 				buttonObj.transform.SetParent(skillButtonParentTransform, false);
 				SkillButton skillButton = buttonObj.GetComponent<SkillButton>();

@@ -30,7 +30,7 @@ public class SkillSelectMenuDialog : MenuDialog
 	public static SkillSelectMenuDialog CreateInstance()
 	{
 		GameObject loadObject = (GameObject)Resources.Load("Prefab/ui/SkillSelectMenuDialog");
-		GameObject menuObject = Instantiate(loadObject) as GameObject;
+		GameObject menuObject = Instantiate(loadObject);
 		return menuObject.GetComponent<SkillSelectMenuDialog>();
 	}
 

@@ -596,7 +596,7 @@ public class StoryManager : MonoBehaviour
         }
 
         var pos = new Vector3( 0, 0, -1 );
-        var newChara = Instantiate( charaPrefab, pos, Quaternion.identity ) as GameObject;
+        var newChara = Instantiate( charaPrefab, pos, Quaternion.identity );
 
         // The new character is instantiated before the old one is destroyed.
         Destroy( charaObject );
