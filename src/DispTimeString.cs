@@ -49,13 +49,13 @@ public class DispTimeString : MonoBehaviour {
     {
         if( sec >= (24 * 60 * 60) )
         {
-            var minutes = (int)(sec / (24 * 60 * 60));
-            return StringMasterManager.Instance.Get( "UI_TIME_DAY", minutes.ToString() );
+            var days = (int)(sec / (24 * 60 * 60));
+            return StringMasterManager.Instance.Get( "UI_TIME_DAY", days.ToString() );
         }
         else if( sec >= (60 * 60) )
         {
-            var minutes = (int)(sec / (60 * 60));
-            return StringMasterManager.Instance.Get( "UI_TIME_HOUR", minutes.ToString() );
+            var hours = (int)(sec / (60 * 60));
+            return StringMasterManager.Instance.Get( "UI_TIME_HOUR", hours.ToString() );
         }
         else if( sec >= 60 )
         {
