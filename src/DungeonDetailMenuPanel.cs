@@ -37,16 +37,16 @@ public class DungeonDetailMenuPanel : MenuPanel
 	}
 		
 	// 攻防可変管理
-	public void InitGrowStatusContainer(int num) {
+	public void InitGrowStatusContainer(int count) {
 		// With zero rows only the placeholder shows. Rows are appended, so call
 		// DeleteGrowStatusContainer first when the panel is rebuilt.
-		if (0 == num) {
+		if (0 == count) {
 			this.growStatusNothingObj.SetActive(true);
 		}
 		else {
 			this.growStatusNothingObj.SetActive(false);
 
-			for (int i = 0 ; i < num ; i ++) {				
+			for (int i = 0 ; i < count ; i ++) {				
 				GameObject growStatusContainerObj = GameObject.Instantiate<GameObject>(this.growStatusContainerPrefab);
 				growStatusContainerObj.transform.SetParent(this.growStatusContentsNode.transform, false);
 
@@ -92,8 +92,8 @@ public class DungeonDetailMenuPanel : MenuPanel
 				if (stageReward.stage != currentStageReward) {
 					GameObject subtitleRewardContainerObj = GameObject.Instantiate<GameObject>(this.rewardSubtitleContainerPrefab);
 					subtitleRewardContainerObj.transform.SetParent(this.rewardContentsNode.transform, false);
-					DungeonRewardSubtitleContainer c = subtitleRewardContainerObj.GetComponent<DungeonRewardSubtitleContainer>();
-					c.SetText( StringMasterManager.Instance.Get("UI_ENEMY_TITLE_DEFAULT", stageReward.stage.ToString(), DungeonManager.Instance.GetEnemyName()) );
+					DungeonRewardSubtitleContainer subtitleContainer = subtitleRewardContainerObj.GetComponent<DungeonRewardSubtitleContainer>();
+					subtitleContainer.SetText( StringMasterManager.Instance.Get("UI_ENEMY_TITLE_DEFAULT", stageReward.stage.ToString(), DungeonManager.Instance.GetEnemyName()) );
 					this.rewardSubtitleObjList.Add(subtitleRewardContainerObj);
 
 					// For example, stages 1,1,2 give one subtitle for 1, then one for 2, with

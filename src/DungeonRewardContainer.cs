@@ -26,7 +26,7 @@ public class DungeonRewardContainer : MonoBehaviour {
 		}
 	}
 
-	public void SetDoneStatus(bool flag) {
-		this.doneImageObj.SetActive(flag);
+	public void SetDoneStatus(bool isDone) {
+		this.doneImageObj.SetActive(isDone);
 	}
 }
