@@ -178,10 +178,10 @@ public class SkillButton : MonoBehaviour
         lastRemainIntSec = remainIntSec;
         this.stringBuilder.Length = 0;
         this.stringBuilder.Append((remainIntSec / 60).ToString("D2")).Append(":").Append((remainIntSec % 60).ToString("D2"));
-        string sp = this.stringBuilder.ToString();
-        if (sp != tempTimerText)
+        string timeString = this.stringBuilder.ToString();
+        if (timeString != tempTimerText)
         {
-            tempTimerText = sp;
+            tempTimerText = timeString;
             timerText.text = tempTimerText;
         }
     }
@@ -226,10 +226,10 @@ public class SkillButton : MonoBehaviour
                 lastChargeIntSec = remainIntSec;
                 this.stringBuilder.Length = 0;
                 this.stringBuilder.Append((remainIntSec / 60).ToString("D2")).Append(":").Append((remainIntSec % 60).ToString("D2"));
-                string sp = this.stringBuilder.ToString();
-                if (sp != tempTimerText)
+                string timeString = this.stringBuilder.ToString();
+                if (timeString != tempTimerText)
                 {
-                    tempTimerText = sp;
+                    tempTimerText = timeString;
                     timerText.text = tempTimerText;
                 }
             }
