@@ -48,13 +48,13 @@ public class StorySelectPanel : MonoBehaviour
     {
         Debug.Log( button.name );
 
-        var num = 0;
+        var buttonIndex = 0;
         // A button that is not in the list falls back to index 0.
-        for( int i = 0; i < buttonList.Count; i++ ) if( buttonList[i] == button ) { num = i; break; }
+        for( int i = 0; i < buttonList.Count; i++ ) if( buttonList[i] == button ) { buttonIndex = i; break; }
 
         var jumpLabel = string.Empty;
         // Without a matching label, an empty name is searched for, which ends the story.
-        if( jumpLabelList.Count > num ) jumpLabel = jumpLabelList[num];
+        if( jumpLabelList.Count > buttonIndex ) jumpLabel = jumpLabelList[buttonIndex];
 
         GameObject.FindObjectOfType<StoryManager>().JumpToLabel( jumpLabel );
 
