@@ -66,7 +66,7 @@ public class DailyOrderMenuContainer : MonoBehaviour {
     {
         // Status 2 is the cleared state. It shows the cleared image and the claim button, and
         // hides the timer and progress bar.
-        var isClear = ( dailyOrderUserMasterData.status == 2 );
+        var isClear = ( dailyOrderUserMasterData.status == DailyOrderManager.STATUS_CLEARED );
         cleardImageObj.SetActive( isClear );
         rewardGetButtonObj.SetActive( isClear );
 
