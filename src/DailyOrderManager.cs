@@ -617,8 +617,7 @@ public class DailyOrderManager : MonoBehaviour
     private double GetRemainSec(DateTime timeLimitDateTime)
     {
         // Negative once the deadline has passed. Callers treat 0 or less as expired.
-        double sec = timeLimitDateTime.Subtract( DateTime.Now ).TotalSeconds;
-        return sec;
+        return timeLimitDateTime.Subtract( DateTime.Now ).TotalSeconds;
     }
 
     /// <summary>
