@@ -162,7 +162,7 @@ public class SkillButton : MonoBehaviour
         }
         // Gauge runs from 1 down to 0 over skillEffectSec; a zero effect time gives a NaN fill and
         // ends the skill at once.
-        timerImage.fillAmount = (float)(remainSec / skillEffectSec);
+        timerImage.fillAmount = remainSec / skillEffectSec;
 
         if (remainSec <= 0)
         {
@@ -178,10 +178,10 @@ public class SkillButton : MonoBehaviour
         lastRemainIntSec = remainIntSec;
         this.stringBuilder.Length = 0;
         this.stringBuilder.Append((remainIntSec / 60).ToString("D2")).Append(":").Append((remainIntSec % 60).ToString("D2"));
-        string sp = this.stringBuilder.ToString();
-        if (sp != tempTimerText)
+        string timeString = this.stringBuilder.ToString();
+        if (timeString != tempTimerText)
         {
-            tempTimerText = sp;
+            tempTimerText = timeString;
             timerText.text = tempTimerText;
         }
     }
@@ -226,10 +226,10 @@ public class SkillButton : MonoBehaviour
                 lastChargeIntSec = remainIntSec;
                 this.stringBuilder.Length = 0;
                 this.stringBuilder.Append((remainIntSec / 60).ToString("D2")).Append(":").Append((remainIntSec % 60).ToString("D2"));
-                string sp = this.stringBuilder.ToString();
-                if (sp != tempTimerText)
+                string timeString = this.stringBuilder.ToString();
+                if (timeString != tempTimerText)
                 {
-                    tempTimerText = sp;
+                    tempTimerText = timeString;
                     timerText.text = tempTimerText;
                 }
             }
@@ -279,7 +279,7 @@ public class SkillButton : MonoBehaviour
         // An empty effect_prefab means the skill has no extra visual.
         if (this.skillData.masterData.effect_prefab != string.Empty)
         {
-            effectPrefab = (GameObject)Instantiate(Resources.Load<GameObject>("Prefab/skill_effect/" + this.skillData.masterData.effect_prefab));
+            effectPrefab = Instantiate(Resources.Load<GameObject>("Prefab/skill_effect/" + this.skillData.masterData.effect_prefab));
         }
 
         skillEffectUsingObj = ObjectPool.instance.GetGameObject(skillEffectUsingPrefab, this.transform.position);
