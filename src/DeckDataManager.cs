@@ -79,13 +79,13 @@ public static class DeckDataManager
 
     public static void SwapFrameSetId(string deckName, int frameNo1, int frameNo2)
     {
-        int tmp1SetID = GetFrameSetId( deckName, frameNo1 );
-        int tmp2SetID = GetFrameSetId( deckName, frameNo2 );
+        int frame1SetId = GetFrameSetId( deckName, frameNo1 );
+        int frame2SetId = GetFrameSetId( deckName, frameNo2 );
 
         // Setting frame1 to frame2's id first empties frame2, which is then filled with frame1's
         // old id. Neither id is lost.
-        SetFrameSetId( deckName, frameNo1, tmp2SetID );
-        SetFrameSetId( deckName, frameNo2, tmp1SetID );
+        SetFrameSetId( deckName, frameNo1, frame2SetId );
+        SetFrameSetId( deckName, frameNo2, frame1SetId );
     }
 
     public static int GetFrameIdFromSetId(string deckName, int setId)
