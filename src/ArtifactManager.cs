@@ -519,7 +519,7 @@ public class ArtifactManager : MonoBehaviour
     /// </summary>
     private void UpdateMenuButtonMark()
     {
-        bool isExistNotSetFrame = false;
+        bool isExistCanLvUpArtifact = false;
         for(var i = 0; i < equipArtifactUserDataList.Count; i++)
         {
             var userData = equipArtifactUserDataList[i];
@@ -531,15 +531,15 @@ public class ArtifactManager : MonoBehaviour
             var isCanLvUp = ResourceTableMasterManager.Instance.IsHaveResource(costMaster.resource_table_id);
             if(isCanLvUp)
             {
-                isExistNotSetFrame = true;
+                isExistCanLvUpArtifact = true;
                 break;
             }
         }
 
         // SetActive is called only when the state changes.
-        if (buttonMarkImageObj.activeSelf != isExistNotSetFrame)
+        if (buttonMarkImageObj.activeSelf != isExistCanLvUpArtifact)
         {
-            buttonMarkImageObj.SetActive(isExistNotSetFrame);
+            buttonMarkImageObj.SetActive(isExistCanLvUpArtifact);
         }
     }
     void OnGlobalMenuPanelShow(Hashtable hash)
@@ -631,17 +631,17 @@ public class ArtifactManager : MonoBehaviour
     }
     private void AddArtifactMixCount(int artifactId, int addNum)
     {
-        int cookLv = GetArtifactMixCount(artifactId);
-        cookLv += addNum;
-        SetArtifactMixCount(artifactId, cookLv);
+        int mixCount = GetArtifactMixCount(artifactId);
+        mixCount += addNum;
+        SetArtifactMixCount(artifactId, mixCount);
     }
     private void IncrementArtifactMixCount(int artifactId)
     {
         AddArtifactMixCount(artifactId, 1);
     }
-    private void SetArtifactMixCount(int artifactId, int newLv)
+    private void SetArtifactMixCount(int artifactId, int newMixCount)
     {
-        SaveWrapper.SetInt(GetArtifactMixCountSaveKey(artifactId), newLv);
+        SaveWrapper.SetInt(GetArtifactMixCountSaveKey(artifactId), newMixCount);
     }
     private string GetArtifactMixCountSaveKey(int artifactId)
     {
