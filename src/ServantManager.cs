@@ -1001,9 +1001,9 @@ public class ServantManager : MonoBehaviour
 	}
 	
 	// 増減の処理が必要だったら関数作る.
-	private void SetServantLimitBreakCount (int servantId, int newLv)
+	private void SetServantLimitBreakCount (int servantId, int newCount)
 	{
-		SaveWrapper.SetInt (GetServantLimitBreakCountSaveKey (servantId), newLv);
+		SaveWrapper.SetInt (GetServantLimitBreakCountSaveKey (servantId), newCount);
 	}
 
 	private string GetServantLimitBreakCountSaveKey (int servantId)
