@@ -138,8 +138,7 @@ public class DetailDialog : MonoBehaviour {
 
     public void DeleteAllLvUpResourcesItem() {
         for( int i = 0; i < lvUpResourceObjList.Count; i++ ) {
-            GameObject gameObject = lvUpResourceObjList[ i ];
-            Destroy( gameObject );
+            Destroy( lvUpResourceObjList[ i ] );
         }
         lvUpResourceObjList.Clear();
     }
