@@ -143,15 +143,15 @@ public class DetailDialog : MonoBehaviour {
         lvUpResourceObjList.Clear();
     }
 
-    public void SetIsCanLvUp( bool flag ) {
-        isCanLvUp = flag;
-        UpdateLvUpButtonState( flag );
+    public void SetIsCanLvUp( bool canLvUp ) {
+        isCanLvUp = canLvUp;
+        UpdateLvUpButtonState( canLvUp );
     }
 
-    private void UpdateLvUpButtonState( bool flag ) {
-        lvUpButton.interactable = flag;
+    private void UpdateLvUpButtonState( bool isInteractable ) {
+        lvUpButton.interactable = isInteractable;
         if( limitBreakButton != null ) {
-            limitBreakButton.interactable = flag;
+            limitBreakButton.interactable = isInteractable;
         }
     }
 
