@@ -252,8 +252,8 @@ public class ItemManager : MonoBehaviour {
 	/// <param name="addNum">Add number.</param>
 	public void AddItemHaveNum(int itemId, int addNum=1) {
 		// The count is kept within 0..99, so extra units past the cap are silently lost.
-		int num = Mathf.Clamp(GetItemHaveNum(itemId)+addNum, 0, MAX_ITEM_HAVE_NUM);
-		SaveWrapper.SetInt(GetItemHaveNumSaveKey(itemId), num);
+		int newHaveNum = Mathf.Clamp(GetItemHaveNum(itemId)+addNum, 0, MAX_ITEM_HAVE_NUM);
+		SaveWrapper.SetInt(GetItemHaveNumSaveKey(itemId), newHaveNum);
 	}
 	/// <summary>
 	/// アイテム所持数減産
@@ -261,8 +261,8 @@ public class ItemManager : MonoBehaviour {
 	/// <param name="itemId">Item identifier.</param>
 	/// <param name="minusNum">Minus number.</param>
 	public void MinusItemHaveNum(int itemId, int minusNum=1) {
-		int num = Mathf.Clamp(GetItemHaveNum(itemId)-minusNum, 0, MAX_ITEM_HAVE_NUM);
-		SaveWrapper.SetInt(GetItemHaveNumSaveKey(itemId), num);
+		int newHaveNum = Mathf.Clamp(GetItemHaveNum(itemId)-minusNum, 0, MAX_ITEM_HAVE_NUM);
+		SaveWrapper.SetInt(GetItemHaveNumSaveKey(itemId), newHaveNum);
 	}
 
 	/// <summary>
