@@ -56,11 +56,11 @@ public class ShopItemContainer : MonoBehaviour
 			// Rounds up so 59.2 seconds left shows 01:00 and 0.4 shows 00:01; at zero it still
 			// shows 00:01 because the text is written after the end callback.
 			int remainIntSec = (int)timerSec + 1;//画面に表示する整数値に切り上げ
-			string sp = (remainIntSec/ 60).ToString ("D2") + ":" + (remainIntSec % 60).ToString ("D2");
+			string remainTimeText = (remainIntSec/ 60).ToString ("D2") + ":" + (remainIntSec % 60).ToString ("D2");
             // Assigns the label only when the mm:ss text changes, which skips most frames.
-            if (sp != tempTimerText)
+            if (remainTimeText != tempTimerText)
             {
-                tempTimerText = sp;
+                tempTimerText = remainTimeText;
                 buttonCenterText.text = tempTimerText;
             }
 		}
