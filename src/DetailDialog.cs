@@ -138,21 +138,20 @@ public class DetailDialog : MonoBehaviour {
 
     public void DeleteAllLvUpResourcesItem() {
         for( int i = 0; i < lvUpResourceObjList.Count; i++ ) {
-            GameObject gameObject = lvUpResourceObjList[ i ];
-            Destroy( gameObject );
+            Destroy( lvUpResourceObjList[ i ] );
         }
         lvUpResourceObjList.Clear();
     }
 
-    public void SetIsCanLvUp( bool flag ) {
-        isCanLvUp = flag;
-        UpdateLvUpButtonState( flag );
+    public void SetIsCanLvUp( bool canLvUp ) {
+        isCanLvUp = canLvUp;
+        UpdateLvUpButtonState( canLvUp );
     }
 
-    private void UpdateLvUpButtonState( bool flag ) {
-        lvUpButton.interactable = flag;
+    private void UpdateLvUpButtonState( bool isInteractable ) {
+        lvUpButton.interactable = isInteractable;
         if( limitBreakButton != null ) {
-            limitBreakButton.interactable = flag;
+            limitBreakButton.interactable = isInteractable;
         }
     }
 
