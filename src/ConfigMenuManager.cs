@@ -100,7 +100,7 @@ public class ConfigMenuManager : MonoBehaviour {
 		menuPanelComponent.SetGridLayoutCellSize (1, configButtonSubPrefab);
 
 		List<ConfigMaster> list= ConfigMasterManager.Instance.GetAll ();
-		for (int i = 0; i < (int)list.Count; i++) {
+		for (int i = 0; i < list.Count; i++) {
 			ConfigMaster master = list [i];
 			GameObject buttonObj = null;
 			// Section 0 uses the main button prefab and every other section the sub prefab,

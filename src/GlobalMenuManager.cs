@@ -115,7 +115,7 @@ public class GlobalMenuManager : MonoBehaviour
                     {
                         globalButtonlList[enumValueInt].interactable = false;
 
-                        if ((int)enumValue == (int)MENU_PANEL_INDEX.PLAYER) //是玩家人的菜单的情况下
+                        if (enumValue == MENU_PANEL_INDEX.PLAYER) //是玩家人的菜单的情况下
                         {
                             PlayerStatusManager.Instance.DisableMenuButtonMark();
                         }
@@ -131,7 +131,7 @@ public class GlobalMenuManager : MonoBehaviour
             {
                 globalButtonlList[enumValueInt].interactable = true;
 
-                if ((int)enumValue == (int)MENU_PANEL_INDEX.PLAYER) //是玩家人的菜单的情况下
+                if (enumValue == MENU_PANEL_INDEX.PLAYER) //是玩家人的菜单的情况下
                 {
                     PlayerStatusManager.Instance.UpdateMenuButtonMark();
                 }

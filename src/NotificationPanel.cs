@@ -69,10 +69,10 @@ public class NotificationPanel : MonoBehaviour
 
     public void ShowRight(Action callback = null)
     {
-        ((Tweener)baseRectTransform.DOLocalMoveX(171f, 0.5f).SetEase(Ease.OutBack)).OnComplete(
+        baseRectTransform.DOLocalMoveX(171f, 0.5f).SetEase(Ease.OutBack).OnComplete(
             () =>
             {
-                ((Tweener)baseRectTransform.DOLocalMoveX(476f, 0.5f).SetDelay(1.5f).SetEase(Ease.InBack)).OnComplete(
+                baseRectTransform.DOLocalMoveX(476f, 0.5f).SetDelay(1.5f).SetEase(Ease.InBack).OnComplete(
                     () =>
                     {
                         if (callback != null)
@@ -89,10 +89,10 @@ public class NotificationPanel : MonoBehaviour
 
     public void ShowCenter(Action callback = null)
     {
-        ((Tweener)baseRectTransform.DOLocalMoveX(0f, 0.5f).SetEase(Ease.OutBack)).OnComplete(
+        baseRectTransform.DOLocalMoveX(0f, 0.5f).SetEase(Ease.OutBack).OnComplete(
             () =>
             {
-                ((Tweener)baseRectTransform.DOLocalMoveX(-476f, 0.5f).SetDelay(2f).SetEase(Ease.InBack)).OnComplete(
+                baseRectTransform.DOLocalMoveX(-476f, 0.5f).SetDelay(2f).SetEase(Ease.InBack).OnComplete(
                     () =>
                     {
                         if (callback != null)

@@ -33,7 +33,7 @@ public class NumStringConverter : MonoBehaviour {
 
 	public static string NumConvertToDispString (int num)
 	{
-		return NumConvertToDispString (new BigInteger ((long)num));
+		return NumConvertToDispString (new BigInteger (num));
 	}
 
 	public static string NumConvertToDispString (float num)

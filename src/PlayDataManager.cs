@@ -314,10 +314,10 @@ public class PlayDataManager : MonoBehaviour
 	string GetPlayTimeText (int sec)
 	{
 		string result = string.Empty;
-		result += ((int)(sec / 86400)).ToString ();
-		result += (":" + ((int)((sec % 86400) / 3600)).ToString ("D2"));
-		result += (":" + ((int)((sec % 3600) / 60)).ToString ("D2"));
-		result += (":" + ((int)(sec % 60)).ToString ("D2"));
+		result += (sec / 86400).ToString ();
+		result += (":" + ((sec % 86400) / 3600).ToString ("D2"));
+		result += (":" + ((sec % 3600) / 60).ToString ("D2"));
+		result += (":" + (sec % 60).ToString ("D2"));
 
 		return result;
 	}
