@@ -31,17 +31,17 @@ public class InputCanvas : MonoBehaviour
 
     public void OnButtonClick( string buttonName )
     {
-       string s = inputField.text;
+       string text = inputField.text;
         
        // Only the exact name "cancel" blanks the text; any other button name passes the typed text
        // on.
        if(buttonName == "cancel")
        {
-            s = string.Empty;
+            text = string.Empty;
        }
        
        if(enterCallback != null)
-            enterCallback(s);
+            enterCallback(text);
 
        // The dialog closes even when no callback was set, so each instance handles exactly one
        // button press.

@@ -35,21 +35,21 @@ public class NotificationManager : MonoBehaviour
     /// </summary>
     public void Regist(string eventName, System.Action<Hashtable> callback)
     {
-        int num = 0;
+        int i = 0;
         NotifcationData notificationData;
-        for (num = 0; num < notificationDataList.Count; num++)
+        for (i = 0; i < notificationDataList.Count; i++)
         {
-            notificationData = notificationDataList[num];
+            notificationData = notificationDataList[i];
             if (notificationData.eventName == eventName)
             {
                 notificationData.eventList.Add(callback);
                 return;
             }
         }
-        NotifcationData _notificationData = new NotifcationData();
-        _notificationData.eventName = eventName;
-        _notificationData.eventList.Add(callback);
-        notificationDataList.Add(_notificationData); 
+        NotifcationData newNotificationData = new NotifcationData();
+        newNotificationData.eventName = eventName;
+        newNotificationData.eventList.Add(callback);
+        notificationDataList.Add(newNotificationData); 
     }
 
     /// <summary>

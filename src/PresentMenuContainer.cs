@@ -39,14 +39,14 @@ public class PresentMenuContainer : MonoBehaviour {
 			}
 		);
 
-		string rewardText_ = CommonRewardManager.Instance.GetRewardDispText(presentData.present_type, presentData.present_type_arg, presentData.present_count);
-		Sprite rewardImage_ = CommonRewardManager.Instance.GetRewardSprite(presentData.present_type, presentData.present_type_arg, presentData.present_count);
+		string rewardDispText = CommonRewardManager.Instance.GetRewardDispText(presentData.present_type, presentData.present_type_arg, presentData.present_count);
+		Sprite rewardSprite = CommonRewardManager.Instance.GetRewardSprite(presentData.present_type, presentData.present_type_arg, presentData.present_count);
 
-		this.rewardText.text = rewardText_;
+		this.rewardText.text = rewardDispText;
 
-		if( null != rewardImage_ )
+		if( null != rewardSprite )
 		{
-			this.rewardImage.sprite = rewardImage_;
+			this.rewardImage.sprite = rewardSprite;
 		}
 		else
 		{

@@ -199,9 +199,9 @@ public static class SaveWrapper
 
 	public static double GetPassedSec (string key, bool isDefaultNow = false)
 	{
-		DateTime a = DateTime.Now;
-		DateTime b = GetDate (key, isDefaultNow);
-		TimeSpan diff = a - b;
+		DateTime now = DateTime.Now;
+		DateTime savedDate = GetDate (key, isDefaultNow);
+		TimeSpan diff = now - savedDate;
 
 		return diff.TotalSeconds;
 	}
