@@ -155,15 +155,15 @@ public class ConfigMenuManager : MonoBehaviour {
 
 		// ONOFFフラグをとる
 		Config.CONFIG_TYPE type = (Config.CONFIG_TYPE)Enum.Parse(typeof(Config.CONFIG_TYPE), master.type);
-		bool flag = Config.GetDisableFlag (type);
+		bool isOff = Config.GetDisableFlag (type);
 
 		// The stored value is a disable flag, but for LOW_BATTERY "disabled" means power saving is
 		// on, so the display is inverted; e.g. disable flag true shows ON.
 		if (master.type == "LOW_BATTERY") {
-			flag = !flag;
+			isOff = !isOff;
 		}
 
-		if (flag) {
+		if (isOff) {
 			text = StringMasterManager.Instance.Get("UI_CONFIG_FLAG_OFF");
 			text = "<color=#999>" + text + "</color>";
 		}else{
@@ -264,8 +264,8 @@ public class ConfigMenuManager : MonoBehaviour {
 		Config.CONFIG_TYPE type = (Config.CONFIG_TYPE)Enum.Parse(typeof(Config.CONFIG_TYPE), typeString);
 
 		// 切替
-		bool flag = !Config.GetDisableFlag (type);
-		Config.SetDisableFlag (type, flag);
+		bool disable = !Config.GetDisableFlag (type);
+		Config.SetDisableFlag (type, disable);
 
 		// フラグをシステムに送る
 		SendConfigValue();
@@ -274,8 +274,8 @@ public class ConfigMenuManager : MonoBehaviour {
 		if (type == Config.CONFIG_TYPE.LOW_BATTERY) {
 			string title = string.Empty;
 			string body = string.Empty;
-			// flag true here means low power mode was just turned on.
-			if (flag) {
+			// disable true here means low power mode was just turned on.
+			if (disable) {
 				title = StringMasterManager.Instance.Get ("UI_DIALOG_LOW_BATTERY_CHANGE_TITLE", StringMasterManager.Instance.Get("UI_CONFIG_FLAG_ON"));
 				body = StringMasterManager.Instance.Get ("UI_DIALOG_LOW_BATTERY_ON");
 			} else {
@@ -290,23 +290,23 @@ public class ConfigMenuManager : MonoBehaviour {
 	private void SendConfigValue() {
 		// 起動時にローカルストレージから取得した値をシステムに通知する
 		foreach (Config.CONFIG_TYPE type in Enum.GetValues(typeof(Config.CONFIG_TYPE))) {
-			bool flag = Config.GetDisableFlag (type);
+			bool disable = Config.GetDisableFlag (type);
 
 			switch(type) {
 			case Config.CONFIG_TYPE.BGM:
-				AudioManager.Instance.SetBgmMuteMode (flag);
+				AudioManager.Instance.SetBgmMuteMode (disable);
 				break;
 
 			case Config.CONFIG_TYPE.SE:
-				AudioManager.Instance.SetSeMuteMode (flag);
+				AudioManager.Instance.SetSeMuteMode (disable);
 				break;
 
 			case Config.CONFIG_TYPE.NOTIFICATION:
-				LocalNotification.SetMuteMode (flag);
+				LocalNotification.SetMuteMode (disable);
 				break;
 
 			case Config.CONFIG_TYPE.LOW_BATTERY:
-				if (flag) {
+				if (disable) {
 					BatteryMode.SetBatteryMode (BatteryMode.MODE.LOW);
 				}else{
 					BatteryMode.SetBatteryMode (BatteryMode.MODE.HIGH);

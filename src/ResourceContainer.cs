@@ -41,9 +41,9 @@ public class ResourceContainer : MonoBehaviour {
 		GameObject prefab = Resources.Load( "Prefab/ui/" + prefabName ) as GameObject;
 		GameObject go = Instantiate(prefab) as GameObject;
 		
-		ResourceContainer dialog = go.GetComponent<ResourceContainer>();
+		ResourceContainer container = go.GetComponent<ResourceContainer>();
 
-		return dialog;
+		return container;
 	}
 
 	/// <summary>

@@ -22,9 +22,9 @@ public class ResourceContainerCost : ResourceContainer {
 		GameObject prefab = Resources.Load( "Prefab/ui/" + prefabName ) as GameObject;
 		GameObject go = Instantiate(prefab) as GameObject;
 		
-		ResourceContainerCost dialog = go.GetComponent<ResourceContainerCost>();
+		ResourceContainerCost container = go.GetComponent<ResourceContainerCost>();
 
-		return dialog;
+		return container;
 	}
 
 	/// <summary>

@@ -16,9 +16,9 @@ public class ResourceContainerSubText : ResourceContainer {
 		GameObject prefab = Resources.Load( "Prefab/ui/" + prefabName ) as GameObject;
 		GameObject go = Instantiate(prefab) as GameObject;
 		
-		ResourceContainerSubText dialog = go.GetComponent<ResourceContainerSubText>();
+		ResourceContainerSubText container = go.GetComponent<ResourceContainerSubText>();
 		
-		return dialog;
+		return container;
 	}
 
 	/// <summary>

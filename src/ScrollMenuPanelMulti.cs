@@ -137,10 +137,10 @@ public class ScrollMenuPanelMulti : MenuPanel
 	{
 		for(int j = 0 ; j < menuItemObjListList.Count ; j++)
 		{
-			var itemObj = menuItemObjListList[j];
-			for (int i = 0; i < itemObj.Count; i++)
+			var itemObjList = menuItemObjListList[j];
+			for (int i = 0; i < itemObjList.Count; i++)
 			{
-				GameObject obj = itemObj[i];
+				GameObject obj = itemObjList[i];
 				Destroy(obj);
 			}
 			menuItemObjListList[j].Clear();
