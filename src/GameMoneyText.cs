@@ -122,9 +122,9 @@ public class GameMoneyText : MonoBehaviour
         }
     }
 
-    public void SetDuration(float d)
+    public void SetDuration(float newDuration)
     {
-        duration = d;
+        duration = newDuration;
     }
 
 }

@@ -12,8 +12,8 @@ public class ScrollItemIconButton : SimpleCallbackButton
 	/// </summary>
 	public void SetRarity(int rarity)
 	{
-		int cntNum = rarity - 1;
-		for (int i = 0; i < cntNum; ++i) {
+		int iconCount = rarity - 1;
+		for (int i = 0; i < iconCount; ++i) {
 			GameObject obj = Instantiate(rarityImageObj) as GameObject;
 			obj.transform.SetParent(rarityNode.transform, false);
 		}

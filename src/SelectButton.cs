@@ -116,8 +116,8 @@ public class SelectButton : MonoBehaviour
 
         // The first child is kept as the template star, so rarity 3 adds 2 clones for 3 stars in
         // all. Rarity 1 or less adds none and still shows one star.
-        int num = rarity - 1;
-        for (int i = 0; i < num; ++i)
+        int cloneCount = rarity - 1;
+        for (int i = 0; i < cloneCount; ++i)
         {
             var obj = GameObject.Instantiate(this.rarityImageObj);
             obj.transform.SetParent(this.rarityNode.transform, false);
