@@ -39,43 +39,43 @@ public class SOClassBase<T> : ScriptableObject where T : new() {
 		
 		foreach( var content in bufferStr ) {
 			
-			var splitter = content.Split( ',' );
+			var pieces = content.Split( ',' );
 
 			// A line without a comma ends the import. Rows after it are not read.
-			if( splitter.Length == 1 ) {
+			if( pieces.Length == 1 ) {
 				return;
 			}
 			
-			var tmp = new List<string>( splitter );
+			var cells = new List<string>( pieces );
 
-			for( int i = 0 ; i < tmp.Count ; i ++) {
+			for( int i = 0 ; i < cells.Count ; i ++) {
 				
-				var quoteCount = tmp[i].Length - tmp[i].Replace ("\"", string.Empty).Length;
+				var quoteCount = cells[i].Length - cells[i].Replace ("\"", string.Empty).Length;
 
 				// Rejoins pieces split at a comma inside quotes: "a and b" become "a,b".
 				if( quoteCount % 2 != 0 ) {
-					tmp[i] = tmp[i] + "," + tmp[i + 1];
-					tmp.RemoveAt (i + 1);
+					cells[i] = cells[i] + "," + cells[i + 1];
+					cells.RemoveAt (i + 1);
 					i --;
 				}
 			}
 
 			//remove prefix & suffix
-			for( int i = 0; i < tmp.Count ; i ++) {
+			for( int i = 0; i < cells.Count ; i ++) {
 				// Strips the outer quotes and turns doubled quotes into one: "say ""hi""" gives
 				// say "hi".
-				if( tmp[i].StartsWith("\"") && tmp[i].EndsWith("\"")) {
-					tmp[i] = tmp[i].Substring (1, tmp[i].Length-2);
-					tmp[i] = tmp[i].Replace ("\"\"", "\"");
+				if( cells[i].StartsWith("\"") && cells[i].EndsWith("\"")) {
+					cells[i] = cells[i].Substring (1, cells[i].Length-2);
+					cells[i] = cells[i].Replace ("\"\"", "\"");
 				}
 			}
 			
 			// A column-count mismatch logs the row and ends the import. Rows added earlier stay in
 			// master.
-			if( tmp.Count != colomns.Length ) {
+			if( cells.Count != colomns.Length ) {
 				Debug.LogWarning( string.Format("can't load: {0}", content ));
 
-				foreach( var s in tmp ) {
+				foreach( var s in cells ) {
 					Debug.Log ( s );
 				}
 
@@ -83,8 +83,8 @@ public class SOClassBase<T> : ScriptableObject where T : new() {
 			}
 
 			var map = new Dictionary<string, string>();
-			for( int i = 0; i < tmp.Count; i ++ ) {
-				map.Add( colomns[i], tmp[i] );
+			for( int i = 0; i < cells.Count; i ++ ) {
+				map.Add( colomns[i], cells[i] );
 			}
 			
 			var t = new T();
