@@ -41,15 +41,15 @@ public class DebugDataMasterManager : MasterManager
     public List<DebugDataMaster> Get(string setName)
     {
         List<DebugDataMaster> list = new List<DebugDataMaster>();
-        bool flg = false;
+        bool isInSet = false;
         foreach (var debugData in table.All)
         {
             if (debugData.set_name == setName)
             {
-                flg = true;
+                isInSet = true;
             }
 
-            if (flg)
+            if (isInSet)
             {
                 if (debugData.set_name != string.Empty && debugData.set_name != setName)
                 {
