@@ -68,7 +68,7 @@ public class PlayerStatusMasterManager : MasterManager {
 	/// Returns the highest lv found for the type, or 0 when the type has no rows or is unmapped.
 	/// </summary>
 	public int GetMaxLv(PlayerStatusManager.PLAYER_STATUS_TYPE type){
-		int tmp = 0;
+		int maxLv = 0;
 
 		switch(type){
 			case PlayerStatusManager.PLAYER_STATUS_TYPE.attack:
@@ -85,7 +85,7 @@ public class PlayerStatusMasterManager : MasterManager {
                         }
                     }
                 }
-                tmp = maxLvAttack;
+                maxLv = maxLvAttack;
 				break;
 			case PlayerStatusManager.PLAYER_STATUS_TYPE.money:
                 if (maxLvMoney == 0)
@@ -101,7 +101,7 @@ public class PlayerStatusMasterManager : MasterManager {
                         }
                     }
                 }
-                tmp = maxLvMoney;
+                maxLv = maxLvMoney;
 				break;
 			case PlayerStatusManager.PLAYER_STATUS_TYPE.critical:
                 if (maxLvCritical == 0)
@@ -117,11 +117,11 @@ public class PlayerStatusMasterManager : MasterManager {
                         }
                     }
                 }
-                tmp = maxLvCritical;
+                maxLv = maxLvCritical;
 				break;
 		}
 
-		return tmp;
+		return maxLv;
 	}
 
 }
