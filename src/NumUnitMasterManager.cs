@@ -39,21 +39,22 @@ public class NumUnitMasterManager : MasterManager {
 
 	/// <summary>
 	/// Rows are walked in order up to the row whose digits equal the string length. The last
-	/// non-empty unit seen wins, and cNum counts the leading digits shown before it. For example,
-	/// with a unit on the 5-digit row and an 8-digit string, cNum is 4 and the decimal count is 0.
+	/// non-empty unit seen wins, and topCharaNum counts the leading digits shown before it. For
+	/// example, with a unit on the 5-digit row and an 8-digit string, topCharaNum is 4 and the
+	/// decimal count is 0.
 	/// </summary>
 	public NumUnitData GetNumUnitData(string bigIntNumString){
 		int numLength = bigIntNumString.Length;
 		string unit = string.Empty;
-		int cNum = 0;
+		int topCharaNum = 0;
 		for(int i=0;i<table.All.Count;i++){
 			NumUnitMaster master = table.All[i];
-			string tmpUnit = GetUnitByLang(master);
-			if(tmpUnit != string.Empty){
-				unit = tmpUnit;
-				cNum = 1;
+			string langUnit = GetUnitByLang(master);
+			if(langUnit != string.Empty){
+				unit = langUnit;
+				topCharaNum = 1;
 			}else{
-				cNum++;
+				topCharaNum++;
 			}
 			if(master.digits == numLength){
 				break;
@@ -61,7 +62,7 @@ public class NumUnitMasterManager : MasterManager {
 		}
 
 		numUnitData.unit = unit;
-		numUnitData.topCharaNum = cNum;
+		numUnitData.topCharaNum = topCharaNum;
 
 		// When no unit applies, nothing follows the point. With 1–2 leading digits two decimals
 		// are shown, with 3 one, and with 4 none. Other counts keep the previous call's value.
