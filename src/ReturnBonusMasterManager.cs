@@ -12,8 +12,8 @@ public class ReturnBonusMasterManager : MasterManager {
 	public static ReturnBonusMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("ReturnBonusMasterManager");
-				_instance = ef.AddComponent<ReturnBonusMasterManager>();
+				GameObject managerObject = new GameObject("ReturnBonusMasterManager");
+				_instance = managerObject.AddComponent<ReturnBonusMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

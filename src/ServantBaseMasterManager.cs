@@ -11,8 +11,8 @@ public class ServantBaseMasterManager : MasterManager {
 	public static ServantBaseMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("ServantBaseMasterManager");
-				_instance = ef.AddComponent<ServantBaseMasterManager>();
+				GameObject managerObject = new GameObject("ServantBaseMasterManager");
+				_instance = managerObject.AddComponent<ServantBaseMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

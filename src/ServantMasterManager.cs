@@ -12,8 +12,8 @@ public class ServantMasterManager : MasterManager {
 	public static ServantMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("ServantMasterManager");
-				_instance = ef.AddComponent<ServantMasterManager>();
+				GameObject managerObject = new GameObject("ServantMasterManager");
+				_instance = managerObject.AddComponent<ServantMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

@@ -12,8 +12,8 @@ public class ShopMasterManager : MasterManager {
 	public static ShopMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("ShopMasterManager");
-				_instance = ef.AddComponent<ShopMasterManager>();
+				GameObject managerObject = new GameObject("ShopMasterManager");
+				_instance = managerObject.AddComponent<ShopMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

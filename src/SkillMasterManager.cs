@@ -12,8 +12,8 @@ public class SkillMasterManager : MasterManager {
 	public static SkillMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("SkillMasterManager");
-				_instance = ef.AddComponent<SkillMasterManager>();
+				GameObject managerObject = new GameObject("SkillMasterManager");
+				_instance = managerObject.AddComponent<SkillMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

@@ -12,8 +12,8 @@ public class SkillRandomMasterManager : MasterManager {
 	public static SkillRandomMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("SkillRandomMasterManager");
-				_instance = ef.AddComponent<SkillRandomMasterManager>();
+				GameObject managerObject = new GameObject("SkillRandomMasterManager");
+				_instance = managerObject.AddComponent<SkillRandomMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

@@ -12,8 +12,8 @@ public class SpecialDialogMasterManager : MasterManager {
 	public static SpecialDialogMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("SpecialDialogMasterManager");
-				_instance = ef.AddComponent<SpecialDialogMasterManager>();
+				GameObject managerObject = new GameObject("SpecialDialogMasterManager");
+				_instance = managerObject.AddComponent<SpecialDialogMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

@@ -11,8 +11,8 @@ public class StageAssetMasterManager : MasterManager {
 	public static StageAssetMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("StageAssetMasterManager");
-				_instance = ef.AddComponent<StageAssetMasterManager>();
+				GameObject managerObject = new GameObject("StageAssetMasterManager");
+				_instance = managerObject.AddComponent<StageAssetMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;

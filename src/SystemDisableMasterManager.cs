@@ -12,8 +12,8 @@ public class SystemDisableMasterManager : MasterManager {
 	public static SystemDisableMasterManager Instance {
 		get {
 			if(_instance == null) {
-				GameObject ef = new GameObject("SystemDisableMasterManager");
-				_instance = ef.AddComponent<SystemDisableMasterManager>();
+				GameObject managerObject = new GameObject("SystemDisableMasterManager");
+				_instance = managerObject.AddComponent<SystemDisableMasterManager>();
 				DontDestroyOnLoad(_instance.gameObject);
 			}
 			return _instance;
