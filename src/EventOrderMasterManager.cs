@@ -34,13 +34,13 @@ public class EventOrderMasterManager : MasterManager {
 	/// Keeps the table's row order and returns an empty list when the group is unknown.
 	/// </summary>
 	public List<EventOrderMaster> GetList(int groupId){
-		List<EventOrderMaster> tmpList = new List<EventOrderMaster>();
+		List<EventOrderMaster> orderList = new List<EventOrderMaster>();
 		foreach(EventOrderMaster master in table.All){
 			if(groupId == master.group_id){
-				tmpList.Add(master);
+				orderList.Add(master);
 			}
 		}
-		return tmpList;
+		return orderList;
 	}
 
 	/// <summary>
