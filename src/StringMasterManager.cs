@@ -83,12 +83,12 @@ public class StringMasterManager : MasterManager {
 	/// <param name="key">Key.</param>
 	/// <param name="replaceArg">Replace argument.</param>
 	public string Get(string key,string replaceArg) {
-		string[] sa = null;
+		string[] replaceArgs = null;
 		// A null argument passes null through so no placeholder is touched.
 		if(replaceArg != null) {
-			sa = new string[]{ replaceArg };
+			replaceArgs = new string[]{ replaceArg };
 		}
-		return Get(key,sa);
+		return Get(key,replaceArgs);
 	}
 
 	/// <summary>
