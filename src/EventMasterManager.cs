@@ -109,20 +109,20 @@ public class EventMasterManager : MasterManager {
 			// An always-on event has no end to notify.
 			if(master.date_to == string.Empty)continue;
 
-			LocalNotifacationData d = new LocalNotifacationData();
-			d.text = StringMasterManager.Instance.Get("NOTIFICATION_EVENT_END",StringMasterManager.Instance.Get(master.title_key));
+			LocalNotifacationData notification = new LocalNotifacationData();
+			notification.text = StringMasterManager.Instance.Get("NOTIFICATION_EVENT_END",StringMasterManager.Instance.Get(master.title_key));
 
 			// The end time is resolved in the current year, the same way as in IsAvailableDate; a
 			// running event whose end has passed this year crosses New Year and ends next year.
 			System.DateTime toTime = this.GetCurrentYearDateTime(master.date_to);
 			if(toTime <= System.DateTime.Now)toTime = this.GetNextYearDateTime(master.date_to);
 
-			d.sec = (toTime - System.DateTime.Now).TotalSeconds;
+			notification.sec = (toTime - System.DateTime.Now).TotalSeconds;
 
 			//開催終了の半日前に通知
-			d.sec -= 12 * 60 * 60;
+			notification.sec -= 12 * 60 * 60;
 
-			if(d.sec > 0)localList.Add(d);
+			if(notification.sec > 0)localList.Add(notification);
 		}
 		return localList;
 	}
@@ -131,23 +131,23 @@ public class EventMasterManager : MasterManager {
 		List<LocalNotifacationData> localList = new List<LocalNotifacationData>();
 		List<EventMaster> tmpList = GetNotAvailableEventList();
 		foreach(EventMaster master in tmpList){
-			LocalNotifacationData d = new LocalNotifacationData();
-			d.text = StringMasterManager.Instance.Get("NOTIFICATION_EVENT_START",StringMasterManager.Instance.Get(master.title_key));
+			LocalNotifacationData notification = new LocalNotifacationData();
+			notification.text = StringMasterManager.Instance.Get("NOTIFICATION_EVENT_START",StringMasterManager.Instance.Get(master.title_key));
 
 			// A start time at midnight is pushed to 07:00 so the notification does not arrive at
 			// night.
-			System.DateTime t = this.GetCurrentYearDateTime(master.date_from);
-			if(t.Hour  == 0){
-				t = t.AddHours(7);	
+			System.DateTime fromTime = this.GetCurrentYearDateTime(master.date_from);
+			if(fromTime.Hour  == 0){
+				fromTime = fromTime.AddHours(7);	
 			}
 
 			// Starts already past this year are skipped, including ones that never reach a
 			// positive delay.
-			if(System.DateTime.Now > t)continue;
+			if(System.DateTime.Now > fromTime)continue;
 
-			d.sec = (t - System.DateTime.Now).TotalSeconds;
+			notification.sec = (fromTime - System.DateTime.Now).TotalSeconds;
 
-			localList.Add(d);
+			localList.Add(notification);
 
 		}
 		return localList;

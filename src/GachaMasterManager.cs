@@ -91,20 +91,20 @@ public class GachaMasterManager : MasterManager {
 		List<GachaMaster> tmpList = GetAvailableList();
 		foreach(GachaMaster master in tmpList){
 			if(master.date_to == string.Empty)continue;
-			LocalNotifacationData d = new LocalNotifacationData();
+			LocalNotifacationData notification = new LocalNotifacationData();
 			// The text carries no gacha title, so several gachas produce identical messages.
-			d.text = StringMasterManager.Instance.Get("NOTIFICATION_GACHA_END");
+			notification.text = StringMasterManager.Instance.Get("NOTIFICATION_GACHA_END");
 			
 			System.DateTime toTime = this.GetCurrentYearDateTime(master.date_to);
 			// A running gacha whose end has passed this year crosses New Year and ends next year.
 			if(toTime <= System.DateTime.Now)toTime = toTime.AddYears(1);
 			
-			d.sec = (toTime - System.DateTime.Now).TotalSeconds;
+			notification.sec = (toTime - System.DateTime.Now).TotalSeconds;
 			
 			//開催終了の半日前に通知
-			d.sec -= 12 * 60 * 60;
+			notification.sec -= 12 * 60 * 60;
 			
-			if(d.sec > 0)localList.Add(d);
+			if(notification.sec > 0)localList.Add(notification);
 		}
 		return localList;
 	}
@@ -113,20 +113,20 @@ public class GachaMasterManager : MasterManager {
 		List<LocalNotifacationData> localList = new List<LocalNotifacationData>();
 		List<GachaMaster> tmpList = GetNotAvailableList();
 		foreach(GachaMaster master in tmpList){
-			LocalNotifacationData d = new LocalNotifacationData();
-			d.text = StringMasterManager.Instance.Get("NOTIFICATION_GACHA_START");
+			LocalNotifacationData notification = new LocalNotifacationData();
+			notification.text = StringMasterManager.Instance.Get("NOTIFICATION_GACHA_START");
 			
-			System.DateTime t = this.GetCurrentYearDateTime(master.date_from);
+			System.DateTime fromTime = this.GetCurrentYearDateTime(master.date_from);
 			// A midnight start is moved to 07:00 before the delay is computed.
-			if(t.Hour  == 0){
-				t = t.AddHours(7);	
+			if(fromTime.Hour  == 0){
+				fromTime = fromTime.AddHours(7);	
 			}
 			
-			if(System.DateTime.Now > t)continue;
+			if(System.DateTime.Now > fromTime)continue;
 			
-			d.sec = (t - System.DateTime.Now).TotalSeconds;
+			notification.sec = (fromTime - System.DateTime.Now).TotalSeconds;
 			
-			localList.Add(d);
+			localList.Add(notification);
 			
 		}
 		return localList;
