@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// J1-J4: boot, push registration, the in-stage version check, save and master data.
+/// Boot, push registration, the in-stage version check, save and master data.
 /// </summary>
 public class BootTests
 {
@@ -90,7 +90,7 @@ public class BootTests
 	}
 
 	[Fact]
-	public void J1_FirstBootDownloadsTablesThenPushSceneThenTitle_SecondBootGoesStraightToTitle()
+	public void FirstBootDownloadsTablesThenPushSceneThenTitle_SecondBootGoesStraightToTitle()
 	{
 		using (var game = new GameFixture())
 		{
@@ -105,7 +105,7 @@ public class BootTests
 	}
 
 	[Fact]
-	public void J2_PushRegistrationSavesItsFlag_NextBootSkipsPushScene()
+	public void PushRegistrationSavesItsFlag_NextBootSkipsPushScene()
 	{
 		using (var game = new GameFixture())
 		{
@@ -118,7 +118,7 @@ public class BootTests
 	}
 
 	[Fact]
-	public void J3_RaisedRequiredVersionStopsTheStage_ResumeChecksAgain()
+	public void RaisedRequiredVersionStopsTheStage_ResumeChecksAgain()
 	{
 		using (var game = new GameFixture())
 		using (var server = new Server("1.0.0", 1))
@@ -151,7 +151,7 @@ public class BootTests
 	}
 
 	[Fact]
-	public void J4_EveryMasterTableLoads_AndStageProgressIsReadBackAfterARestart()
+	public void EveryMasterTableLoads_AndStageProgressIsReadBackAfterARestart()
 	{
 		using (var game = new GameFixture())
 		{

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J14-J17, J33: servants, artifacts, gacha, trade center and the material list.</summary>
+/// <summary>Servants, artifacts, gacha, trade center and the material list.</summary>
 public class CollectionTests
 {
 	const string ServantList = "ServantManager/menuPanel/contentNodeObj/scrollItemContainerPrefab(Clone)";

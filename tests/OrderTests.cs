@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J22-J24: daily orders, event orders and effects, event dungeons with their growth and stage rewards.</summary>
+/// <summary>Daily orders, event orders and effects, event dungeons with their growth and stage rewards.</summary>
 public class OrderTests
 {
 	/// <summary>Taps resting balls one after another, as a player aims at them, until done or n taps.</summary>
@@ -50,7 +50,7 @@ public class OrderTests
 	}
 
 	[Fact]
-	public void J22_TheRanksDailyOrdersProgressWithPlay_AClearedOneIsClaimedOnce()
+	public void TheRanksDailyOrdersProgressWithPlay_AClearedOneIsClaimedOnce()
 	{
 		using (var game = new GameFixture())
 		{
@@ -134,7 +134,7 @@ public class OrderTests
 	const string EventCard = "EventManager/menuPanel/contentNodeObj/eventMenuContainerPrefab(Clone)";
 
 	[Fact]
-	public void J23_TheRunningEventAddsItsEffectAndOrders_AClearedOrderIsClaimed()
+	public void TheRunningEventAddsItsEffectAndOrders_AClearedOrderIsClaimed()
 	{
 		using (var game = new GameFixture())
 		{
@@ -202,7 +202,7 @@ public class OrderTests
 	}
 
 	[Fact]
-	public void J24_EnterAnEventDungeon_ReachAStageReward_LevelAnEffect_ExitToTheDefault()
+	public void EnterAnEventDungeon_ReachAStageReward_LevelAnEffect_ExitToTheDefault()
 	{
 		using (var game = new GameFixture())
 		{

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J6 boss clear with a story due, J26 ad boxes, J32 presents, J34 news, J35 return bonus, J36 special and server dialogs.</summary>
+/// <summary>Boss clear with a story due, ad boxes, presents, news, return bonus, special and server dialogs.</summary>
 public class PanelTests
 {
 	static string Text(GameFixture game, string path) { return game.Object(path).GetComponent<Text>().text; }

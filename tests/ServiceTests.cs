@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J27 sharing, J28 ads, J30 config, J31 play data, J37 local notifications.</summary>
+/// <summary>Sharing, ads, config, play data, local notifications.</summary>
 public class ServiceTests
 {
 	/// <summary>The CONFIG button of the HUD, then the config row of this type pressed.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-/// <summary>J18-J21: shop items bought with crystals, IAP refused without a verified receipt, the monthly pass, VIP rank.</summary>
+/// <summary>Shop items bought with crystals, IAP refused without a verified receipt, the monthly pass, VIP rank.</summary>
 public class ShopTests
 {
 	/// <summary>The stage with the SHOP menu open; a player who already has crystals (as the debug screen adds them).</summary>

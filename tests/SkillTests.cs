@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J10-J12: skills from the PLAYER menu, the skill buttons on the stage, the prestage.</summary>
+/// <summary>Skills from the PLAYER menu, the skill buttons on the stage, the prestage.</summary>
 public class SkillTests
 {
 	const string SkillButtons = "SkillManager/skillButtonParentTransform/";
@@ -40,7 +40,7 @@ public class SkillTests
 	}
 
 	[Fact]
-	public void J10_NewSkillFromTheRoulette_RerollForCrystals_ThenLevelUp()
+	public void NewSkillFromTheRoulette_RerollForCrystals_ThenLevelUp()
 	{
 		using (var game = new GameFixture())
 		{
@@ -85,7 +85,7 @@ public class SkillTests
 	}
 
 	[Fact]
-	public void J10_RowsRefuseWhatIsNotAffordable_MaxLevelStops_PrestageHiddenBeforeItsStage()
+	public void RowsRefuseWhatIsNotAffordable_MaxLevelStops_PrestageHiddenBeforeItsStage()
 	{
 		using (var game = new GameFixture())
 		{
@@ -112,7 +112,7 @@ public class SkillTests
 	}
 
 	[Fact]
-	public void J11_ChargedSkillRunsForItsTime_ThenRecharges_TimeAwayCounts()
+	public void ChargedSkillRunsForItsTime_ThenRecharges_TimeAwayCounts()
 	{
 		using (var game = new GameFixture())
 		{
@@ -151,7 +151,7 @@ public class SkillTests
 	}
 
 	[Fact]
-	public void J12_PrestageAtStageTen_DoubledRelics_EverythingResets_BackToStageOne()
+	public void PrestageAtStageTen_DoubledRelics_EverythingResets_BackToStageOne()
 	{
 		using (var game = new GameFixture())
 		{

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J5-J9, J13: the stage loop: balls, attacks, kills and stages, rewards, the boss timer, the attack level, unlocks.</summary>
+/// <summary>The stage loop: balls, attacks, kills and stages, rewards, the boss timer, the attack level, unlocks.</summary>
 public class StageLoopTests
 {
 	static GameObject[] Active(string tag) { return GameObject.FindGameObjectsWithTag(tag).Where(o => o.activeInHierarchy).ToArray(); }
@@ -24,7 +24,7 @@ public class StageLoopTests
 	static string Text(GameFixture game, string path) { return game.Object(path).GetComponent<UnityEngine.UI.Text>().text; }
 
 	[Fact]
-	public void J5_FieldTapPopsABall_TimeAwayPopsOnePerTenSeconds_UpToEighty()
+	public void FieldTapPopsABall_TimeAwayPopsOnePerTenSeconds_UpToEighty()
 	{
 		using (var game = new GameFixture())
 		{
@@ -54,7 +54,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J6_TappedBallsKillTheEnemy_CoinsDrop_TheNextStageIsSaved()
+	public void TappedBallsKillTheEnemy_CoinsDrop_TheNextStageIsSaved()
 	{
 		using (var game = new GameFixture())
 		{
@@ -81,7 +81,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J6_AMetalEnemyTakesOneDamageAHit_AndDropsARelic()
+	public void AMetalEnemyTakesOneDamageAHit_AndDropsARelic()
 	{
 		using (var game = new GameFixture())
 		{
@@ -100,7 +100,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J6_TapHitAndExplosionEffectsAreGoneAfterTheirLifetime()
+	public void TapHitAndExplosionEffectsAreGoneAfterTheirLifetime()
 	{
 		using (var game = new GameFixture())
 		{
@@ -120,7 +120,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J7_TappedCoinCrystalRelicAndMaterialRaiseMoneyAndStock()
+	public void TappedCoinCrystalRelicAndMaterialRaiseMoneyAndStock()
 	{
 		using (var game = new GameFixture())
 		{
@@ -159,7 +159,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J8_BossTimerRunsOut_RevengeIsSavedAndRestored()
+	public void BossTimerRunsOut_RevengeIsSavedAndRestored()
 	{
 		using (var game = AtFirstBoss())
 		{
@@ -190,7 +190,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J8_BossKilledWithinFiveSecondsPaysTheSpeedBonus()
+	public void BossKilledWithinFiveSecondsPaysTheSpeedBonus()
 	{
 		using (var game = AtFirstBoss())
 		{
@@ -217,7 +217,7 @@ public class StageLoopTests
 	const string AttackRow = "PlayerStatusManager/menuPanel/contentNodeObj/MenuItemContainer(Clone)";
 
 	[Fact]
-	public void J9_AttackLevelUpPaysCoinsAndRaisesTheDamage()
+	public void AttackLevelUpPaysCoinsAndRaisesTheDamage()
 	{
 		using (var game = new GameFixture())
 		{
@@ -251,7 +251,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J9_LevelUpIsRefusedWithoutTheCoins_AndStopsAtTheMaxLevel()
+	public void LevelUpIsRefusedWithoutTheCoins_AndStopsAtTheMaxLevel()
 	{
 		using (var game = new GameFixture())
 		{
@@ -286,7 +286,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J13_NoCriticalBallsOnStagesOneAndTwo_AForcedGoldEnemyAtStageTwo_CriticalsFromStageThree()
+	public void NoCriticalBallsOnStagesOneAndTwo_AForcedGoldEnemyAtStageTwo_CriticalsFromStageThree()
 	{
 		using (var game = new GameFixture())
 		{
@@ -316,7 +316,7 @@ public class StageLoopTests
 	}
 
 	[Fact]
-	public void J13_WithGoldEnemiesLocked_ADrawPastTheNormalRangeBringsAMetalEnemy()
+	public void WithGoldEnemiesLocked_ADrawPastTheNormalRangeBringsAMetalEnemy()
 	{
 		using (var game = new GameFixture())
 		{

@@ -1,7 +1,7 @@
 using System.Globalization;
 using Xunit;
 
-/// <summary>J25: a due story plays (typed lines, taps, a choice panel), is marked seen, and the stage follows.</summary>
+/// <summary>A due story plays (typed lines, taps, a choice panel), is marked seen, and the stage follows.</summary>
 public class StoryTests
 {
 	static string Message(GameFixture game) { return game.Find<StoryManager>().messageText.text; }
