@@ -35,8 +35,8 @@ namespace UnityEngine
 			var box = Circle ? other : this;
 			Vector2 c = circle.Center, bc = box.Center, bh = box.Half;
 			float nx = Math.Clamp(c.x, bc.x - bh.x, bc.x + bh.x), ny = Math.Clamp(c.y, bc.y - bh.y, bc.y + bh.y);
-			float r2 = circle.Half.x;
-			return (c.x - nx) * (c.x - nx) + (c.y - ny) * (c.y - ny) <= r2 * r2;
+			float radius = circle.Half.x;
+			return (c.x - nx) * (c.x - nx) + (c.y - ny) * (c.y - ny) <= radius * radius;
 		}
 	}
 
