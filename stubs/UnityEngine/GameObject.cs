@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.GameObject (engine absent): components, activity, tag/layer, finds.
+// Stand-in for Unity's UnityEngine.GameObject (engine absent): components, activity, tag/layer, Find and FindGameObjectsWithTag.
 using System;
 using System.Collections.Generic;
 
