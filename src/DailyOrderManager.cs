@@ -617,7 +617,8 @@ public class DailyOrderManager : MonoBehaviour
     private double GetRemainSec(DateTime timeLimitDateTime)
     {
         // Negative once the deadline has passed. Callers treat 0 or less as expired.
-        return timeLimitDateTime.Subtract( DateTime.Now ).TotalSeconds;
+        double sec = timeLimitDateTime.Subtract( DateTime.Now ).TotalSeconds;
+        return sec;
     }
 
     /// <summary>
