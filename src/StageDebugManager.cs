@@ -222,7 +222,7 @@ public class StageDebugManager : MonoBehaviour {
 			if (GUI.Button(new Rect(this.startX + this.width / 8 * 5, this.startY + cnt * this.marginHeight, this.width / 8, this.height), ">")) {
 				this.stage++;
 			}
-			// Upward steps have no upper clamp; only the decrement clamps at 0.
+			// Upward steps have no upper clamp; only the decrement clamps, at 1.
 			if (GUI.Button(new Rect(this.startX + this.width / 8 * 6, this.startY + cnt * this.marginHeight, this.width / 8, this.height), ">>")) {
 				this.stage += 10;
 			}
