@@ -378,7 +378,7 @@ public class ArtifactManager : MonoBehaviour
     /// </summary>
     private ArtifactDetailDialog GetDetailDialog(int artifactId, SelectMenuMode selectMenuMode)
     {
-        var detailDialog = Instantiate(detailDialogPrefab) as GameObject;
+        var detailDialog = Instantiate(detailDialogPrefab);
         ArtifactDetailDialog detailDialogComponet = detailDialog.GetComponent<ArtifactDetailDialog>();
         SetDetailDialogData(detailDialogComponet, artifactId, selectMenuMode);
         UpdateDetailDialogData(detailDialogComponet, artifactId, selectMenuMode);

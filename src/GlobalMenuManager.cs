@@ -187,7 +187,7 @@ public class GlobalMenuManager : MonoBehaviour
 
             // The highlight effect is parented to the pressed button and destroyed whenever a
             // panel hides.
-            buttonEffectObj = Instantiate(buttonEffectPrefab, globalButtonlList[panelIndex].transform.position, Quaternion.identity) as GameObject;
+            buttonEffectObj = Instantiate(buttonEffectPrefab, globalButtonlList[panelIndex].transform.position, Quaternion.identity);
             buttonEffectObj.transform.SetParent(globalButtonlList[panelIndex].transform, false);
         }
 

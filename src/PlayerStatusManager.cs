@@ -409,10 +409,10 @@ public class PlayerStatusManager : MonoBehaviour {
 				this.lvUpEffectObj = null;
 			}
 			if (IsPlayerStatusLimitBreak(menuItemType)) {
-				this.lvUpEffectObj = GameObject.Instantiate(this.limitBreakEffectPrefab) as GameObject;
+				this.lvUpEffectObj = GameObject.Instantiate(this.limitBreakEffectPrefab);
 			}
 			else {
-				this.lvUpEffectObj = GameObject.Instantiate(this.lvUpEffectPrefab) as GameObject;
+				this.lvUpEffectObj = GameObject.Instantiate(this.lvUpEffectPrefab);
 			}
 
 			// The level is raised and the status recalculated before coins are spent. The rebuild
@@ -440,7 +440,7 @@ public class PlayerStatusManager : MonoBehaviour {
 			}
 
             AudioManager.Instance.PlaySe("money", 1f);
-            this.lvUpEffectObj = GameObject.Instantiate(this.lvUpEffectPrefab) as GameObject;
+            this.lvUpEffectObj = GameObject.Instantiate(this.lvUpEffectPrefab);
 			this.lvUpEffectObj.transform.SetParent(menuItemContainer.iconImage.transform, false);
 			this.UpdateMenuPanel();
 		}
@@ -488,7 +488,7 @@ public class PlayerStatusManager : MonoBehaviour {
 						}
 
 	                    AudioManager.Instance.PlaySe("money", 1f);
-	                    this.lvUpEffectObj = GameObject.Instantiate(this.lvUpEffectPrefab) as GameObject;
+	                    this.lvUpEffectObj = GameObject.Instantiate(this.lvUpEffectPrefab);
 						this.lvUpEffectObj.transform.SetParent(menuItemContainer.iconImage.transform, false);
 						this.UpdateMenuPanel();
 

@@ -18,7 +18,7 @@ public class PurchaseMenuDialog : MenuDialog {
 	public static PurchaseMenuDialog CreateInstance()
 	{
 		GameObject prefab = Resources.Load( "Prefab/ui/" + "PurchaseMenuDialog" ) as GameObject;
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		
 		PurchaseMenuDialog dialog = go.GetComponent<PurchaseMenuDialog>();
 		

@@ -39,7 +39,7 @@ public class ResourceContainer : MonoBehaviour {
 		string prefabName = typeof(ResourceContainer).Name;
 		
 		GameObject prefab = Resources.Load( "Prefab/ui/" + prefabName ) as GameObject;
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		
 		ResourceContainer container = go.GetComponent<ResourceContainer>();
 

@@ -20,7 +20,7 @@ public class ResourceContainerCost : ResourceContainer {
 		string prefabName = "ResourceContainerCost";
 		
 		GameObject prefab = Resources.Load( "Prefab/ui/" + prefabName ) as GameObject;
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		
 		ResourceContainerCost container = go.GetComponent<ResourceContainerCost>();
 

@@ -14,7 +14,7 @@ public class ResourceContainerSubText : ResourceContainer {
 		string prefabName = "ResourceContainerSubText";
 		
 		GameObject prefab = Resources.Load( "Prefab/ui/" + prefabName ) as GameObject;
-		GameObject go = Instantiate(prefab) as GameObject;
+		GameObject go = Instantiate(prefab);
 		
 		ResourceContainerSubText container = go.GetComponent<ResourceContainerSubText>();
 		

@@ -12,7 +12,7 @@ public class RewardMenuDialog : MenuDialog
         public static RewardMenuDialog CreateInstance()
         {
                 GameObject prefabObj = Resources.Load("Prefab/ui/RewardMenuDialog") as GameObject;
-                GameObject instantiatedObj = Instantiate(prefabObj) as GameObject;
+                GameObject instantiatedObj = Instantiate(prefabObj);
 
                 return instantiatedObj.GetComponent<RewardMenuDialog>();
         }

@@ -14,7 +14,7 @@ public class ScrollItemIconButton : SimpleCallbackButton
 	{
 		int iconCount = rarity - 1;
 		for (int i = 0; i < iconCount; ++i) {
-			GameObject obj = Instantiate(rarityImageObj) as GameObject;
+			GameObject obj = Instantiate(rarityImageObj);
 			obj.transform.SetParent(rarityNode.transform, false);
 		}
 	}

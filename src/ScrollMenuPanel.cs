@@ -37,7 +37,7 @@ public class ScrollMenuPanel : MenuPanel
 	public void CreateMenuItems(int createNum)
 	{
 		for (int i = 0; i < createNum; i++) {
-			GameObject obj = Instantiate(scrollItemContainerPrefab) as GameObject;
+			GameObject obj = Instantiate(scrollItemContainerPrefab);
 			obj.transform.SetParent(contentNodeObj.transform, false);
 			menuItemObjList.Add(obj);
 		}
@@ -60,7 +60,7 @@ public class ScrollMenuPanel : MenuPanel
 		if (prefab == null) {
 			prefab = scrollItemContainerPrefab;
 		}
-		GameObject obj = Instantiate(prefab) as GameObject;
+		GameObject obj = Instantiate(prefab);
 		obj.transform.SetParent(contentNodeObj.transform, false);
 		menuItemObjList.Add(obj);
 

@@ -56,7 +56,7 @@ public class ScrollMenuPanelMulti : MenuPanel
 		}
 
 		for (int i = 0; i < createNum; i++) {
-			GameObject obj = Instantiate(scrollItemContainerPrefab) as GameObject;
+			GameObject obj = Instantiate(scrollItemContainerPrefab);
 			menuItemObjListList[index].Add(obj);
 
 			var parentTrans = contentNodeObjList[index].transform;
@@ -72,7 +72,7 @@ public class ScrollMenuPanelMulti : MenuPanel
 		if (prefab == null) {
 			prefab = scrollItemContainerPrefab;
 		}
-		GameObject obj = Instantiate(prefab) as GameObject;
+		GameObject obj = Instantiate(prefab);
 		menuItemObjListList[index].Add(obj);
 
 		var parentTrans = contentNodeObjList[index].transform;

@@ -172,7 +172,7 @@ public class ServantManager : MonoBehaviour
 			}
 
 			// プレハブからオブジェクトを生成
-			GameObject instObj = Instantiate (prefab, framesPosObj.transform.position, framesPosObj.transform.rotation) as GameObject;
+			GameObject instObj = Instantiate (prefab, framesPosObj.transform.position, framesPosObj.transform.rotation);
 			servantObjList [frameId] = instObj;
 
 			// フレームの位置によって向きをかえる
@@ -531,7 +531,7 @@ public class ServantManager : MonoBehaviour
 	private ServantDetailDialog GetDetailDialog (int servantId, SelectMenuMode selectMenuMode)
 	{
 
-		GameObject detailDialogInst = Instantiate (detailDialogPrefab) as GameObject;
+		GameObject detailDialogInst = Instantiate (detailDialogPrefab);
 		ServantDetailDialog detailDialogComponet = detailDialogInst.GetComponent<ServantDetailDialog> ();
 		
 		// set data base on selectmenumode
@@ -707,7 +707,7 @@ public class ServantManager : MonoBehaviour
 			return;
 		}
 
-		GameObject charaObj = Instantiate (prefab) as GameObject;
+		GameObject charaObj = Instantiate (prefab);
 		detailDialogComponent.SetCharaObj (charaObj);
 
 		bool isLeft = false;
@@ -743,7 +743,7 @@ public class ServantManager : MonoBehaviour
 		selectModeScrollBox.SetActive (true);
 
 		// 親UIに表示
-		GameObject instObj = Instantiate (clickedButton.gameObject) as GameObject;
+		GameObject instObj = Instantiate (clickedButton.gameObject);
 		instObj.transform.SetParent (selectModeScrollBox.transform, false);
 		instObj.GetComponent<ServantSelectButton> ().SetInteractable (false);
 

@@ -23,7 +23,7 @@ public class ShareMenuDialog : MenuDialog
 	public static ShareMenuDialog CreateInstance()
 	{
 		GameObject prefabObj = Resources.Load("Prefab/ui/ShareMenuDialog") as GameObject;
-		GameObject instantiatedObj = Instantiate(prefabObj) as GameObject;
+		GameObject instantiatedObj = Instantiate(prefabObj);
 
 		return instantiatedObj.GetComponent<ShareMenuDialog>();
 	}

@@ -50,7 +50,7 @@ public class VipMenuPanel : ScrollMenuPanel {
             if ( master.rank == 0 ) {
                 continue;
             }
-            var containerGameObj = Instantiate( scrollItemContainerPrefab ) as GameObject;
+            var containerGameObj = Instantiate( scrollItemContainerPrefab );
             containerGameObj.transform.SetParent( contentNodeObj.transform, false );
 
             var container = containerGameObj.GetComponent<VipEffectContainer>();
