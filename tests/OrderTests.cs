@@ -131,6 +131,7 @@ public class OrderTests
 		}
 	}
 
+	const string DungeonEntry = "DungeonManager/dungeonListMenuPanel/contentNodeObj/DungeonMenuContainer(Clone)";
 	const string EventCard = "EventManager/menuPanel/contentNodeObj/eventMenuContainerPrefab(Clone)";
 
 	[Fact]
@@ -206,20 +207,19 @@ public class OrderTests
 	{
 		using (var game = new GameFixture())
 		{
-			const string entry = "DungeonManager/dungeonListMenuPanel/contentNodeObj/DungeonMenuContainer(Clone)";
 			game.StartStage().CloseStartDialogs();
 			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");	// the EVENT panel shows the dungeon list
-			Assert.Equal("試練のダンジョン", Text(game, entry + "/titleText"));
-			Assert.Equal("ステージ1で入場可能", Text(game, entry + "/enterButtonText"));	// a new player: not yet
-			Assert.Equal("button " + entry + "/enterButton is not interactable", game.Click(entry + "/enterButton"));
+			Assert.Equal("試練のダンジョン", Text(game, DungeonEntry + "/titleText"));
+			Assert.Equal("ステージ1で入場可能", Text(game, DungeonEntry + "/enterButtonText"));	// a new player: not yet
+			Assert.Equal("button " + DungeonEntry + "/enterButton is not interactable", game.Click(DungeonEntry + "/enterButton"));
 			game.Send("GlobalMenuManager", "OnCloseButtonClick");
 
 			TapBalls(game, 10, () => GlobalSaveDataManager.Instance.GetCurrentStage() > 0);
 			int coins = Money(GameMoney.TYPE.MONEY);
 			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");
 			game.Run(0.2f);
-			Assert.Equal("入場", Text(game, entry + "/enterButtonText"));
-			game.Click(entry + "/enterButton");
+			Assert.Equal("入場", Text(game, DungeonEntry + "/enterButtonText"));
+			game.Click(DungeonEntry + "/enterButton");
 			game.Run(3f);
 			game.CloseStartDialogs();
 			Assert.Equal("1体目の亡霊", Text(game, "StageManager/enemyTitleText"));	// its own stage and coins
@@ -260,16 +260,15 @@ public class OrderTests
 	{
 		using (var game = new GameFixture())
 		{
-			const string entry = "DungeonManager/dungeonListMenuPanel/contentNodeObj/DungeonMenuContainer(Clone)";
 			game.StartStage().CloseStartDialogs();
 			var dungeon = DungeonMasterManager.Instance.Get(2);
 			dungeon.date_to = "";	// no end date, which the list lets through
 			dungeon.defualt_stage_progress_condition = 0;	// no stage required
 			game.Send("GlobalMenuManager", "OnButtonClick", "EVENT");
 			game.Run(0.2f);
-			Assert.Equal("", Text(game, entry + "/remainTimeText"));
-			Assert.Equal("入場", Text(game, entry + "/enterButtonText"));
-			game.Click(entry + "/enterButton");
+			Assert.Equal("", Text(game, DungeonEntry + "/remainTimeText"));
+			Assert.Equal("入場", Text(game, DungeonEntry + "/enterButtonText"));
+			game.Click(DungeonEntry + "/enterButton");
 			game.Run(3f);
 			Assert.Equal(2, GlobalSaveDataManager.Instance.GetCurrentDungeonId());
 			Assert.Empty(EngineHost.Errors);
